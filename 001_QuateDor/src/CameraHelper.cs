@@ -1,0 +1,6 @@
+using UnityEngine;
+ 
+public class CameraHelper:Singleton<CameraHelper> 
+{
+    public Transform cameraFollowTransform;
+}

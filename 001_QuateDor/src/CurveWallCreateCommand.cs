@@ -1,0 +1,24 @@
+using QuateDor.ZHouse.Helper;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Unity.Drivers;
+using QuateDor.ZHouse.Unity.Furnitures;
+
+public class CurveWallCreateCommand : DockSpiltWallCreateCommand
+{
+    public CurveWallCreateCommand(CurveWall component) : base(component)
+    {
+    }
+    public override void Execute()
+    {
+        base.Execute();
+        CurveWallController wallController =  Singleton<HouseDriver>.Instance.HMgr.Controllers[component.Id] as CurveWallController;
+        EventDispatcher.Trigger("ReBuildOutWall");
+        if(wallController != null){
+            wallController.UpdateRoomMesh();
+        }
+ 
+    }
+    public override void Undo()
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using QuateDor.ZHouse.Helper;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
+using UnityEngine;
+using IxdaDor;
+using QuateDor.Unity;
+public class DrawingStartProcess : BaseProcess
+{
+    private readonly HouseDrawingModel _model = Singleton<HouseDrawingModel>.Instance;
+
+    public DrawingStartProcess() : base(ProcessEventType.DrawingStart)
+    {
+    }
+
+    public override void Process()
+    {
+    }
+}

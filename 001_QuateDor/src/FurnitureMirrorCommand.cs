@@ -1,0 +1,23 @@
+using QuateDor.ZHouse.Controls;
+using QuateDor.ZHouse.Models;
+
+
+public class FurnitureMirrorCommand : HouseComponentCommand
+{
+    private IFurniture furniture;
+
+    public FurnitureMirrorCommand(BoundComponent component) : base(component)
+    {
+        furniture = manager.Controllers[component.Id] as IFurniture;
+    }
+
+    public override void Execute()
+    {
+        furniture.MirrorExcute();
+    }
+
+    public override void Undo()
+    {
+        furniture.MirrorUndo();
+    }
+}

@@ -1,0 +1,36 @@
+using QuateDor.ZHouse.Helper;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Unity.Drivers;
+
+public class HouseComponentCreateCommand : HouseComponentCommand
+{
+
+    public HouseComponentCreateCommand(HouseComponent component) : base(component)
+    {
+    }
+    public override void Execute()
+    {
+        HouseComponent com = (HouseComponent)this.component.Clone();
+        HouseHelper.House.AddComponentToCurrentLevel(com);
+        HouseComponentCommand.manager.Create(com);
+    }
+    
+    public override void Undo()
+    {
+        HouseComponentCommand.manager.Delete(this.component.Id);
+    }
+}
+public class HouseComponentDeleteCommand : HouseComponentCommand
+{
+    public HouseComponentDeleteCommand(HouseComponent component) : base(component)
+    {
+    }
+    public override void Execute()
+    {
+        HouseComponentCommand.manager.Delete(component.Id);
+    }
+    public override void Undo()
+    {
+        HouseComponentCommand.manager.Create(component);
+    }
+}

@@ -1,0 +1,8 @@
+public class IOSStatusBar{
+
+    public static void SetStatusBarStyle(int type)
+    {
+
+    }
+
+}

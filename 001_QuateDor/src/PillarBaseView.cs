@@ -1,0 +1,38 @@
+using UnityEngine;
+using QuateDor.ZHouse.Helper;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Core;
+using QuateDor.ZHouse.Utils;
+using DG.Tweening;
+using QuateDor.ZHouse;
+using UnityEngine.UI;
+
+public class PillarBaseView : BoundComponentView
+{
+    public PillarBaseView(BoundComponent boundComponent) : base(boundComponent)
+    {
+        isShowIcon = true;
+        if (isShowIcon)
+        {
+            InitImage();
+        }
+
+    }
+
+    public override void Draw2D()
+    {
+        if (null != componentIcon)
+        {
+            Vector3 center = new Vector3(boundComponent.Center.x, 0, boundComponent.Center.z);
+            componentIcon.transform.position = center;
+            componentIcon.transform.right = boundComponent.Axis;
+            componentIcon.transform.localScale = boundComponent.Size;
+        }
+        if (null != prefab)
+        {
+            prefab.transform.localScale = boundComponent.Size;
+            prefab.transform.position = boundComponent.Center;
+            prefab.transform.right = boundComponent.Axis;
+        }
+    }
+}

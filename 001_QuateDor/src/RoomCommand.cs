@@ -1,0 +1,23 @@
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Unity.Drivers;
+
+public class RoomCommand : Command
+{
+    protected static RoomManager manager;
+
+    static RoomCommand()
+    {
+        manager = Singleton<HouseDriver>.Instance.RMgr;
+    }
+
+    public RoomCommand(Room room) : base(room)
+    {
+    }
+
+    public override void Execute()
+    {
+    }
+    public override void Undo()
+    {
+    }
+}

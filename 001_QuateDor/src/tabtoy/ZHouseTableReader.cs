@@ -1,0 +1,4 @@
+namespace tabtoy
+{
+    public delegate void DeserializeHandler<T>(T ins, DataReader reader);
+}
