@@ -1,7 +1,7 @@
 /*
  * Defines log outputs for tabtoy. LogTarget's WriteLog does nothing by default. LevelToString maps
  * a level to a message prefix. DebuggerTarget overrides WriteLog with an empty body, so anything
- * sent to it is discarded.
+ * sent to it is discarded. Logger formats error lines and sends them to a DebuggerTarget.
  */
 namespace tabtoy
 {
@@ -39,6 +39,16 @@ namespace tabtoy
         public override void WriteLog(LogLevel level , string msg)
         {
 
+        }
+    }
+
+    public class Logger
+    {
+        readonly LogTarget target = new DebuggerTarget();
+
+        public void ErrorLine(string fmt, params object[] args)
+        {
+            target.WriteLog(LogLevel.Error, LogTarget.LevelToString(LogLevel.Error) + string.Format(fmt, args));
         }
     }
 }
