@@ -68,6 +68,20 @@ namespace QuateDor.ZHouse.Models
         SquareLandMark = 59,
         CircularWallMark = 60,
         FictitiousWallBase = 61,
+        Revetment = 62,
+        //大于99为模板表中的家具类组件
+        PlatformBed = 106,
+        Custom_cabinet = 148,
+        PavingT1 = 149,
+        PavingT2 = 150,
+        FURNITURE_SUSPENDED_CEILING = 152,
+        SectionBoundary = 199,
+        //大于SectionBoundary为靠墙组件
+        theWallLight = 200,
+        theWallLightV2 = 201,
+        theWallLightV3 = 202,
+        theWallLightV4 = 203,
+        theWallLightV5 = 204,
     }
 
     public enum DrawActionType
