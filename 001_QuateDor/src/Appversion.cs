@@ -4,7 +4,7 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using static UIControl;
+using UIControl;
 
 public class Appversion : ZHouseUIPage
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 
 using QuateDor.ZHouse.Unity;
-using QuateDor.ZHouse.Library;
 
 using QuateDor.ZHouse.Unity.Managers;
-using QuateDor.ZHouse.Unity.Models;
 using QuateDor.ZHouse.Unity.Http;
 using QuateDor.ZHouse.Helper;
 

@@ -13,9 +13,7 @@ using UIControl;
 using LitJson;
 using QuateDor.HouseLine;
 using QuateDor.ZHouse;
-using QuateDor.ZHouse.ControlLogic;
 using QuateDor.ZHouse.Data.HouseJson;
-using QuateDor.ZHouse.PlayFabUtil;
 using QuateDor.ZHouse.Unity;
 
 public class BlueAnim : MonoBehaviour

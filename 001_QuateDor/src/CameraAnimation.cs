@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using QuateDor.ZHouse.Models;
-using OrthographicCamera;
 
 /// <summary>
 /// 切换2D 3D的动画

@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuateDor.ZHouse.Models;
-using OrthographicCamera;
 using DG.Tweening;
 
 public class CameraHandPaintedTopCtrl : MonoBehaviour

@@ -3,7 +3,6 @@
  * a drawing material fetched once from ResourcesHelper.
  */
 using UnityEngine;
-using QuateDor.ZHouse.UI.Model;
 
 [ExecuteInEditMode]
 public class CameraRenderTexture : MonoBehaviour {

@@ -6,7 +6,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using QuateDor.ZHouse.Unity.Managers;
-using static UIControl;
+using UIControl;
 
 public class ClearCache : ZHouseUIPage
 {

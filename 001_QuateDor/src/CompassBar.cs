@@ -5,7 +5,6 @@
  * drawing settings.
  */
 using DG.Tweening;
-using UIControl.Transition;
 using UnityEngine;
 using UnityEngine.UI;
 

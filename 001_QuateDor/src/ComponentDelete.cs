@@ -3,7 +3,6 @@
  * hides the button. A click asks for confirmation. On confirm, the selection's delete command is
  * executed, the selection is cleared, and the command goes on the undo stack.
  */
-using DestMath;
 using UnityEngine;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Command;

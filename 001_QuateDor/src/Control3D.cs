@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuateDor.ZHouse.Unity.State;
 using QuateDor.ZHouse.Helper;
 using System.Collections.Generic;
 using QuateDor.ZHouse.Models;

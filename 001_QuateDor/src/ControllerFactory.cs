@@ -6,6 +6,7 @@ using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Utils;
+using VelnerexRuntime;
 
 
 /// <summary>

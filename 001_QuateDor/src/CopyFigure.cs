@@ -7,7 +7,6 @@ using DG.Tweening;
 using System;
 using System.Linq;
 using MarchingBytes;
-using static QuateDor.ZHouse.HouseLine.HouseLineInfo;
 
 public class CopyFigure : MonoBehaviour
 {

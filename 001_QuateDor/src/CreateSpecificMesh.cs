@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DestMath;
 using UnityEngine;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;

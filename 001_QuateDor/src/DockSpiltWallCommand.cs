@@ -1,7 +1,6 @@
 using UnityEngine;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Geometry.Polygon.Curve;
-using QuateDor.ZHouse.Geometry.Polygon.Straight;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Unity.Drivers;

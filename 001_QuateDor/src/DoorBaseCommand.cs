@@ -1,4 +1,3 @@
-using QuateDor.ZHouse.Geometry.Polygon.Straight;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Unity.Drivers;

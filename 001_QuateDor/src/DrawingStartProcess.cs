@@ -3,7 +3,6 @@ using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;
 using UnityEngine;
 using IxdaDor;
-using QuateDor.Unity;
 public class DrawingStartProcess : BaseProcess
 {
     private readonly HouseDrawingModel _model = Singleton<HouseDrawingModel>.Instance;

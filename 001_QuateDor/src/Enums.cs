@@ -45,11 +45,13 @@ public enum Platform
     android = 0,
     ios = 1,
     ipad = 2,
+    win = 3,
+    mac = 4,
 }
 
 public enum RunType
 {
-    Debug = 0,
+    debug = 0,
     Release = 1,
 }
 

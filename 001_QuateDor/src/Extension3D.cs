@@ -1,5 +1,3 @@
-using Assets.Scripts.Editor;
-using DebugTool;
 using Dest.Math;
 using DG.Tweening;
 using System.Collections;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using QuateDor.ZHouse.Common;
-using DestMath;
 
 
 public class FurnitureEditorUI : MonoBehaviour

@@ -1,4 +1,3 @@
-using QuateDor.ZHouse.Controls;
 using QuateDor.ZHouse.Models;
 
 

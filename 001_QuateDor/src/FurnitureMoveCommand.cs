@@ -1,7 +1,5 @@
-using QuateDor.ZHouse.Controls;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.WebRequest;
-using DestMath;
 
 public class FurnitureMoveCommand : HouseComponentCommand
 {

@@ -25,7 +25,7 @@ public class Global3D
     // 区划分，调整的图片
     public static GameObject ruhumenLogo;
     public static bool canDivideRoom = true;
-    public static ViewMode loadModel = ViewMode.PLANS2D;
+    public static ViewMode loadModel = ViewMode.Draw;
     public static bool getLoadMyCompassData=false;
 
 

@@ -1,8 +1,7 @@
 using UIControl;
 using UnityEngine;
-using QuateDor.DrataDex.Models;
-using QuateDor.DrataDex.Models.Interface;
-using QuateDor.DrataDex.Unity;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Models.Interface;
 
 public class HouseComponentCreator
 {

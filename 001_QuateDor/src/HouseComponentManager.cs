@@ -4,6 +4,7 @@ using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Helper;
+using VelnerexRuntime;
 
 /// <summary>
 /// 房屋构件管理

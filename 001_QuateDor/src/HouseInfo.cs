@@ -10,7 +10,6 @@ using QuateDor.ZHouse.Unity.Managers;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Helper;
 using System;
-using QuateDor.ZHouse.Unity.Http.Utils;
 using System.Text;
 using Pathfinding.Serialization.JsonFx;
 //户型信息

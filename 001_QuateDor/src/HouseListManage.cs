@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using QuateDor.ZHouse.Library;
 using QuateDor.ZHouse.Unity.Http;
 using QuateDor.ZHouse.Unity.Managers;
 using UnityEngine;

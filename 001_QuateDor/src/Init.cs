@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using DG.Tweening;
-using DestMath.Field;
 using QuateDor.ZHouse.Unity;
-using QuateDor.ZHouse.Unity.UI;
 using QuateDor.ZHouse.Data;
 using QuateDor.HouseLine;
 

@@ -2,6 +2,7 @@ using System;
 using QuateDor.ZHouse.Models;
 using System.Collections.Generic;
 using UnityEngine;
+using VelnerexRuntime;
 
 public class LevelController : IController {
 	public Level level;

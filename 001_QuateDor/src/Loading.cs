@@ -1,5 +1,4 @@
 using QuateDor.ZHouse.Unity;
-using QuateDor.ZHouse.Unity.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

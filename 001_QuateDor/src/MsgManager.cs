@@ -26,7 +26,7 @@ public class MsgManager : MonoBehaviour
     {
         msgFilePath = Application.persistentDataPath + "/msg.txt";
         instant = this;
-        EventDispatcher.AddListener<QuateDor.ZHouse.ViewMode>("SwitchViewMode", ChangeMode);
+        EventDispatcher.AddListener<ViewMode>("SwitchViewMode", ChangeMode);
         EventDispatcher.AddListener<string>("HandPaintedPartFunction",HandpaintedModePartFunction);
         EventDispatcher.AddListener<string>("UnlocokFunction", UnlocokFunction);
         EventDispatcher.AddListener<bool>("ObliqueDraw", ObliqueDraw);

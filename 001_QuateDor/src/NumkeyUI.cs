@@ -19,6 +19,7 @@ using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using UIControl;
+using VelnerexRuntime;
 
 public class NumkeyUI : MonoBehaviour
 {

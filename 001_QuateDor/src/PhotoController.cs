@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UIControl;
 using DG.Tweening;
-using QuateDor.ZHouse.Net;
 using UnityEngine.UI;
 
 public class PhotoController : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UIControl;
-using HouseStruct;
 using UnityEngine.EventSystems;
-using HouseDrawing;
 using System;
-using DataAccess;
 using PhotoJsonStuct;
 
 public class PhotoEditor : MonoBehaviour

@@ -8,7 +8,6 @@ using QuateDor.ZHouse.Unity;
 using UIControl;
 using System.ComponentModel.Design;
 using DG.Tweening;
-using QuateDor.ZHouse.PlayFabUtil;
 
 public class PhotoEditor_Panel : ZHouseUIPage
 {

@@ -7,23 +7,16 @@
  * shown. Opening and closing also swap MYInput's ignoreUIName list, so the two methods must stay
  * paired.
  */
-using DestMath;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.ZHouse.Manager;
 using QuateDor.ZHouse.Command;
 using QuateDor.ZHouse.Helper;
-using QuateDor.ZHouse.Room;
 using QuateDor.ZHouse.Common;
 using QuateDor.ZHouse.HouseLine;
-using QuateDor.ZHouse.Data.PointGridData;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.UI;
-using QuateDor.ZHouse.Data.HouseData;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Models.Guide;
-using Hotfire;
 
 public class PlayerControlUIManage : MonoBehaviour
 {

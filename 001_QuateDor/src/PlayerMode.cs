@@ -6,9 +6,6 @@
  */
 using UnityEngine;
 using QuateDor.ZHouse;
-using QuateDor.ZHouse.Manager;
-using HMG = QuateDor.ZHouse.Manager.HouseModelGenerate;
-using WM = QuateDor.ZHouse.Manager.WallModeManager;
 
 public class PlayerMode : IMode
 {

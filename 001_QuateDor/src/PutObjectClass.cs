@@ -3,7 +3,6 @@
  * three-argument PutLocalObject first asks FileCache.HavModuleData for an existing copy and writes
  * only when that returns null.
  */
-using MyTool;
 using UnityEngine;
 
 public class PutObjectClass

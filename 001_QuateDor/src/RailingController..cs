@@ -6,11 +6,9 @@ using UnityEngine.UI;
 using QuateDor.ZHouse.Enums;
 using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Helper;
-using QuateDor.ZHouse.HistoryScene;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Utils;
-using QuateDor.ZHouse.VecticesExtension;
 
 
 public class RailingController : BoundComponentController, IMargin, IArea, IOffsetWidth, IOffsetHeight, IOffsetHMargin, IOffsetVMargin, IUpdate3D

@@ -8,7 +8,6 @@ using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;
-using Init=QuateDor.ZHouse.Core.Init;
 
 class RailingView:BoundComponentView
 {

@@ -7,7 +7,6 @@ using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;
-using Init=QuateDor.ZHouse.Core.Init;
 
 public class RollingShutterDoorView:DoorAndWindowView
 {

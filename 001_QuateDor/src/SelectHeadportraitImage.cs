@@ -7,7 +7,6 @@
 using System.Collections;
 using UnityEngine;
 using UIControl;
-using QuateDor.ZHouse.Unity.Http.User;
 using QuateDor.ZHouse.Unity.Managers;
 using QuateDor.ZHouse.Unity.Http;
 using LitJson;

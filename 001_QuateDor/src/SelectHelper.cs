@@ -1,14 +1,10 @@
 using QuateDor.DrataDex;
-using QuateDor.DrataDex.Helper;
-using QuateDor.DrataDex.HouseLine;
-using QuateDor.DrataDex.Models;
-using QuateDor.DrataDex.Models.Interface;
-using QuateDor.DrataDex.Models.Line;
-using QuateDor.DrataDex.Unity;
-using QuateDor.DrataDex.Unity.UI;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Models.Interface;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using VelnerexRuntime;
 
 public class SelectHelper
 {
@@ -184,7 +180,7 @@ public class SelectHelper
                 {
                     MessageBoxUI.Instance.Display(string.Empty, "确定删除该房间?", () =>
                     {
-                        RoomDeleteCommand command = new RoomDeleteCommand(QuateDor.DrataDex.Helper.HouseHelper.House.FindCurrentLevelRoom(result));
+                        RoomDeleteCommand command = new RoomDeleteCommand(QuateDor.ZHouse.Helper.HouseHelper.House.FindCurrentLevelRoom(result));
                         command.Execute();
                         Singleton<HouseDriver>.Instance.UndoRedo.AddCommand(new HouseCommand());
                     });
@@ -194,7 +190,7 @@ public class SelectHelper
             {
                 MessageBoxUI.Instance.Display(string.Empty, "确定删除该墙体?", () =>
                 {
-                    WallDeleteCommand command = new WallDeleteCommand(QuateDor.DrataDex.Helper.HouseHelper.House.FindCurrentLevelWall(result));
+                    WallDeleteCommand command = new WallDeleteCommand(QuateDor.ZHouse.Helper.HouseHelper.House.FindCurrentLevelWall(result));
                     command.Execute();
                     Singleton<HouseDriver>.Instance.UndoRedo.AddCommand(new HouseCommand());
                 });
@@ -205,7 +201,7 @@ public class SelectHelper
         {
             MessageBoxUI.Instance.Display(string.Empty, "确定删除该构件?", () =>
             {
-                HouseComponent c = QuateDor.DrataDex.Helper.HouseHelper.House.FindCurrentLevelComponent(result);
+                HouseComponent c = QuateDor.ZHouse.Helper.HouseHelper.House.FindCurrentLevelComponent(result);
                 HouseComponentDeleteCommand command = Singleton<HouseComponentCommandRoute>.Instance.GetDeleteCommand(c);
                 command.Execute();
                 ForceDeSelect();

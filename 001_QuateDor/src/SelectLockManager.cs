@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.ZHouse.Api;
 using QuateDor.ZHouse.Helper;
 using System;
 using QuateDor.ZHouse.Models;

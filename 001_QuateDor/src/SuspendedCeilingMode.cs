@@ -15,9 +15,8 @@ using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Data;
-using QuateDor.ZHouse.Models.Interface.Attributes;
 using QuateDor.ZHouse.UI;
-using QuateDor.ZHouse.Controls;
+using VelnerexRuntime;
 
 public class SuspendedCeilingMode : TopMode
 {

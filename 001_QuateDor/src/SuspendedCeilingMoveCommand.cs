@@ -4,6 +4,7 @@
  * hide its selection and redraw it.
  */
 using QuateDor.ZHouse.Models;
+using VelnerexRuntime;
 public class SuspendedCeilingMoveCommand : HouseComponentCommand
 {
     private BoundComponent oldComponent;

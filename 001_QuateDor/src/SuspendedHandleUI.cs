@@ -3,6 +3,7 @@ using DG.Tweening;
 using UnityEngine.UI;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.UI;
+using VelnerexRuntime;
 public class SuspendedHandleUI : MonoBehaviour
 {
     Tweener t;

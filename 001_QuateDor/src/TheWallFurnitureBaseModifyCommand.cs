@@ -1,5 +1,4 @@
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Controls;
 
 public class TheWallFurnitureBaseModifyCommand : HouseComponentModifyCommand
 {

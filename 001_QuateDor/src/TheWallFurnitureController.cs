@@ -1,4 +1,3 @@
-using DestMath;
 using UnityEngine;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Common;

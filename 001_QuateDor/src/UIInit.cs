@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Unity.Http;
 using QuateDor.ZHouse.Unity.Managers;
-using static UIControl;
+using UIControl;
 
 public class UIInit : ZHouseHttpBest
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Geometry.Polygon.Curve;
-using QuateDor.ZHouse.Geometry.Polygon.Straight;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Models.Furnitures;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Unity.Drivers;
 using QuateDor.ZHouse.Unity.Furnitures;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuateDor.ZHouse.Geometry.Polygon.Straight;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Unity.Drivers;

@@ -1,17 +1,11 @@
 using System;
-using VelnerexRuntime.PlayerData;
 using VelnerexRuntime;
 using QuateDor.ZHouse.Models;
 using UnityEngine;
-using QuateDor.ZHouse.Models.Parse;
 using QuateDor.ZHouse.Data;
 using UnityEngine.Rendering;
-using HouseV2.Constant;
-using Config;
 using DG.Tweening;
 using UIControl;
-using VelnerexRuntime.Tools3D;
-using VelnerexRuntime.Tools.Event3D;
 using QuateDor.ZHouse;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using QuateDor.DrataDex.Models.Line;
 
 namespace QuateDor.DrataDex.Graphs
 {

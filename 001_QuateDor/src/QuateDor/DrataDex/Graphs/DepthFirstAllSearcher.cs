@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
-using QuateDor.DrataDex.Models;
+using QuateDor.ZHouse.Models;
 
 namespace QuateDor.DrataDex.Graphs
 {

@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using QuateDor.DrataDex.Models;
+using QuateDor.ZHouse.Models;
 
 namespace QuateDor.DrataDex.Graphs
 {

@@ -5,7 +5,7 @@
  */
 using System;
 using UnityEngine;
-using QuateDor.DrataDex.Models;
+using QuateDor.ZHouse.Models;
 
 namespace QuateDor.DrataDex.Graphs
 {

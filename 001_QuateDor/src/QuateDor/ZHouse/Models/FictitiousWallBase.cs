@@ -3,7 +3,6 @@ using DG.Tweening;
 using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using QuateDor.ZHouse.Helper;
-using QuateDor.ZHouse.Models.CAD;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Utils;
 using Math = System.Math;

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using Dest.Math;
 using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
-using QuateDor.ZHouse.Graphs;
+using QuateDor.DrataDex.Graphs;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Utils;
 using Debug = UnityEngine.Debug;

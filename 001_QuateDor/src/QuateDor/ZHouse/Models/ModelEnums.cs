@@ -68,6 +68,18 @@ namespace QuateDor.ZHouse.Models
         SquareLandMark = 59,
         CircularWallMark = 60,
         FictitiousWallBase = 61,
+        Revetment = 62,
+        SectionBoundary = 99,
+        PlatformBed = 100,
+        Custom_cabinet = 101,
+        PavingT1 = 102,
+        PavingT2 = 103,
+        theWallLight = 104,
+        theWallLightV2 = 105,
+        theWallLightV3 = 106,
+        theWallLightV4 = 107,
+        theWallLightV5 = 108,
+        FURNITURE_SUSPENDED_CEILING = 109,
     }
 
     public enum DrawActionType

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Pathfinding.Serialization;
-using QuateDor.ZHouse.Graphs;
+using QuateDor.DrataDex.Graphs;
 using QuateDor.ZHouse.Helper;
 
 namespace QuateDor.ZHouse.Models

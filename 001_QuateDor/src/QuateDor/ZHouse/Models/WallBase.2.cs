@@ -1,6 +1,3 @@
-using DestMath;
-using DG.DemiLib; //common extends
-using HouseLine;
 using Pathfinding.Serialization.JsonFx;
 using System;
 using System.Collections.Generic;
@@ -9,8 +6,6 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Utils;
-using QuateDor.ZHouse.Widget;
-using ComponentEnum = Config.ComponentEnum;
 
 // 墙
 namespace QuateDor.ZHouse.Models

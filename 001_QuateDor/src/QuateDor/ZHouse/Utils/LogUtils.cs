@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuateDor.ZHouse.Helper;
-using QuateDor.ZHouse.MobileSDK;
 
 namespace QuateDor.ZHouse.Utils
 {
