@@ -1,0 +1,47 @@
+// Stand-in for the Unity engine (core): Resources; nothing ships on disk, so Load gives blank placeholders (a placeholder prefab for GameObjects).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = systemTypeInstance.FullName + ":" + path;
+            if (loaded.TryGetValue(key, out Object o) && o) return o;
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
+                o = GameObject.Placeholder(name, false);
+            else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+                o = GameObject.Placeholder(name, false).GetComponent(systemTypeInstance);
+            else
+                o = MakeAsset(systemTypeInstance, name);
+            if (o != null) loaded[key] = o;
+            return o;
+        }
+
+        internal static Object MakeAsset(Type type, string name)
+        {
+            if (type.IsAbstract || type.ContainsGenericParameters) return null;
+            try
+            {
+                var o = (Object)Object.Create(type);
+                o.name = name;
+                return o;
+            }
+            catch (Exception) { return null; }
+        }
+
+        public static Object[] LoadAll(string path) => new Object[0];
+        public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
+        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+        public static void UnloadAsset(Object assetToUnload) { }
+    }
+}
