@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using QuateDor.ZHouse;
 using QuateDor.ZHouse.Common;
 
 

@@ -1,3 +1,4 @@
+using QuateDor.ZHouse;
 using QuateDor.ZHouse.Models;
 
 

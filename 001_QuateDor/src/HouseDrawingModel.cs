@@ -150,7 +150,7 @@ public class HouseDrawingModel : Singleton<HouseDrawingModel>
 	{
 		get
 		{
-            if (Init.IsRunInIpad)
+            if (global::Init.IsRunInIpad)
             {
 				var developingResolutionWidth = 2048f;
                 var developingResolutionHeight = 1536f;

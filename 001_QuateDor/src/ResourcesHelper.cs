@@ -233,7 +233,7 @@ public class ResourcesHelper : Singleton<ResourcesHelper>
 
     private static string ObjName(ComponentEnum type)
     {
-        var row = Init.TemplateConfig.GetSampleByComponent_ID(((int)type).ToString(), null);
+        var row = global::Init.TemplateConfig.GetSampleByComponent_ID(((int)type).ToString(), null);
         return row != null && !string.IsNullOrEmpty(row.Component_Obj_Name) ? row.Component_Obj_Name : type.ToString();
     }
 }

@@ -1,4 +1,4 @@
-using QuateDor.DrataDex;
+using QuateDor.ZHouse;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
 using System.Collections.Generic;
