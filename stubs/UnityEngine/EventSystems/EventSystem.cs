@@ -42,7 +42,7 @@ namespace UnityEngine.EventSystems
                 Graphic g = drawn[i];
                 Canvas canvas = g.canvas;
                 if (!g.raycastTarget || !g.isActiveAndEnabled || canvas == null || !canvas.isActiveAndEnabled) continue;
-                Camera cam = canvas.worldCamera;
+                Camera cam = canvas.rootCanvas.worldCamera;
                 if (RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam) && Filters(g.transform, eventData.position, cam))
                     raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
             }

@@ -6,27 +6,70 @@ namespace UnityEngine
         bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 
-    // No worldCamera means screen space overlay: screen coordinates are world coordinates, and a root canvas
-    // covers the screen, scaled by its CanvasScaler, as Unity drives it.
+    // A root canvas covers the screen, scaled by its CanvasScaler, as Unity drives it: with a worldCamera it stands
+    // 100 units in front of that camera and fills its view (screen space camera); without one it lies on the
+    // screen plane, screen coordinates being world coordinates (overlay).
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : MonoBehaviour
     {
-        public Camera worldCamera { get; set; }
+        Camera m_Camera;
+        bool cameraMade;
+
+        const float planeDistance = 100f;
+
+        // The canvas of a prefab stand-in gets the UI camera its prefab would have had.
+        public Camera worldCamera
+        {
+            get
+            {
+                if (m_Camera == null && !cameraMade && gameObject.placeholder >= 0 && isRootCanvas)
+                {
+                    cameraMade = true;
+                    m_Camera = new GameObject(name + " Camera").AddComponent<Camera>();
+                    m_Camera.orthographic = true;
+                }
+                return m_Camera;
+            }
+            set => m_Camera = value;
+        }
+
+        internal bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
+
+        internal Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Transform t = transform.parent; t != null; t = t.parent)
+                    foreach (Canvas c in t.GetComponents<Canvas>()) root = c;
+                return root;
+            }
+        }
 
         void OnEnable() => Fit();
-        void Update() => Fit();
+        void LateUpdate() => Fit();
 
         void Fit()
         {
-            if (worldCamera != null || (transform.parent != null && transform.parent.GetComponentInParent<Canvas>() != null)) return;
+            if (!isRootCanvas) return;
             UI.CanvasScaler[] scaler = GetComponents<UI.CanvasScaler>();
             float s = scaler.Length > 0 ? scaler[0].ScaleFor(Screen.width, Screen.height) : 1f;
             var rt = GetComponent<RectTransform>();
             rt.pivot = new Vector2(0.5f, 0.5f);
             rt.sizeDelta = new Vector2(Screen.width / s, Screen.height / s);
-            rt.localScale = new Vector3(s, s, s);
-            rt.rotation = Quaternion.identity;
-            rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+            Camera cam = worldCamera;
+            if (cam == null)
+            {
+                rt.localScale = new Vector3(s, s, s);
+                rt.rotation = Quaternion.identity;
+                rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+                return;
+            }
+            float h = (cam.ViewportToWorldPoint(new Vector3(0.5f, 1f, planeDistance)) - cam.ViewportToWorldPoint(new Vector3(0.5f, 0f, planeDistance))).magnitude;
+            float k = h * s / Screen.height;
+            rt.localScale = new Vector3(k, k, k);
+            rt.rotation = cam.transform.rotation;
+            rt.position = cam.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, planeDistance));
         }
     }
 

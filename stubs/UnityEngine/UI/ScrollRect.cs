@@ -73,7 +73,7 @@ namespace UnityEngine.UI
         bool LocalPoint(PointerEventData e, out Vector2 local)
         {
             Canvas c = GetComponentInParent<Canvas>();
-            return RectTransformUtility.ScreenPointToLocalPointInRectangle(viewRect, e.position, c != null ? c.worldCamera : null, out local);
+            return RectTransformUtility.ScreenPointToLocalPointInRectangle(viewRect, e.position, c != null ? c.rootCanvas.worldCamera : null, out local);
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)

@@ -128,7 +128,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public bool shouldHideMobileInput { get; set; }
-        public bool isFocused { get; private set; }
 
         // Unity's InputField shows its text through the child Text named "Text".
         public Text textComponent
@@ -155,19 +154,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public void ActivateInputField()
-        {
-            if (IsActive() && IsInteractable()) isFocused = true;
-        }
-
-        // The field keeps no caret, so there is nothing to move.
+        // Focus would open the phone's keyboard and the field keeps no caret; the player types through Type.
+        public void ActivateInputField() { }
         public void MoveTextEnd(bool shift) { }
-
-        public override void OnPointerDown(PointerEventData eventData)
-        {
-            base.OnPointerDown(eventData);
-            ActivateInputField();
-        }
 
         // The player types into the field: a tap selects it, the keyboard sets the text, then editing ends.
         public void Type(string newText)
@@ -175,7 +164,6 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             OnPointerDown(null);
             text = newText;
-            isFocused = false;
             onEndEdit.Invoke(m_Text);
         }
     }
