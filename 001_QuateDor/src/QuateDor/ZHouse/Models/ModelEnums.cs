@@ -69,17 +69,19 @@ namespace QuateDor.ZHouse.Models
         CircularWallMark = 60,
         FictitiousWallBase = 61,
         Revetment = 62,
-        SectionBoundary = 99,
-        PlatformBed = 100,
-        Custom_cabinet = 101,
-        PavingT1 = 102,
-        PavingT2 = 103,
-        theWallLight = 104,
-        theWallLightV2 = 105,
-        theWallLightV3 = 106,
-        theWallLightV4 = 107,
-        theWallLightV5 = 108,
-        FURNITURE_SUSPENDED_CEILING = 109,
+        //大于99为模板表中的家具类组件
+        PlatformBed = 106,
+        Custom_cabinet = 148,
+        PavingT1 = 149,
+        PavingT2 = 150,
+        FURNITURE_SUSPENDED_CEILING = 152,
+        SectionBoundary = 199,
+        //大于SectionBoundary为靠墙组件
+        theWallLight = 200,
+        theWallLightV2 = 201,
+        theWallLightV3 = 202,
+        theWallLightV4 = 203,
+        theWallLightV5 = 204,
     }
 
     public enum DrawActionType
