@@ -1,4 +1,4 @@
-using QuateDor.ZHouse.Controls;
+using QuateDor.ZHouse;
 using QuateDor.ZHouse.Models;
 
 
