@@ -123,6 +123,7 @@ namespace DG.Tweening
                 GameObject go = new GameObject("[DOTween]");
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<Runner>();
+                tweens.Clear();
             }
             tweens.Add(t);
         }
