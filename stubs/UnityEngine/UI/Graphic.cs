@@ -8,8 +8,7 @@ namespace UnityEngine.UI
     {
         static Material s_DefaultMaterial;
         static Texture2D s_WhiteTexture;
-        protected Material m_Material;
-
+        Material m_Material;
 
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
@@ -17,10 +16,9 @@ namespace UnityEngine.UI
         public Canvas canvas => GetComponentInParent<Canvas>();
 
         // Unity's UI material is one shared default until a graphic gets its own.
-        public static Material defaultGraphicMaterial => s_DefaultMaterial ?? (s_DefaultMaterial = new Material(Shader.Find("UI/Default")));
         public virtual Material material
         {
-            get => m_Material != null ? m_Material : defaultGraphicMaterial;
+            get => m_Material != null ? m_Material : s_DefaultMaterial ?? (s_DefaultMaterial = new Material(Shader.Find("UI/Default")));
             set => m_Material = value;
         }
 
