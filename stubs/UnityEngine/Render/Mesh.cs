@@ -180,7 +180,7 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         private Mesh shared;
-        private bool owned;
+        [NonSerialized] private bool owned;
 
         public Mesh sharedMesh
         {

@@ -6,13 +6,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        internal static readonly List<Collider> All = new List<Collider>();
-
-        public Collider()
-        {
-            All.Add(this);
-        }
-
         public bool enabled { get; set; } = true;
 
         public virtual Bounds bounds
@@ -32,7 +25,7 @@ namespace UnityEngine
             get
             {
                 if (set) return mesh;
-                MeshFilter f = GetComponent<MeshFilter>();
+                MeshFilter f = Physics.Filter(this);
                 return f != null ? f.sharedMesh : null;
             }
             set { mesh = value; set = true; }
@@ -57,7 +50,7 @@ namespace UnityEngine
         {
             get
             {
-                MeshFilter f = GetComponent<MeshFilter>();
+                MeshFilter f = Physics.Filter(this);
                 return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
             }
         }
@@ -120,17 +113,18 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
-            Collider.All.RemoveAll(c => c == null);
-            foreach (Collider c in Collider.All)
+            foreach (GameObject go in GameObject.Live())
             {
-                if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
+                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
                 {
                     continue;
                 }
-                Bounds b = c.bounds;
-                if (Slab(ray, b, out float t, out Vector3 normal) && t <= maxDistance)
+                foreach (Component comp in go.ComponentList)
                 {
-                    hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(t), normal = normal, distance = t });
+                    if (comp is Collider c && c.enabled && Slab(ray, c.bounds, out float t, out Vector3 normal) && t <= maxDistance)
+                    {
+                        hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(t), normal = normal, distance = t });
+                    }
                 }
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -166,6 +160,13 @@ namespace UnityEngine
             }
             t = tmin;
             return tmin >= 0f;
+        }
+
+        // The object's MeshFilter, if it has one (GetComponent would make one on a placeholder).
+        internal static MeshFilter Filter(Component c)
+        {
+            MeshFilter[] f = c.GetComponents<MeshFilter>();
+            return f.Length > 0 ? f[0] : null;
         }
 
         // The world box around a local box seen through a transform.

@@ -12,7 +12,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material[] shared = new Material[0];
-        private bool owned;
+        [NonSerialized] private bool owned;
 
         public bool enabled { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
@@ -59,7 +59,7 @@ namespace UnityEngine
         {
             get
             {
-                MeshFilter f = GetComponent<MeshFilter>();
+                MeshFilter f = Physics.Filter(this);
                 return f != null && f.sharedMesh != null ? Physics.WorldBounds(transform, f.sharedMesh.bounds) : new Bounds(transform.position, Vector3.zero);
             }
         }
@@ -88,7 +88,6 @@ namespace UnityEngine
         {
             if (index >= 0 && index < points.Length)
             {
-                points = (Vector3[])points.Clone();
                 points[index] = position;
             }
         }
@@ -100,9 +99,7 @@ namespace UnityEngine
 
         public void SetPositions(Vector3[] positions)
         {
-            var p = (Vector3[])points.Clone();
-            Array.Copy(positions, p, Math.Min(positions.Length, p.Length));
-            points = p;
+            Array.Copy(positions, points, Math.Min(positions.Length, points.Length));
         }
 
         public override Bounds bounds

@@ -26,6 +26,11 @@ namespace UnityEngine
         // The colour a camera last cleared this texture to (rendering draws nothing more).
         internal Color fill = Color.black;
 
+        // For placeholders of render textures that the project lacks.
+        private RenderTexture() : this(256, 256, 24)
+        {
+        }
+
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.ARGB32)
         {
             this.width = width;
@@ -39,6 +44,11 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         private Color[] pixels;
+
+        // For placeholders of textures that the project lacks.
+        private Texture2D() : this(8, 8)
+        {
+        }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
