@@ -41,7 +41,7 @@ namespace UnityEngine
 
     public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, Repaint = 7, Layout = 8 }
 
-    // The player sets Event.current before it calls OnGUI.
+    // As in Unity, Event.current can be set by whoever calls OnGUI.
     public sealed class Event
     {
         public static Event current { get; set; } = new Event { type = EventType.Layout };

@@ -73,6 +73,17 @@ namespace UnityEngine
         }
     }
 
+    public sealed class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        public override Bounds bounds
+        {
+            get { return Physics.WorldBounds(transform, new Bounds(center, Vector3.one * (2f * radius))); }
+        }
+    }
+
     public sealed class CharacterController : Collider
     {
         public void Move(Vector3 motion)
