@@ -11,7 +11,6 @@ using UnityEngine.UI;
 
 using UIControl;
 using LitJson;
-using QuateDor.HouseLine;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Data.HouseJson;
 using QuateDor.ZHouse.Unity;

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.HouseLine;
 
 public class CodeUI : MonoBehaviour {
 

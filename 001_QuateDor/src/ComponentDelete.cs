@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using QuateDor.ZHouse;
-using QuateDor.ZHouse.Command;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.UI;
 

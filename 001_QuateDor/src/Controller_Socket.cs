@@ -3,7 +3,6 @@ using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Models;
 using DG.Tweening;
-using QuateDor.ZHouse.Enums;
 
 public class SocketController : WallMarkController
 {

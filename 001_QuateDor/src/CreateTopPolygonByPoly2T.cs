@@ -1,4 +1,3 @@
-using HBL;
 using Poly2Tri;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using UnityEngine;
 using UIControl;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Helper;
-using QuateDor.ZHouse.Enums;
 
 public class CreateTopPolygonByPoly2T : Singleton<CreateTopPolygonByPoly2T>
 {

@@ -1,7 +1,5 @@
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
-using QuateDor.ZHouse.Unity.Furnitures;
 
 public class CurveWallCreateCommand : DockSpiltWallCreateCommand
 {

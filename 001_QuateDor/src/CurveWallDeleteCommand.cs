@@ -1,8 +1,6 @@
 using UnityEngine;
-using QuateDor.ZHouse.Geometry.Polygon.Curve;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
 
 public class CurveWallDeleteCommand : DockSpiltWallDeleteCommand
 {

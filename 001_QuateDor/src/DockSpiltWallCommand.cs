@@ -1,10 +1,7 @@
 using UnityEngine;
 using QuateDor.ZHouse.Data;
-using QuateDor.ZHouse.Geometry.Polygon.Curve;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
-using QuateDor.ZHouse.Unity.Furnitures;
 
 public class DockSpiltWallCreateCommand : HouseComponentCreateCommand
 {

@@ -3,8 +3,6 @@ using UnityEngine;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Models.Drawing;
-using QuateDor.ZHouse.Models.Geometry;
 using QuateDor.ZHouse.Models.Interface;
 
 /// <summary>

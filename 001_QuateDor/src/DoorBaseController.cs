@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Models.Drawing;
-using QuateDor.ZHouse.Models.Geometry;
 using QuateDor.ZHouse.Models.Interface;
 
 /// <summary>

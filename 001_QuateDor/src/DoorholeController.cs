@@ -1,7 +1,6 @@
 using UnityEngine;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Models.Drawing;
 
 /// <summary>
 /// 门洞控制器

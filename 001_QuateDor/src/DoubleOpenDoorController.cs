@@ -2,7 +2,6 @@ using Dest.Math;
 using UnityEngine;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Models.Drawing;
 
 /// <summary>
 /// 双开门控制器

@@ -2,7 +2,6 @@ using QuateDor.ZHouse;
 using System.Collections.Generic;
 using UnityEngine;
 using QuateDor.ZHouse.Helper;
-using QuateDor.ZHouse.Command;
 using QuateDor.ZHouse.Models;
 
 public class DrawSettingCfg

@@ -15,7 +15,6 @@ using DG.Tweening;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Presenters;
 using QuateDor.ZHouse.UI;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Unity.Http;
@@ -23,7 +22,6 @@ using QuateDor.ZHouse.Unity.Managers;
 using UIControl;
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.ZHouse.Utility;
 using IxdaDor;
 using Extension = QuateDor.ZHouse.Models.Extension;
 

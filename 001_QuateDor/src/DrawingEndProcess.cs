@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
-using QuateDor.ZHouse.Data.GeoJSON;
 using System.Collections.Generic;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Unity;
-using QuateDor.ZHouse.TrackModel.Base;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Utils;
 using IxdaDor;

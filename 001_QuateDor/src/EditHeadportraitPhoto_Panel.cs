@@ -4,7 +4,6 @@
  * last-used source, and Select hands the editor to a new SelectHeadportraitImage. The picture view
  * and the confirm panel start hidden.
  */
-using QuateDor.HouseLine;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Data.HouseJson;
 using UIControl;

@@ -3,7 +3,6 @@ using UnityEngine;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
-using DrawingRoomSpace;
 
 public class FictitiousWallBaseController : IController, ISelect, IEdit
     , IOffsetLength, IOffsetWidth, IOffsetHeight

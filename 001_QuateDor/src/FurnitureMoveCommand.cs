@@ -1,5 +1,4 @@
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.WebRequest;
 
 public class FurnitureMoveCommand : HouseComponentCommand
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using QuateDor.ZHouse.Geometry.Polygon.Curve;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
-using QuateDor.ZHouse.Unity.Furnitures;
 
 public class HouseCommand : ICommand
 {

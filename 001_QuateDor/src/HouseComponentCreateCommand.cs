@@ -1,6 +1,5 @@
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
 
 public class HouseComponentCreateCommand : HouseComponentCommand
 {

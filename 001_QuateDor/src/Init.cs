@@ -6,7 +6,6 @@ using UnityEngine.Video;
 using DG.Tweening;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Data;
-using QuateDor.HouseLine;
 
 /// <summary>
 /// 初始化类

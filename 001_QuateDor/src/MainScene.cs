@@ -8,13 +8,10 @@ using QuateDor.ZHouse.Unity.Http;
 using System;
 using QuateDor.ZHouse.Unity.Managers;
 using DG.Tweening;
-using Playfab.mainScene;
-using Playfab.drawModelTwo;
 using System.Net;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.HouseLine;
-using QuateDor.ZHouse.Unity.Repositories; 
 public class MainScene : ZHouseUIPage
 {
     public MainScene() : base(UIType.Normal, UIMode.HideOther, UICollider.None)

@@ -8,7 +8,6 @@ using QuateDor.ZHouse.Helper;
 /// </summary>
 using System.Collections.Generic;
 using QuateDor.ZHouse.Data;
-using QuateDor.ZHouse.GLRendering;
 using QuateDor.ZHouse.HouseLine;
 
 public class ModeHandler : MonoBehaviour

@@ -7,7 +7,6 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Unity.Managers;
-using QuateDor.ZHouse.Unity.Utility;
 
 /// <summary>
 /// 负责客户端与本地app通信的类

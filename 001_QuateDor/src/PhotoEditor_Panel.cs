@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using LitJson;
-using QuateDor.HouseLine;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Unity;
 using UIControl;

@@ -10,7 +10,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.ZHouse.Command;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Common;
 using QuateDor.ZHouse.HouseLine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
 
 public class PointSpiltWallCommand : ICommand
 {

@@ -6,7 +6,6 @@ using QuateDor.ZHouse.Unity.Managers;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using ZHouseData;
 
 public class Register : ZHouseUIPage
 {

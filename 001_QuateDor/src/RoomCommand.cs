@@ -1,5 +1,4 @@
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.Unity.Drivers;
 
 public class RoomCommand : Command
 {

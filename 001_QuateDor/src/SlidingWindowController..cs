@@ -4,7 +4,6 @@ using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Utils;
 using DG.Tweening;
-using QuateDor.ZHouse.Enums;
 
 public class SlidingWindowController : DoorAndWindowController, IOffsetDistance2Floor, IOffsetTableBorad
 {

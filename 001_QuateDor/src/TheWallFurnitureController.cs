@@ -3,7 +3,6 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Common;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Models;
-using QuateDor.ZHouse.WebRequest;
 using DG.Tweening;
 using System;
 

@@ -1,11 +1,8 @@
 using UnityEngine;
 using QuateDor.ZHouse.Data;
-using QuateDor.ZHouse.Geometry.Polygon.Curve;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
-using QuateDor.ZHouse.Unity.Drivers;
-using QuateDor.ZHouse.Unity.Furnitures;
 
 public class WallMarkController : BoundComponentController, IMargin, IOffsetLength, IOffsetWidth, IOffsetHeight, IOffsetHMargin, IOffsetDistance2Floor, IUpdate3D
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using QuateDor.ZHouse.Types;
 using System.Linq;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;
