@@ -800,7 +800,7 @@ namespace QuateDor.ZHouse.Helper
         /// </summary>
         /// <param name="com"></param>
         /// <returns></returns>
-        public static bool IsRoomComponent(BoundComponent com, out string roomId)
+        public static bool IsRoomComponent(this BoundComponent com, out string roomId)
         {
             Vector3 v1 = (com.bounds[0] + com.bounds[3]) * 0.5f;
             Vector3 v2 = (com.bounds[1] + com.bounds[2]) * 0.5f;
@@ -891,7 +891,7 @@ namespace QuateDor.ZHouse.Helper
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        public static Template2<Vector3> GetPointInWallExtremePoint(Vector3 point)
+        public static Template2<Vector3> GetPointInWallExtremePoint(this Vector3 point)
         {
             Template2<Vector3> template2 = new Template2<Vector3>();
             var walls = House.GetCurrentWalls(); 
@@ -923,7 +923,7 @@ namespace QuateDor.ZHouse.Helper
         /// <param name="boundComponent"></param>
         /// <param name="alignLeft"></param>
         /// <param name="alignRight"></param>
-        public static Template2<WallBase> GetConnectVertex(BoundComponent boundComponent, out Vector3 alignLeft, out Vector3 alignRight)
+        public static Template2<WallBase> GetConnectVertex(this BoundComponent boundComponent, out Vector3 alignLeft, out Vector3 alignRight)
         {
             if (boundComponent == null)
             {

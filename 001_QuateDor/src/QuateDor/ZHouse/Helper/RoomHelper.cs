@@ -295,7 +295,7 @@ namespace QuateDor.ZHouse.Helper
             return firstCenter;
         }
 
-        public static Vector3 GetRoomCenter(RoomController rCtrl)
+        public static Vector3 GetRoomCenter(this RoomController rCtrl)
         {
             Vector3 roomCenter = Vector3.zero;
             if (rCtrl != null)

@@ -472,6 +472,30 @@ namespace QuateDor.ZHouse.Models
         }
 
         /// <summary>
+        /// 选择区域：包围矩形，长宽至少为minX、minZ
+        /// </summary>
+        public Vector3[] SelectArea(float minX, float minZ)
+        {
+            Vector3 center = new Vector3(Center.x, 0, Center.z);
+            Vector3 x = Axis * Math.Max(Math.Abs(Size.x), minX) * 0.5f;
+            Vector3 z = new Vector3(-Axis.z, 0, Axis.x) * Math.Max(Math.Abs(Size.z), minZ) * 0.5f;
+            return new[] { center - x + z, center + x + z, center + x - z, center - x - z };
+        }
+
+        public override bool DockSpiltWall()
+        {
+            return ControlType() && !string.IsNullOrEmpty(AlignId);
+        }
+
+        /// <summary>
+        /// 是否参与边距计算的家具类构件
+        /// </summary>
+        public bool IsMarginHouseComponent()
+        {
+            return (int)Type > 99;
+        }
+
+        /// <summary>
         /// 计算原始包围矩形
         /// </summary>
         /// <returns></returns>

@@ -4,6 +4,7 @@ using System;
 using Pathfinding.Serialization.JsonFx;
 using System.Globalization;
 using QuateDor.ZHouse.Helper;
+using QuateDor.ZHouse.Utils;
 
 namespace QuateDor.ZHouse.Models
 {
@@ -208,6 +209,30 @@ namespace QuateDor.ZHouse.Models
             }
             return clone;
         }
+        public override bool DockSpiltWall()
+        {
+            return !string.IsNullOrEmpty(AlignId);
+        }
+
+        /// <summary>
+        /// 弧能否生成：两端不重合，弧顶不在弦上，点都有效
+        /// </summary>
+        public bool CheckCurveWallCanbeDraw()
+        {
+            if (GetLength() < MathUtils.Epsilon_Lower || MathHelper.DisPoint2Line(V3, V1, V2) < MathUtils.Epsilon_Lower || points == null || points.Length < 2)
+            {
+                return false;
+            }
+            foreach (var p in points)
+            {
+                if (!float.IsFinite(p.x) || !float.IsFinite(p.z))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         /// <summary>
         /// 计算曲墙内外中心点
         /// </summary>

@@ -141,6 +141,43 @@ namespace QuateDor.ZHouse.Models
             Levels[index].RemoveComponent(component);
         }
 
+        /// <summary>
+        /// 读档后恢复顶点类型：分割墙的构件两端处为ComponentPoint，其余为WallPoint
+        /// </summary>
+        public void ResetVerticesEnum()
+        {
+            foreach (var level in Levels)
+            {
+                var ends = new List<Vector3>();
+                foreach (var c in level.HouseComponents)
+                {
+                    if (!c.DockSpiltWall())
+                    {
+                        continue;
+                    }
+                    var curve = c as CurveWall;
+                    if (curve != null)
+                    {
+                        ends.Add(curve.V1);
+                        ends.Add(curve.V2);
+                        continue;
+                    }
+                    var bound = (BoundComponent)c;
+                    var half = bound.Axis * Math.Abs(bound.Size.x) * 0.5f;
+                    var wall = level.Walls.Find(w => w.Id == bound.AlignId);
+                    foreach (var p in new[] { bound.Center - half, bound.Center + half })
+                    {
+                        var dir = wall == null ? Vector3.zero : wall.GetDirection();
+                        ends.Add(wall == null ? p : wall.V1.P + dir * Vector3.Dot(p - wall.V1.P, dir));
+                    }
+                }
+                foreach (var v in level.Vertices)
+                {
+                    v.VertexEnum = ends.Exists(e => e.IgnoreYVector3().EqualsWithEpsilonLower(v.P.IgnoreYVector3(), 0.01f)) ? VertexEnum.ComponentPoint : VertexEnum.WallPoint;
+                }
+            }
+        }
+
         public Level FindCurrentLevel()
         {
             return Levels[index];

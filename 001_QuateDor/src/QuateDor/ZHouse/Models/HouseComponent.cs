@@ -38,6 +38,27 @@ namespace QuateDor.ZHouse.Models
             return new HouseComponent(string.Copy(this.Id), this.Type);
         }
 
+        /// <summary>
+        /// 是否停靠在墙上并把墙分割开
+        /// </summary>
+        public virtual bool DockSpiltWall()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// 是否可划分墙壁的矩形构件（门、窗、栏杆）
+        /// </summary>
+        public bool ControlType()
+        {
+            return Type != ComponentEnum.CurveWall && Type.isAlignDoorOrWindow();
+        }
+
+        public bool NeedCalculateBoundSize()
+        {
+            return ControlType();
+        }
+
         public override string ToString()
         {
             return this.Id + "," + this.Type.ToString();

@@ -578,6 +578,13 @@ namespace QuateDor.ZHouse.Models
             }
         }
 
+        /// <summary>
+        /// 房间内轮廓偏移offset（负值向内收缩）
+        /// </summary>
+        public Vector3[] OffsetPolygon(float offset) {
+            return new PolygonFeature(InPolygon.ToVector2()).OffsetPolygon(offset)?.points.ToVector3() ?? new Vector3[0];
+        }
+
         public void MakeCW() {
             if (Polygon == null || Polygon.Count == 0) return;
             if (Polygon.IsCCW()) {

@@ -82,6 +82,11 @@ namespace QuateDor.ZHouse.Models
             return point.EqualsWithEpsilonLower(other.point, 0.001f);
         }
 
+        public bool EqualsVertexEnum(VertexEnum vertexEnum)
+        {
+            return this.vertexEnum == vertexEnum;
+        }
+
         public bool EqualsValue(Vector3 other)
         {
             return point.EqualsWithEpsilonLower(other, 0.001f);

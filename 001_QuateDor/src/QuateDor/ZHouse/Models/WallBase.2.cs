@@ -99,6 +99,14 @@ namespace QuateDor.ZHouse.Models
             return (V2.P - V1.P).normalized;
         }
 
+        /// <summary>
+        /// 从墙的端点point沿墙指向另一端的方向
+        /// </summary>
+        public Vector3 DrawDirectionOfTrend(Vector3 point)
+        {
+            return V2.P.EqualsWithEpsilonLower(point) ? -GetDirection() : GetDirection();
+        }
+
         public void FillData(List<Vertex> vertex)
         {
             if (vertex == null)

@@ -128,4 +128,12 @@ namespace QuateDor.ZHouse.UI
                 action(gameObject);
         }
     }
+
+    public static class UIEventExtension
+    {
+        public static T Get<T>(this GameObject go) where T : UIEvent
+        {
+            return UIEvent.Get<T>(go);
+        }
+    }
 }

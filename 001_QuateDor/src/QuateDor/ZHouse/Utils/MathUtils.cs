@@ -141,7 +141,7 @@ namespace QuateDor.ZHouse.Utils
         }
 
         //浮点数保留三位小数
-        public static Vector3 RoundVector3(Vector3 point)
+        public static Vector3 RoundVector3(this Vector3 point)
         {
             point.x = (float)Math.Round(point.x, 3);
             point.y = (float)Math.Round(point.y, 3);
