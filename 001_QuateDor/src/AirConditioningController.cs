@@ -2,6 +2,7 @@ using UnityEngine;
 using UIControl;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 
 public class AirConditioningController : BoundComponentController, IMargin, IOffsetLength, IOffsetHMargin, IOffsetWidth, IOffsetHeight, IOffsetDistance2Floor, IUpdate3D

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using System.Collections.Generic;
 using QuateDor.ZHouse.Helper;

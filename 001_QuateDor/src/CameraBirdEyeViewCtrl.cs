@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Helper;
 
 public class CameraBirdEyeViewCtrl : MonoBehaviour {
 

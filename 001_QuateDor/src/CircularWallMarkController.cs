@@ -1,4 +1,5 @@
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using UnityEngine;
 using QuateDor.ZHouse.Helper;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using DG.Tweening;
 using QuateDor.ZHouse.Enums;
 

@@ -5,6 +5,7 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Common;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using Extension = QuateDor.ZHouse.Models.Extension;
 

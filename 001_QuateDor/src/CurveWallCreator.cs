@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Helper;
 
 /// <summary>
 /// 负责创建异形墙的类

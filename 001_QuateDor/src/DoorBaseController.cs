@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Drawing;
 using QuateDor.ZHouse.Models.Geometry;
 using QuateDor.ZHouse.Models.Interface;

@@ -15,6 +15,7 @@ using DG.Tweening;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Presenters;
 using QuateDor.ZHouse.UI;
 using QuateDor.ZHouse.Unity;

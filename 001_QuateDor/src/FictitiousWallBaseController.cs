@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using DrawingRoomSpace;
 

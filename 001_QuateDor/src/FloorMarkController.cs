@@ -1,5 +1,6 @@
 using UnityEngine;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using UIControl;
 using QuateDor.ZHouse.Helper;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using QuateDor.ZHouse.Helper;
 using UnityEngine.UI;
 using DG.Tweening;
 using QuateDor.ZHouse;

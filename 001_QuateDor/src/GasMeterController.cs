@@ -1,5 +1,6 @@
 using UnityEngine;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 
 public class GasMeterController : WallMarkController
 {

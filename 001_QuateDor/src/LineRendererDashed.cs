@@ -1,4 +1,5 @@
 using UnityEngine;
+using QuateDor.ZHouse.Models;
 
 [ExecuteInEditMode]
 public class LineRendererDashed : MonoBehaviour

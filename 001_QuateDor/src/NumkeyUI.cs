@@ -17,6 +17,7 @@ using System;
 using DG.Tweening;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using UIControl;
 using VelnerexRuntime;

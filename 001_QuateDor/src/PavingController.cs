@@ -1,5 +1,6 @@
 using UnityEngine;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using QuateDor.ZHouse.Models.Interface;

@@ -2,6 +2,7 @@ using System.Collections;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.UI;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Helper;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

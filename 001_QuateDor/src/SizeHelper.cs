@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using QuateDor.ZHouse;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Helper;
 using DG.Tweening;
 using System.Linq;

@@ -2,6 +2,7 @@ using UnityEngine;
 using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 
 /// <summary>
 /// 地标

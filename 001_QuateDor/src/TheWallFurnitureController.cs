@@ -3,6 +3,7 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Common;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.WebRequest;
 using DG.Tweening;
 using System;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Helper;
 
 public class UserGuide : MonoBehaviour {
     public static UserGuide Instance;

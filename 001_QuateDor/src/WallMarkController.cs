@@ -3,6 +3,7 @@ using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Geometry.Polygon.Curve;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Unity.Drivers;
 using QuateDor.ZHouse.Unity.Furnitures;

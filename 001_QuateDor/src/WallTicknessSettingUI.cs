@@ -2,6 +2,7 @@ using QuateDor.ZHouse.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 
 public class WallTicknessSettingUI : MonoBehaviour
 {

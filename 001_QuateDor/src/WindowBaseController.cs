@@ -1,5 +1,6 @@
 using UnityEngine;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Unity.Drivers;
 public class WindowBaseController : DoorAndWindowController, IOffsetDistance2Floor, IOffsetTableBorad

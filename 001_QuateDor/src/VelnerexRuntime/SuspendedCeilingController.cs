@@ -1,6 +1,7 @@
 using System;
 using VelnerexRuntime;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using UnityEngine;
 using QuateDor.ZHouse.Data;
 using UnityEngine.Rendering;

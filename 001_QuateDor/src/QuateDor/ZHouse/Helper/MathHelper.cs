@@ -10,12 +10,12 @@ namespace QuateDor.ZHouse.Helper
     /// </summary>
     public static class MathHelper
     {
-        public static Vector3 IgnoreYVector3(Vector3 v)
+        public static Vector3 IgnoreYVector3(this Vector3 v)
         {
             return new Vector3(v.x, 0, v.z);
         }
 
-        public static Vector2 IgnoreYAxis(Vector3 v)
+        public static Vector2 IgnoreYAxis(this Vector3 v)
         {
             return new Vector2(v.x, v.z);
         }
