@@ -488,11 +488,11 @@ namespace QuateDor.ZHouse.Models
         }
 
         /// <summary>
-        /// 是否参与边距计算的家具类构件
+        /// 是否参与边距计算的落地家具（模板表中不靠墙的组件）
         /// </summary>
         public bool IsMarginHouseComponent()
         {
-            return (int)Type > 99;
+            return (int)Type > 99 && Type < ComponentEnum.SectionBoundary;
         }
 
         /// <summary>
