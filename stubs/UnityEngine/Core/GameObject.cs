@@ -143,7 +143,8 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        static bool CanMake(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters;
+        static bool CanMake(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters
+            && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
 
         void FillPlaceholders(Component c)
         {

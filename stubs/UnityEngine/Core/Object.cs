@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -43,19 +44,16 @@ namespace UnityEngine
         {
             if (!Alive(obj)) return;
             if (obj is GameObject go) go.DestroyHierarchy();
+            else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted; destroy the GameObject instead.");
             else if (obj is Component c && c.gameObject != null) c.gameObject.RemoveComponent(c);
             else obj.destroyed = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in GameObject.Live())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.ComponentList)
-                        if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type) =>
+            GameObject.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.ComponentList.Cast<Object>().Prepend(g)).Where(type.IsInstanceOfType).ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);

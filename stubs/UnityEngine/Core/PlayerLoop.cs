@@ -20,6 +20,9 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 
+        /// <summary>Engine parts hook here: EarlyUpdate runs after time advances, before Start/Update; FrameEnd after the frame's destroys.</summary>
+        internal static event Action EarlyUpdate, FrameEnd;
+
         /// <summary>Seconds of game time per frame.</summary>
         public static float FrameSeconds = 1f / 30f;
 
@@ -46,6 +49,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance(FrameSeconds);
+            EarlyUpdate?.Invoke();
             for (int pass = 0; pass < 10; pass++)
             {
                 bool any = false;
@@ -68,6 +72,7 @@ namespace UnityEngine
             Resume(c => c.wait is WaitForEndOfFrame, true);
             foreach (var d in doomed.ToArray())
                 if (d.Value <= Time.time) { doomed.Remove(d); Object.DestroyNow(d.Key); }
+            FrameEnd?.Invoke();
         }
 
         static bool Live(MonoBehaviour b) => !b.destroyed && b.enableCalled && b.enabled && b.gameObject.activeInHierarchy;
@@ -181,6 +186,13 @@ namespace UnityEngine
 
         internal void Stop() => done = true;
 
+        void Finish()
+        {
+            done = true;
+            foreach (Coroutine c in PlayerLoop.coroutines.ToArray())
+                if (!c.done && c.wait == this) c.Step();
+        }
+
         internal bool Ready()
         {
             if (owner.destroyed) { done = true; return false; }
@@ -202,12 +214,12 @@ namespace UnityEngine
                 IEnumerator top = stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); done = true; return; }
+                catch (Exception e) { Debug.LogException(e); Finish(); return; }
                 if (done) return;
                 if (!moved)
                 {
                     stack.Pop();
-                    if (stack.Count == 0) { done = true; return; }
+                    if (stack.Count == 0) { Finish(); return; }
                     continue;
                 }
                 object y = top.Current;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (core): Resources; nothing ships on disk, so Load gives blank placeholders (a placeholder prefab for GameObjects).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -13,7 +14,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string key = systemTypeInstance.FullName + ":" + path;
+            string key = (systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance).FullName + ":" + path;
             if (loaded.TryGetValue(key, out Object o) && o) return o;
             string name = path.Substring(path.LastIndexOf('/') + 1);
             if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
@@ -28,7 +29,7 @@ namespace UnityEngine
 
         internal static Object MakeAsset(Type type, string name)
         {
-            if (type.IsAbstract || type.ContainsGenericParameters) return null;
+            if (type.IsAbstract || type.ContainsGenericParameters || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
             try
             {
                 var o = (Object)Object.Create(type);

@@ -38,28 +38,23 @@ namespace UnityEngine
         {
             get
             {
-                Matrix4x4 m = Matrix4x4.Rotate(this);
-                float sx = Mathf.Clamp(-m.m12, -1f, 1f), ex = (float)Math.Asin(sx), ey, ez;
-                if (Math.Abs(sx) < 0.99999f)
-                {
-                    ey = (float)Math.Atan2(m.m02, m.m22);
-                    ez = (float)Math.Atan2(m.m10, m.m11);
-                }
-                else
-                {
-                    ey = (float)Math.Atan2(-m.m20, m.m00);
-                    ez = 0f;
-                }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
+                double qx = x, qy = y, qz = z, qw = w;
+                double m12 = 2 * (qy * qz - qw * qx), m02 = 2 * (qx * qz + qw * qy), m22 = 1 - 2 * (qx * qx + qy * qy);
+                double m10 = 2 * (qx * qy + qw * qz), m11 = 1 - 2 * (qx * qx + qz * qz), m20 = 2 * (qx * qz - qw * qy), m00 = 1 - 2 * (qy * qy + qz * qz);
+                double sx = Math.Max(-1.0, Math.Min(1.0, -m12)), ex = Math.Asin(sx), ey, ez;
+                if (Math.Abs(sx) < 0.999999) { ey = Math.Atan2(m02, m22); ez = Math.Atan2(m10, m11); }
+                else { ey = Math.Atan2(-m20, m00); ez = 0; }
+                return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
             set => this = Euler(value);
         }
 
-        static float Wrap(float a)
+        static float Wrap(double rad)
         {
-            a %= 360f;
-            if (a < 0f) a += 360f;
-            return a >= 360f ? 0f : a;
+            double a = rad * 180.0 / Math.PI % 360.0;
+            if (a < 0) a += 360.0;
+            float f = (float)a;
+            return f >= 360f ? 0f : f;
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
