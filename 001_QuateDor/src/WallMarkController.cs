@@ -2,6 +2,7 @@ using UnityEngine;
 using QuateDor.ZHouse.Data;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
 
 public class WallMarkController : BoundComponentController, IMargin, IOffsetLength, IOffsetWidth, IOffsetHeight, IOffsetHMargin, IOffsetDistance2Floor, IUpdate3D
