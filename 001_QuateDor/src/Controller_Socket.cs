@@ -1,5 +1,4 @@
 using UnityEngine;
-using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;

@@ -3,7 +3,6 @@ using Dest.Math;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Models.Interface;

@@ -1,6 +1,5 @@
 using QuateDor.ZHouse.Models;
 using UnityEngine;
-using QuateDor.ZHouse.Extensions;
 using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Utils;
 using DG.Tweening;
