@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using QuateDor.ZHouse;
 using QuateDor.ZHouse.Common;
-using DestMath;
 
 
 public class FurnitureEditorUI : MonoBehaviour
