@@ -22,7 +22,7 @@ public class EditMode : IMode
 	{
 		SelectHelper.CanSelect = false;
 		UIManager.Instance.Names.gameObject.SetActive(value: false);
-		StaticPointUI.Instance.Show(b: false);
+		StaticPointUI.Instance.Show(false);
 		Global3D.DirectionLight.GetComponent<Light>().cullingMask |= 0x400;
 	}
 

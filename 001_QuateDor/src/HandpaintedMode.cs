@@ -53,13 +53,13 @@ public class HandpaintedMode : IMode
 		UIManager.Instance.Names.gameObject.SetActive(value: true);
 		UIManager.Instance.Sizes.gameObject.SetActive(value: true);
 		SelectHelper.CanSelect = false;
-		Singleton<HouseDriver>.Instance.HMgr.GetDrawPointController().ShowDrawPoints(b: false);
+		Singleton<HouseDriver>.Instance.HMgr.GetDrawPointController().ShowDrawPoints(false);
 		Singleton<ThreeDCreator>.Instance.CreateModelMode = ViewMode.HandpaintedMode;
 		Singleton<ThreeDCreator>.Instance.Execute(true);
-		Singleton<HouseDriver>.Instance.HMgr.ShowEnterDoorLogo(b: false);
-		Singleton<HouseDriver>.Instance.HMgr.ShowLabel(b: false);
-		Singleton<HouseDriver>.Instance.RMgr.Show2DSize(b: false);
-		StaticPointUI.Instance.Show(b: false);
+		Singleton<HouseDriver>.Instance.HMgr.ShowEnterDoorLogo(false);
+		Singleton<HouseDriver>.Instance.HMgr.ShowLabel(false);
+		Singleton<HouseDriver>.Instance.RMgr.Show2DSize(false);
+		StaticPointUI.Instance.Show(false);
 		HouseHelper.SetHandPaintedCameraLerpToHouseCenter();
 		if (Singleton<HouseDriver>.Instance != null)
 		{
@@ -85,7 +85,7 @@ public class HandpaintedMode : IMode
 	public void Show()
 	{
 		Singleton<HouseDriver>.Instance.WMgr.Renderer(true);
-		Singleton<HouseDriver>.Instance.HMgr.GetDrawPointController().ShowDrawPoints(b: false);
+		Singleton<HouseDriver>.Instance.HMgr.GetDrawPointController().ShowDrawPoints(false);
 		Singleton<ThreeDCreator>.Instance.BuildComponent(true);
 		Singleton<HouseDriver>.Instance.HMgr.ShowFurniture3D(true);
 		EventDispatcher.Trigger("ShowHandPaintedPanel", true);

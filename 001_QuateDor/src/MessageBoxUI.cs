@@ -60,7 +60,7 @@ public class MessageBoxUI : MonoBehaviour
         }
     }
 
-    public void Display(string title, string content, Action ok, Action cancle, bool showIcon = true, bool autoHide = true, float verticalOffset = 0f, bool changeButText = false)
+    public void Display(string title, string content, Action ok, Action cancle = null, bool showIcon = true, bool autoHide = true, float verticalOffset = 0f, bool changeButText = false)
     {
         this.autoHide = autoHide;
         gameObject.SetActive(true);

@@ -190,7 +190,7 @@ public class MsgManager : MonoBehaviour
             CopyFigure.Instance.CloseCopyMode();
         }
         UIPage.ClosePage<PhotoEditor_Panel>();
-        Control3D.BackHome(isSave: true);
+        Control3D.BackHome(isClearRecord: true);
         UIPage.ShowPage<Draw3D>();
         Control3D.ClearDraw();
         //重置消息

@@ -316,6 +316,8 @@ public class UIManager : MonoBehaviour
 	/// returns the first T on the prefab or its children, including inactive ones. A missing prefab
 	/// makes Instantiate throw, and a missing T gives null.
 	/// </summary>
+	public T InitUI<T>() where T : Component { return InitUI<T>(menu, typeof(T).Name); }
+
 	public T InitUI<T>(RectTransform parent,string uiName) where T : Component
 	{
         this.SetUIRootPath();

@@ -71,7 +71,7 @@ public static class UIUtility
     /// <summary>
     /// Hit UI Rectangle by Input.MousePosition，Action hit/noHit
     /// </summary>
-    public static bool IsHitUIRect(RectTransform ui, Camera uiCamera, Action trueAction, Action falseAction)
+    public static bool IsHitUIRect(RectTransform ui, Camera uiCamera, Action trueAction = null, Action falseAction = null)
     {
 
         // For a Screen Space Overlay canvas uiCamera should be null; otherwise it is the camera

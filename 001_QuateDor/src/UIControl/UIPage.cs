@@ -24,6 +24,7 @@ namespace UIControl
         public static Dictionary<string, UIPage> allPages;
         //当前显示的页面，末尾为最上层
         private static List<UIPage> m_currentPageNodes;
+        public static UIPage CurrentPage { get { return m_currentPageNodes == null || m_currentPageNodes.Count == 0 ? null : m_currentPageNodes[m_currentPageNodes.Count - 1]; } }
         public static Func<string, Object> delegateSyncLoadUI = null;
 
         public UIPage(UIType type, UIMode mod, UICollider col)

@@ -113,6 +113,8 @@ namespace QuateDor.ZHouse.UI
         public GoDelegate action;
 
 
+        public static Click Get(GameObject go) { return Get<Click>(go); }
+
         public static T Get<T>(GameObject go) where T : UIEvent
         {
             T component = go.GetComponent<T>();
