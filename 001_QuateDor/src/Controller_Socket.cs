@@ -4,7 +4,6 @@ using QuateDor.ZHouse.Models.Interface;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;
 using DG.Tweening;
-using QuateDor.ZHouse.Enums;
 
 public class SocketController : WallMarkController
 {
