@@ -34,18 +34,11 @@ namespace UnityEngine
 
         public static string persistentDataPath => DataRoot;
         public static string dataPath { get { string d = Path.Combine(DataRoot, "Data"); Directory.CreateDirectory(d); return d; } }
-        public static string temporaryCachePath { get { string d = Path.Combine(DataRoot, "Cache"); Directory.CreateDirectory(d); return d; } }
         public static string streamingAssetsPath => streamingAssets ??= FindStreamingAssets();
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool isPlaying => true;
         public static string version => "1.0.0";
-        public static string productName => "QuateDor ZHouse";
-        public static string identifier => "com.quatedor.zhouse";
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         static string FindStreamingAssets()
         {
@@ -75,9 +68,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-        public static float dpi => 420f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
         static ScreenOrientation orientationValue = ScreenOrientation.Portrait;
 
         public static ScreenOrientation orientation
@@ -87,7 +77,7 @@ namespace UnityEngine
             {
                 orientationValue = value;
                 bool landscape = value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight;
-                if (value != ScreenOrientation.AutoRotation && landscape != width > height) SetResolution(height, width, fullScreen);
+                if (value != ScreenOrientation.AutoRotation && landscape != width > height) SetResolution(height, width, true);
             }
         }
 
@@ -95,7 +85,6 @@ namespace UnityEngine
         {
             width = w;
             height = h;
-            fullScreen = fullscreen;
         }
     }
 
@@ -105,11 +94,7 @@ namespace UnityEngine
 
         public static string deviceUniqueIdentifier => id ??= Hex(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName)));
         public static string deviceModel => "Generic Android Phone";
-        public static string deviceName => "Android";
-        public static string operatingSystem => "Android OS 10 / API-29";
         public static bool supportsGyroscope => false;
-        public static bool supportsLocationService => false;
-        public static int systemMemorySize => 4096;
 
         static string Hex(byte[] b) => Convert.ToHexString(b).ToLowerInvariant();
     }

@@ -14,13 +14,10 @@ namespace UnityEngine
         public Transform transform => m_GameObject?.transform;
         public override string name { get => m_GameObject != null ? m_GameObject.name : base.name; set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-        public bool CompareTag(string t) => m_GameObject.tag == t;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public Component GetComponentInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentInChildren(type, includeInactive);
@@ -29,7 +26,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
         public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
     }
 
@@ -52,7 +48,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, enableCalled, started;
 
         public static void print(object message) => Debug.Log(message);
-        public bool useGUILayout { get; set; } = true;
 
         internal static MethodInfo Message(Type type, string name)
         {
@@ -133,19 +128,7 @@ namespace UnityEngine
             if (Send("Start") is IEnumerator e) StartCoroutine(e);
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = null;
-            for (Type t = GetType(); m == null && t != null; t = t.BaseType)
-                foreach (MethodInfo x in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (x.Name == methodName && x.GetParameters().Length == (value == null ? 0 : 1)) m = x;
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
-        }
-
-        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (m_GameObject == null || !m_GameObject.activeInHierarchy)
@@ -153,22 +136,16 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine(this, routine, methodName);
+            var c = new Coroutine(this, routine);
             PlayerLoop.coroutines.Add(c);
             c.Step();
             return c;
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in PlayerLoop.coroutines.ToArray()) if (c.owner == this && c.root == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in PlayerLoop.coroutines.ToArray()) if (c.owner == this && c.method == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in PlayerLoop.coroutines.ToArray()) if (c.owner == this) c.Stop(); }
 
-        public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add(new PlayerLoop.Invocation(this, methodName, Time.time + time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.invokes.Add(new PlayerLoop.Invocation(this, methodName, Time.time + time, repeatRate));
+        public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add(new PlayerLoop.Invocation(this, methodName, Time.time + time));
         public void CancelInvoke() => PlayerLoop.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => PlayerLoop.invokes.Exists(i => i.owner == this);
-        public bool IsInvoking(string methodName) => PlayerLoop.invokes.Exists(i => i.owner == this && i.method == methodName);
     }
 }

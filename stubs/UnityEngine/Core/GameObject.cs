@@ -44,7 +44,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool active { get => activeInHierarchy; set => SetActive(value); }
@@ -99,9 +98,9 @@ namespace UnityEngine
             {
                 g.destroyed = true;
                 foreach (Component c in g.ComponentList) c.destroyed = true;
-                if (g.registered) scene.Remove(g);
                 g.registered = false;
             }
+            scene.RemoveAll(g => g.destroyed);
         }
 
         void Collect(List<GameObject> into)
@@ -181,8 +180,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => FindOrMake(type);
         public Component GetComponent(string type) => TypeNamed(type) is Type t ? GetComponent(t) : null;
-        public T[] GetComponents<T>() => ComponentList.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => ComponentList.Where(type.IsInstanceOfType).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
@@ -223,14 +220,6 @@ namespace UnityEngine
                 if (t.gameObject.activeInHierarchy && t.gameObject.FindComponent(type) is Component c) return c;
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.ComponentList.OfType<T>());
-            return list.ToArray();
-        }
-
         internal static Type TypeNamed(string name)
         {
             lock (typesByName)
@@ -242,10 +231,7 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool found = false;
             if (activeInHierarchy)
@@ -276,7 +262,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => scene.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)

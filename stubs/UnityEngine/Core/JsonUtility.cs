@@ -26,7 +26,7 @@ namespace UnityEngine
             return sw.ToString();
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static T FromJson<T>(string json) => FromJson(json, typeof(T)) is object o ? (T)o : default;
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;

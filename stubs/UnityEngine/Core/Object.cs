@@ -15,7 +15,6 @@ namespace UnityEngine
         string m_Name = "";
 
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => id;
 
         static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -49,25 +48,20 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) =>
-            GameObject.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.ComponentList.Cast<Object>().Prepend(g)).Where(type.IsInstanceOfType).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            GameObject.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.ComponentList.Cast<Object>().Prepend(g)).OfType<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, default);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, default);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
+        public static Object Instantiate(Object original) => Clone(original, null, null, default);
+        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, default);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, rotation);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, position, rotation);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion rot)
+        static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion rot)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -85,7 +79,7 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
             Transform t = root.transform;
-            if (parent != null) t.SetParent(parent, worldStays && pos == null);
+            if (parent != null) t.SetParent(parent, false);
             if (pos != null) { t.position = pos.Value; t.rotation = rot; }
             root.Register();
             if (root.activeInHierarchy) root.ActivateTree();
@@ -150,7 +144,4 @@ namespace UnityEngine
             return copy;
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

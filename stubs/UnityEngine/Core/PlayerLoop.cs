@@ -11,8 +11,8 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float due, repeat;
-            public Invocation(MonoBehaviour o, string m, float d, float r) { owner = o; method = m; due = d; repeat = r; }
+            public float due;
+            public Invocation(MonoBehaviour o, string m, float d) { owner = o; method = m; due = d; }
         }
 
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -63,9 +63,7 @@ namespace UnityEngine
             foreach (Invocation inv in invokes.ToArray())
             {
                 if (inv.due > Time.time || !invokes.Remove(inv)) continue;
-                if (inv.owner == null) continue;
-                if (inv.repeat > 0f) invokes.Add(new Invocation(inv.owner, inv.method, inv.due + inv.repeat, inv.repeat));
-                inv.owner.Call(inv.method, null);
+                if (inv.owner != null) inv.owner.Call(inv.method, null);
             }
             Resume(c => c.Ready(), false);
             Each("LateUpdate");
@@ -97,13 +95,8 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; } = PlayerLoop.FrameSeconds;
         public static float unscaledDeltaTime { get; private set; } = PlayerLoop.FrameSeconds;
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad => time;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -138,9 +131,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; protected set; } = true;
-        public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -151,36 +141,18 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal readonly string method;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
         float resumeAt;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
-            this.method = method;
             stack.Push(routine);
         }
 

@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public static Object[] LoadAll(string path) => new Object[0];
         public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -16,21 +16,19 @@ namespace UnityEngine
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
         public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 
         public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
         public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
         public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
         public Vector2 min => new Vector2(xMin, yMin);
         public Vector2 max => new Vector2(xMax, yMax);
-        public float xMin { get => Math.Min(x, x + width); set { float m = xMax; x = value; width = m - x; } }
-        public float yMin { get => Math.Min(y, y + height); set { float m = yMax; y = value; height = m - y; } }
-        public float xMax { get => Math.Max(x, x + width); set => width = value - x; }
-        public float yMax { get => Math.Max(y, y + height); set => height = value - y; }
+        public float xMin => Math.Min(x, x + width);
+        public float yMin => Math.Min(y, y + height);
+        public float xMax => Math.Max(x, x + width);
+        public float yMax => Math.Max(y, y + height);
 
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => Contains((Vector2)p);
-        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
@@ -57,7 +55,6 @@ namespace UnityEngine
         public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
         public bool Contains(Vector3 p)
         {
             Vector3 lo = min, hi = max;
@@ -68,8 +65,6 @@ namespace UnityEngine
             Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
-        public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
         public bool IntersectRay(Ray ray, out float distance)
         {
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
@@ -119,19 +114,14 @@ namespace UnityEngine
         float m_Distance;
 
         public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
-        public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
-        public Plane(Vector3 a, Vector3 b, Vector3 c) { m_Normal = Vector3.Cross(b - a, c - a).normalized; m_Distance = -Vector3.Dot(m_Normal, a); }
 
-        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
+        public Vector3 normal => m_Normal;
+        public float distance => m_Distance;
         public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(m_Normal, p) + m_Distance;
-        public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
-        public Vector3 ClosestPointOnPlane(Vector3 p) => p - m_Normal * GetDistanceToPoint(p);
         public bool Raycast(Ray ray, out float enter)
         {
-            float vdot = Vector3.Dot(ray.direction, m_Normal), ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-            if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
-            enter = ndot / vdot;
+            float vdot = Vector3.Dot(ray.direction, m_Normal);
+            enter = Math.Abs(vdot) < 1e-6f ? 0f : -GetDistanceToPoint(ray.origin) / vdot;
             return enter > 0f;
         }
     }
