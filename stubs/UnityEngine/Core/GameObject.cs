@@ -30,12 +30,7 @@ namespace UnityEngine
             Attach(rect ? new RectTransform() : new Transform());
         }
 
-        internal static GameObject Placeholder(string name, bool register)
-        {
-            var g = new GameObject(name, true) { placeholder = 0 };
-            if (register) g.Register();
-            return g;
-        }
+        internal static GameObject Placeholder(string name, int depth = 0) => new GameObject(name, true) { placeholder = depth };
 
         internal static IEnumerable<GameObject> Live() => scene.ToArray();
         internal static void Clear() { foreach (GameObject g in scene.ToArray()) if (g.transform.parent == null) DestroyNow(g); scene.Clear(); }
@@ -125,9 +120,10 @@ namespace UnityEngine
                 if (!type.IsInstanceOfType(transform)) ((Transform)Create(type)).ReplaceOn(this);
                 return transform;
             }
+            if (type.IsAbstract) { Debug.LogError("AddComponent asking for abstract " + type.Name); return null; }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && FindComponent(t) == null) AddComponent(t);
+                    if (t != null && !t.IsAbstract && FindComponent(t) == null) AddComponent(t);
             var c = (Component)Create(type);
             Attach(c);
             if (fill) FillPlaceholders(c);
@@ -162,8 +158,7 @@ namespace UnityEngine
 
         internal GameObject MakeChild(string childName)
         {
-            var g = Placeholder(childName, false);
-            g.placeholder = placeholder + 1;
+            var g = Placeholder(childName, placeholder + 1);
             g.transform.SetParent(transform, false);
             if (registered) { g.Register(); g.ActivateTree(); }
             return g;

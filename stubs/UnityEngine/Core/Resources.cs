@@ -18,9 +18,9 @@ namespace UnityEngine
             if (loaded.TryGetValue(key, out Object o) && o) return o;
             string name = path.Substring(path.LastIndexOf('/') + 1);
             if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
-                o = GameObject.Placeholder(name, false);
+                o = GameObject.Placeholder(name);
             else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-                o = GameObject.Placeholder(name, false).GetComponent(systemTypeInstance);
+                o = GameObject.Placeholder(name).GetComponent(systemTypeInstance);
             else
                 o = MakeAsset(systemTypeInstance, name);
             if (o != null) loaded[key] = o;
