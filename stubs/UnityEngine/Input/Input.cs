@@ -23,6 +23,8 @@ namespace UnityEngine
         static Vector2 mouseDelta;
         static float scroll;
 
+        static Input() { PlayerLoop.FrameEnd += NextFrame; }
+
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) => buttonHeld[button];
         public static bool GetMouseButtonDown(int button) => buttonDown[button];
@@ -101,7 +103,7 @@ namespace UnityEngine
             }
         }
 
-        // Called by the player loop after each frame: one-frame states end, ended touches go, the others become Stationary.
+        // Runs after each frame: one-frame states end, ended touches go, the others become Stationary.
         public static void NextFrame()
         {
             keysUp.Clear();
