@@ -176,6 +176,7 @@ namespace UnityEngine
         public Component GetComponent(Type type) => FindOrMake(type);
         public Component GetComponent(string type) => TypeNamed(type) is Type t ? GetComponent(t) : null;
 
+        public T[] GetComponents<T>() => ComponentList.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
@@ -215,6 +216,13 @@ namespace UnityEngine
                 if (t.gameObject.activeInHierarchy && t.gameObject.FindComponent(type) is Component c) return c;
             return null;
         }
+        public T[] GetComponentsInParent<T>()
+        {
+            var list = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
         internal static Type TypeNamed(string name)
         {
             lock (typesByName)
