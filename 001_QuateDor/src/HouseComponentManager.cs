@@ -76,6 +76,23 @@ public class HouseComponentManager : BaseManager
         }
     }
 
+    /// <summary>
+    /// 参与边距计算的家具类构件控制器
+    /// </summary>
+    public List<BoundComponentController> GetIsMarginController()
+    {
+        List<BoundComponentController> result = new List<BoundComponentController>();
+        foreach (var ctrl in controllers.Values)
+        {
+            BoundComponentController b = ctrl as BoundComponentController;
+            if (b != null && b.BoundComponent.IsMarginHouseComponent())
+            {
+                result.Add(b);
+            }
+        }
+        return result;
+    }
+
     public DrawPointController GetDrawPointController()
     {
         if (controllers.ContainsKey("----"))
