@@ -55,7 +55,6 @@ public class DrawUI : ZHouseHttpBest
     const int MaxHistroyCount = 5;
     GameObject ScrolBg;
 
-    ComponentConfig config;
     /// <summary>
     /// Local copy of the user's favourites. Awake starts it with an empty list so the first layout
     /// treats the user as having none until the server list arrives.
