@@ -241,7 +241,10 @@ public abstract class BoundComponentController : IController, ISelect, IEdit, IA
         IsEditing = false;
         NumkeyUI.Instance.Close();
         boundComponentView.Destroy3D();
-        Singleton<HouseDriver>.Instance.SwitchToMode(Global3D.preMode);
+        if (Global3D.mode == ViewMode.Edit)
+        {
+            Singleton<HouseDriver>.Instance.SwitchToMode(Global3D.preMode);
+        }
     }
     #endregion
 

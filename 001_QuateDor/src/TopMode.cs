@@ -63,6 +63,11 @@ public abstract class TopMode : IMode
         }
     }
 
+    protected static void DestroyImmediate(Object obj)
+    {
+        Object.DestroyImmediate(obj);
+    }
+
     /// <summary>
     /// 生成底面网格物体
     /// </summary>
