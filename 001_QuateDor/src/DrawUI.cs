@@ -16,7 +16,6 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;
-using QuateDor.ZHouse.Presenters;
 using QuateDor.ZHouse.UI;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Unity.Http;
@@ -24,7 +23,6 @@ using QuateDor.ZHouse.Unity.Managers;
 using UIControl;
 using UnityEngine;
 using UnityEngine.UI;
-using QuateDor.ZHouse.Utility;
 using IxdaDor;
 using Extension = QuateDor.ZHouse.Models.Extension;
 

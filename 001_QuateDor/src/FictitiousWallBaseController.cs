@@ -4,7 +4,6 @@ using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Utils;
 using QuateDor.ZHouse.Models.Interface;
-using DrawingRoomSpace;
 
 public class FictitiousWallBaseController : IController, ISelect, IEdit
     , IOffsetLength, IOffsetWidth, IOffsetHeight

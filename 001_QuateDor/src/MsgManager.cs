@@ -7,7 +7,6 @@ using QuateDor.ZHouse;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Unity.Managers;
-using QuateDor.ZHouse.Unity.Utility;
 
 /// <summary>
 /// 负责客户端与本地app通信的类
@@ -190,7 +189,7 @@ public class MsgManager : MonoBehaviour
             CopyFigure.Instance.CloseCopyMode();
         }
         UIPage.ClosePage<PhotoEditor_Panel>();
-        Control3D.BackHome(isSave: true);
+        Control3D.BackHome(isClearRecord: true);
         UIPage.ShowPage<Draw3D>();
         Control3D.ClearDraw();
         //重置消息
