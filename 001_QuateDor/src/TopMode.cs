@@ -48,9 +48,10 @@ public abstract class TopMode : IMode
         {
             boundsSize.CalculateBounds();
         }
-        if (outs.Count > 0)
+        List<PolygonFeature> unions = outs.Count > 0 ? PolygonFeature.Union(outs) : outs;
+        if (unions.Count > 0)
         {
-            union = PolygonFeature.Union(outs)[0];
+            union = unions[0];
             ExecuteOp();
         }
     }
