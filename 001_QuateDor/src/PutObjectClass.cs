@@ -1,7 +1,9 @@
 /*
  * Writes byte arrays to local files and returns the file path, or null if writing throws. The
  * three-argument PutLocalObject first asks FileCache.HavModuleData for an existing copy and writes
- * only when that returns null.
+ * only when that returns null. PutObject sends a stream's bytes to the storage bucket (URLManager.ossURl,
+ * ossBucketName) and returns the object's address, StreamToBytes reads an object back; both give null
+ * when the storage does not answer.
  */
 using MyTool;
 using UnityEngine;
@@ -10,12 +12,25 @@ public class PutObjectClass
 {
     public static string PutObject(System.IO.Stream fileStream, string FilePath)
     {
-        return string.Empty;
+        string url = URLManager.ossURl.TrimEnd('/') + "/" + URLManager.ossBucketName + "/" + FilePath;
+        System.IO.MemoryStream body = new System.IO.MemoryStream();
+        fileStream.CopyTo(body);
+        return Wait(new WWW(url, body.ToArray(), new System.Collections.Generic.Dictionary<string, string>())).error == null ? url : null;
     }
 
     public static byte[] StreamToBytes(string bucketName, string objKey)
     {
-        return null;
+        WWW www = Wait(new WWW(URLManager.ossURl.TrimEnd('/') + "/" + bucketName + "/" + objKey));
+        return www.error == null ? www.bytes : null;
+    }
+
+    static WWW Wait(WWW www)
+    {
+        while (!www.isDone)
+        {
+            System.Threading.Thread.Sleep(1);
+        }
+        return www;
     }
 
     /// <summary>

@@ -549,8 +549,64 @@ namespace QuateDor.ZHouse.Helper
         /// <returns></returns>
         public static string ToDXF(string designName, string community)
         {
-            return string.Empty;
+            var dxf = new System.Text.StringBuilder("0\nSECTION\n2\nHEADER\n9\n$ACADVER\n1\nAC1009\n0\nENDSEC\n0\nSECTION\n2\nENTITIES\n");
+            foreach (var wall in house.GetCurrentWalls())
+            {
+                var side = new Vector3(-wall.GetDirection().z, 0, wall.GetDirection().x) * wall.Tickness * 0.5f;
+                DXFPolyline(dxf, "WALL", new Vector3[] { wall.V1.P + side, wall.V2.P + side, wall.V2.P - side, wall.V1.P - side });
+            }
+            foreach (Room r in house.GetCurrentRooms())
+            {
+                if (r.Polygon == null) continue;
+                DXFPolyline(dxf, "ROOM", r.Polygon.ToArray());
+                DXFText(dxf, "ROOM", r.CalculateCenter(), 200, r.Name);
+            }
+            foreach (var com in house.GetCurrentComponents())
+            {
+                var bc = com as BoundComponent;
+                if (bc != null && com.Type.isAlignDoorOrWindow())
+                {
+                    DXFPolyline(dxf, "DOOR_WINDOW", bc.bounds);
+                }
+            }
+            Vector3 min, max;
+            CalculateHouseBounds(out min, out max);
+            DXFText(dxf, "TITLE", new Vector3(min.x, 0, min.z - 0.6f), 300, designName);
+            DXFText(dxf, "TITLE", new Vector3(min.x, 0, min.z - 1.1f), 300, community);
+            return dxf.Append("0\nENDSEC\n0\nEOF\n").ToString();
         }
+
+        /// <summary>
+        /// DXF闭合多段线，米转毫米，平面为x/z
+        /// </summary>
+        private static void DXFPolyline(System.Text.StringBuilder dxf, string layer, Vector3[] points)
+        {
+            dxf.Append("0\nPOLYLINE\n8\n" + layer + "\n66\n1\n10\n0\n20\n0\n30\n0\n70\n1\n");
+            foreach (var p in points)
+            {
+                dxf.Append("0\nVERTEX\n8\n" + layer + "\n" + DXFPoint(p));
+            }
+            dxf.Append("0\nSEQEND\n8\n" + layer + "\n");
+        }
+
+        /// <summary>
+        /// DXF文字，非ASCII字符写作\U+XXXX
+        /// </summary>
+        private static void DXFText(System.Text.StringBuilder dxf, string layer, Vector3 p, int height, string text)
+        {
+            dxf.Append("0\nTEXT\n8\n" + layer + "\n" + DXFPoint(p) + "40\n" + height + "\n1\n");
+            foreach (char c in text ?? string.Empty)
+            {
+                dxf.Append(c < 128 ? c.ToString() : "\\U+" + ((int)c).ToString("X4"));
+            }
+            dxf.Append("\n");
+        }
+
+        private static string DXFPoint(Vector3 p)
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "10\n{0:0.###}\n20\n{1:0.###}\n30\n0\n", p.x * 1000, p.z * 1000);
+        }
+
         /// <summary>
         /// 返回obj文件
         /// </summary>
