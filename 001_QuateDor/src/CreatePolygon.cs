@@ -17,8 +17,8 @@ public class CreatePolygon : Singleton<CreatePolygon>
 
 	public void CreateRoomGround(bool visible)
 	{
-		Singleton<CreateTopPolygonByPoly2T>.Instance.CreateRoomGroundOrCeil(visible, twoSide: true);
-		Singleton<CreateTopPolygonByPoly2T>.Instance.CreateRoomGroundOrCeil(visible, twoSide: false);
+		Singleton<CreateTopPolygonByPoly2T>.Instance.CreateRoomGroundOrCeil(visible, ceilOrground: true);
+		Singleton<CreateTopPolygonByPoly2T>.Instance.CreateRoomGroundOrCeil(visible, ceilOrground: false);
 	}
 
 	public void CreateTopLightUse(bool visible)

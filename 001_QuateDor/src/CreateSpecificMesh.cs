@@ -298,8 +298,8 @@ public class CreateSpecificMesh : Singleton<CreateSpecificMesh>
         vertices[2] = new Vector3(vertices[0].x, 0, vertices[0].z);
         vertices[3] = new Vector3(vertices[1].x, 0, vertices[1].z);
 
-        var go2 = Singleton<ThreeDCreator>.Instance.CreateMeshObject(name + "内面4", vertices,
+        var go4 = Singleton<ThreeDCreator>.Instance.CreateMeshObject(name + "内面4", vertices,
             MeshType.CommonWall, DrawType.CorssLine, true);
-        go2.SetTransformParent(Singleton<ThreeDCreator>.Instance.RoomRoot.transform, false);
+        go4.SetTransformParent(Singleton<ThreeDCreator>.Instance.RoomRoot.transform, false);
     }
 }

@@ -15,7 +15,7 @@ public class CurveWallDeleteCommand : DockSpiltWallDeleteCommand
         Vector3 v1 = wall.V1;
         Vector3 v2 = wall.V2;
         //获取所有房间
-        Room[] rooms =HouseHelper.House.GetCurrentRooms();
+        var rooms =HouseHelper.House.GetCurrentRooms();
         foreach (var item in rooms)
         {
             int count = 0;
@@ -44,7 +44,7 @@ public class CurveWallDeleteCommand : DockSpiltWallDeleteCommand
         base.Execute();
         if (!string.IsNullOrEmpty(roomID))
         {
-            ((Singleton<HouseDriver>.Instance.RMgr.Controllers[roomID] as RoomController).RefreshRenderer());
+            (Singleton<HouseDriver>.Instance.RMgr.Controllers[roomID] as RoomController).RefreshRenderer();
         }
         EventDispatcher.Trigger("ReBuildOutWall");
 

@@ -65,7 +65,7 @@ public class NewWallProcess : BaseProcess
                     int nextIndex = (i + 1) % roomPoints.Length;
                     bool isIntersect = false;
                     var result = MathMeath.GetIntersection(newPoints[0], newPoints[1], roomPoints[i],
-                        roomPoints[nextIndex], out isIntersect);
+                        roomPoints[nextIndex], ref isIntersect);
                     if (isIntersect)
                     {
                         result.y = Config3D.Wall2DY;
@@ -77,7 +77,7 @@ public class NewWallProcess : BaseProcess
                         count++;
                     }
                     result = MathMeath.GetIntersection(newPoints[newPoints.Length - 2], newPoints[newPoints.Length - 1],
-                        roomPoints[i], roomPoints[nextIndex], out isIntersect);
+                        roomPoints[i], roomPoints[nextIndex], ref isIntersect);
                     if (isIntersect)
                     {
                         result.y = Config3D.Wall2DY;

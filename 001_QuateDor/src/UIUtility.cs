@@ -126,7 +126,7 @@ public static class UIUtility
     /// </summary>
     /// <param name="ui"></param>
     /// <param name="hideAction"></param>
-    public static void AutoHide(RectTransform ui, System.Action hideAction)
+    public static void AutoHide(RectTransform ui, System.Action hideAction = null)
     {
         // Returns silently without a UIManager; Unity's bool check also treats a destroyed
         // instance as missing.

@@ -197,7 +197,7 @@ public class UserGuide : MonoBehaviour {
                 {
                     if (StepIndex == 19)
                     {
-                        ViewModeUI.Instance.ShowSettings();
+                        ViewModeUI.Instance.ShowSettings(false);
                     }
                     
                     NextStep();

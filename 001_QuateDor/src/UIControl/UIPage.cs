@@ -38,6 +38,11 @@ namespace UIControl
 
         public virtual void Awake(GameObject go) { }
 
+        protected static void Destroy(Object obj)
+        {
+            Object.Destroy(obj);
+        }
+
         public virtual void Refresh() { }
 
         public virtual void Active()

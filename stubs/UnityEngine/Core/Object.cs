@@ -58,10 +58,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Clone(original, null, null, default);
         public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, default);
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone(original, parent, null, default, worldPositionStays);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, null, default, worldPositionStays);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, rotation);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, position, rotation);
 
-        static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion rot)
+        static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion rot, bool worldPositionStays = false)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -79,7 +81,7 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
             Transform t = root.transform;
-            if (parent != null) t.SetParent(parent, false);
+            if (parent != null) t.SetParent(parent, worldPositionStays);
             if (pos != null) { t.position = pos.Value; t.rotation = rot; }
             root.Register();
             if (root.activeInHierarchy) root.ActivateTree();

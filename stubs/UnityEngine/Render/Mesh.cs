@@ -64,6 +64,8 @@ namespace UnityEngine
             return (int[])subMeshes[submesh].Clone();
         }
 
+        public void Clear(bool keepVertexLayout) => Clear();
+
         public void Clear()
         {
             verts = new Vector3[0];

@@ -107,6 +107,8 @@ namespace UnityEngine
         {
         }
 
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
+
         public void ReadPixels(Rect source, int destX, int destY)
         {
             RenderTexture rt = RenderTexture.active;

@@ -19,7 +19,21 @@ namespace UnityEngine
             task = Task.Run(() => Load(url));
         }
 
+        public WWW(string url, byte[] postData, System.Collections.Generic.Dictionary<string, string> headers)
+        {
+            this.url = url;
+            var request = new HttpRequestMessage(HttpMethod.Post, Redirect(url)) { Content = new ByteArrayContent(postData ?? new byte[0]) };
+            foreach (var h in headers ?? new System.Collections.Generic.Dictionary<string, string>())
+                if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value)) request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+            task = Task.Run(() => Send(request));
+        }
+
         public string url { get; }
+
+        public string text
+        {
+            get { return System.Text.Encoding.UTF8.GetString(bytes); }
+        }
 
         public bool isDone
         {
@@ -61,20 +75,29 @@ namespace UnityEngine
             return server.TrimEnd('/') + u.PathAndQuery;
         }
 
+        private async Task Send(HttpRequestMessage request)
+        {
+            try
+            {
+                using (HttpResponseMessage r = await Http.SendAsync(request))
+                {
+                    data = await r.Content.ReadAsByteArrayAsync();
+                    if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
+                }
+            }
+            catch (Exception e)
+            {
+                err = e.Message;
+            }
+        }
+
         private async Task Load(string u)
         {
             try
             {
                 if (u.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || u.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 {
-                    using (HttpResponseMessage r = await Http.GetAsync(Redirect(u)))
-                    {
-                        data = await r.Content.ReadAsByteArrayAsync();
-                        if (!r.IsSuccessStatusCode)
-                        {
-                            err = (int)r.StatusCode + " " + r.ReasonPhrase;
-                        }
-                    }
+                    await Send(new HttpRequestMessage(HttpMethod.Get, Redirect(u)));
                     return;
                 }
                 string path = u.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? u.Substring(7) : u;
