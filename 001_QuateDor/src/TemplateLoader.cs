@@ -19,6 +19,11 @@ public class TemplateLoader : MonoBehaviour
         string filepath = Application.streamingAssetsPath + "/ComponentTemplate.house";//streamingAssets文件夹内路径，部署时在安卓环境streamingAssets路径读
         WWW www = new WWW(filepath);
         yield return www;
+        //AppStart和Init都会加载模板，只读入一次
+        if (config.Sample.Count > 0)
+        {
+            yield break;
+        }
         MemoryStream stream = new MemoryStream(www.bytes);
         stream.Position = 0;
         DataReader reader = new DataReader(stream);

@@ -32,7 +32,14 @@ namespace ZHouseServer
         public static void Main(string[] args)
         {
             string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("ZHOUSE_SERVER_PORT") ?? "5080";
-            string dataDir = Path.GetFullPath(args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("ZHOUSE_SERVER_DATA") ?? "ServerData");
+            Start(port, args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("ZHOUSE_SERVER_DATA") ?? "ServerData");
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
+
+        /// <summary>Serves on 127.0.0.1:port from a background thread, keeping data in dataDir.</summary>
+        public static void Start(string port, string dataDir)
+        {
+            dataDir = Path.GetFullPath(dataDir);
             storageRoot = Path.Combine(dataDir, "storage") + Path.DirectorySeparatorChar;
             dbFile = Path.Combine(dataDir, "db.json");
             Directory.CreateDirectory(storageRoot);
@@ -43,19 +50,22 @@ namespace ZHouseServer
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             Console.WriteLine("ZHouse server stand-in on http://127.0.0.1:" + port + "/, data in " + dataDir);
-            while (true)
+            new System.Threading.Thread(() =>
             {
-                HttpListenerContext ctx = listener.GetContext();
-                try
+                while (true)
                 {
-                    Handle(ctx);
+                    HttpListenerContext ctx = listener.GetContext();
+                    try
+                    {
+                        Handle(ctx);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("  error: " + e.Message);
+                        Send(ctx, 500, Encoding.UTF8.GetBytes(e.Message));
+                    }
                 }
-                catch (Exception e)
-                {
-                    Console.WriteLine("  error: " + e.Message);
-                    Send(ctx, 500, Encoding.UTF8.GetBytes(e.Message));
-                }
-            }
+            }) { IsBackground = true }.Start();
         }
 
         static void Handle(HttpListenerContext ctx)
