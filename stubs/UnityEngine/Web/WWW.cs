@@ -9,6 +9,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         private static readonly HttpClient Http = new HttpClient();
+        private static readonly System.Collections.Generic.List<Task> inFlight = new System.Collections.Generic.List<Task>();
         private readonly Task task;
         private byte[] data = new byte[0];
         private string err;
@@ -16,7 +17,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            task = Task.Run(() => Load(url));
+            task = Track(Task.Run(() => Load(url)));
         }
 
         public WWW(string url, byte[] postData, System.Collections.Generic.Dictionary<string, string> headers)
@@ -25,7 +26,26 @@ namespace UnityEngine
             var request = new HttpRequestMessage(HttpMethod.Post, Redirect(url)) { Content = new ByteArrayContent(postData ?? new byte[0]) };
             foreach (var h in headers ?? new System.Collections.Generic.Dictionary<string, string>())
                 if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value)) request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-            task = Task.Run(() => Send(request));
+            task = Track(Task.Run(() => Send(request)));
+        }
+
+        static WWW()
+        {
+            PlayerLoop.EarlyUpdate += Pace;
+        }
+
+        private static Task Track(Task t)
+        {
+            lock (inFlight) inFlight.Add(t);
+            return t;
+        }
+
+        /// <summary>A frame lasts FrameSeconds: while requests are in flight, it waits that long in real time for them.</summary>
+        private static void Pace()
+        {
+            Task[] pending;
+            lock (inFlight) { inFlight.RemoveAll(t => t.IsCompleted); pending = inFlight.ToArray(); }
+            if (pending.Length > 0) Task.WaitAny(pending, (int)(PlayerLoop.FrameSeconds * 1000));
         }
 
         public string url { get; }

@@ -9,12 +9,11 @@ namespace QuateDor.ZHouse.Unity.Managers
 {
     /// <summary>
     /// Sends web-service requests through WWW on the coroutine host. Each request carries the signed-in
-    /// phone's access token, fetched from user/get-token when PlayerPrefs "Token" holds none.
+    /// user's access token, fetched by the phone in PlayerPrefs "userInfo" from user/get-token when PlayerPrefs "Token" holds none.
     /// </summary>
     public static class HttpManager
     {
         private static string serverUrl;
-        private static string phone;
 
         public static void SetServerUrl(string url)
         {
@@ -23,7 +22,6 @@ namespace QuateDor.ZHouse.Unity.Managers
 
         public static void SetPhone(string userPhone)
         {
-            phone = userPhone;
             PlayerPrefs.DeleteKey("Token");
         }
 
@@ -47,7 +45,7 @@ namespace QuateDor.ZHouse.Unity.Managers
 
         private static IEnumerator Send(string path, string query, string json, Action<HttpResponse> callback)
         {
-            string userPhone = phone ?? FromPrefs<userInfoClass>("userInfo")?.phone;
+            string userPhone = FromPrefs<userInfoClass>("userInfo")?.phone;
             if (FromPrefs<GetTokenInfoClass>("Token")?.access_token == null && userPhone != null)
             {
                 GetTokenPostClass tokenPost = new GetTokenPostClass();
