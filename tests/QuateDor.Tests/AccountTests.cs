@@ -14,16 +14,16 @@ public class AccountTests
 
     internal static void Toast(string text) => Until(() => App.Shown("DebugShow") && Program.Resolve("DebugShow/Text").GetComponent<Text>().text == text);
 
-    /// <summary>Registers on the Register page with the code the server texted; ends at MainScene.</summary>
-    internal static void SignUp(string phone)
+    /// <summary>Registers on the Register page with the code the server texted (or the given one); ends at MainScene.</summary>
+    internal static void SignUp(string phone, string code = null)
     {
         App.Start();
         App.Run("click HomePage/RegiterButton", "type Register/InputFieldphone " + phone);
         Until(() => Program.Resolve("Register/CreatVerifyNo/getVerNumber").GetComponent<Text>().color != Color.white);
         App.Run("click Register/CreatVerifyNo/getVerNumber");
         Until(() => Server("codes")[phone] != null);
-        App.Run("type Register/InputFieldVerificationCode " + Server("codes")[phone], "type Register/InputFieldPassword secret1", "click Register/RegisterButton");
-        Until(() => App.Shown("MainScene"));
+        App.Run("type Register/InputFieldVerificationCode " + (code ?? (string)Server("codes")[phone]), "type Register/InputFieldPassword secret1", "click Register/RegisterButton");
+        if (code == null) Until(() => App.Shown("MainScene"));
     }
 
     static void LogIn(string phone, string password)
@@ -47,6 +47,15 @@ public class AccountTests
     }
 
     [Fact]
+    public void AWrongVerificationCodeMakesNoAccount()
+    {
+        SignUp("13800000015", "1");
+        Toast(DebugMsg.ReturnDebugMsg(DebugType.VerifNoError));
+        Assert.True(App.Shown("Register"));
+        Assert.DoesNotContain(Server("users"), u => (string)u.Value["phone"] == "13800000015");
+    }
+
+    [Fact]
     public void AfterAnotherUserRequestsCarryTheNewUsersToken()
     {
         SignUp("13800000013");
@@ -55,6 +64,24 @@ public class AccountTests
         SignUp("13800000014");
         Until(() => ZHousePlayfabsDataClass.TokenReturn()?.access_token != null);
         Assert.Equal(ZHousePlayfabsDataClass.userInfoReturn().id, (string)Server("tokens")[ZHousePlayfabsDataClass.TokenReturn().access_token]);
+    }
+
+    [Fact]
+    public void WithoutTheServerLoginSaysSo()
+    {
+        SignUp("13800000016");
+        string server = Environment.GetEnvironmentVariable("ZHOUSE_SERVER");
+        Environment.SetEnvironmentVariable("ZHOUSE_SERVER", "http://127.0.0.1:9");
+        try
+        {
+            LogIn("13800000016", "secret1");
+            Toast("无法连接到网络!");
+            Assert.True(App.Shown("Login"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ZHOUSE_SERVER", server);
+        }
     }
 
     [Fact]
