@@ -69,7 +69,7 @@ public class AccountTests
     [Fact]
     public void WithoutTheServerLoginSaysSo()
     {
-        SignUp("13800000016");
+        App.Start();
         string server = Environment.GetEnvironmentVariable("ZHOUSE_SERVER");
         Environment.SetEnvironmentVariable("ZHOUSE_SERVER", "http://127.0.0.1:9");
         try
