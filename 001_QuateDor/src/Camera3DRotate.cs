@@ -13,7 +13,8 @@ public class Camera3DRotate : MonoBehaviour
 
     public void GoToTargetPostion(float distance, Transform target)
     {
-        GoToTargetPostion(distance, target.position);
+        // With no target (an object without edit markers) the camera keeps to the point it faces.
+        GoToTargetPostion(distance, target ? target.position : transform.position + transform.rotation * Vector3.forward * distance);
         this.target = target;
     }
 

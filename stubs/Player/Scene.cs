@@ -7,8 +7,8 @@ using UnityEngine.EventSystems;
 public static class Scene
 {
     /// <summary>
-    /// Makes the scene's root objects with the app's scripts. Standalone: "Init" with AppStart and
-    /// Init. Embedded (the app inside the Android host): "MsgManager", which the host talks to.
+    /// Makes the scene's root objects with the app's scripts: "Init" with AppStart; standalone, Init
+    /// too; embedded (the app inside the Android host), "MsgManager", which the host talks to.
     /// </summary>
     public static void Load(bool embedded)
     {
@@ -16,16 +16,34 @@ public static class Scene
         new GameObject("EventSystem").AddComponent<EventSystem>();
         UIRoot.Instance.gameObject.AddComponent<PhoneBackKey>();
         new GameObject("Lighting").AddComponent<Light>();
-        new GameObject("GridPlane");
+        new GameObject("GridPlane").AddComponent<MeshRenderer>();
         new GameObject("EasyObjectPool").AddComponent<EasyObjectPool>();
+        // What the project's prefabs hold that no code asks for by name: the 3D UI's scripts and
+        // the walking camera's child.
+        Transform ui = Resources.Load<GameObject>("prefab/3DUI").transform;
+        ui.GetComponent<UIManager>();
+        GameObject point = ui.Find("WorldUIRoot/Dynamic/DrawPoint").gameObject;
+        point.layer = LayerMask.NameToLayer("2D");
+        point.AddComponent<BoxCollider>();
+        ui.Find("WorldUIRoot/Dynamic/DoorPoints").GetComponent<DoorPointUI>();
+        ui.Find("WorldUIRoot/Dynamic/StaticPoint").GetComponent<StaticPointUI>();
+        ui.Find("WorldUIRoot/Dynamic/StaticPointOnCopy").GetComponent<StaicPointOncopy>();
+        Resources.Load<GameObject>("prefab/PlayerControlUI").transform.Find("PlayerControlUI/LittleMap").GetComponent<LittleMap>();
+        Resources.Load<GameObject>("prefab/UI/3DUI/UserGuid").GetComponent<UserGuide>().BgObj.gameObject.SetActive(false);
+        Transform tabs = Resources.Load<GameObject>("prefab/UI/3DUI/Numkey").transform.Find("Tap/ScrollView/Viewport/Content");
+        for (int i = 0; i < 8; i++) tabs.Find(i + "/Label").GetComponent<UnityEngine.UI.Text>();
+        Transform modes = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("ViewModeTitle/ToggleGroup");
+        foreach (string n in new[] { "2D", "3D", "Wander" }) modes.Find(n).GetComponent<UnityEngine.UI.Toggle>();
+        Resources.Load<GameObject>("CompassParent").GetComponent<CompassMgr>();
+        Resources.Load<GameObject>("FPSController").transform.Find("FirstPersonCharacter");
+        GameObject init = new GameObject("Init");
+        init.AddComponent<AppStart>();
         if (embedded)
         {
             new GameObject("MsgManager").AddComponent<MsgManager>();
         }
         else
         {
-            GameObject init = new GameObject("Init");
-            init.AddComponent<AppStart>();
             init.AddComponent<Init>();
         }
     }

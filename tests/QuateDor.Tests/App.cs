@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using UIControl;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -25,18 +27,50 @@ public static class App
         Environment.SetEnvironmentVariable("ZHOUSE_SERVER", "http://127.0.0.1:" + port);
     }
 
-    /// <summary>A new start: the scene made again; stored preferences kept unless fresh.</summary>
-    public static void Start(bool fresh = true, bool embedded = false)
+    const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    static readonly Type[] Types = typeof(HouseDriver).Assembly.GetTypes();
+    static readonly FieldInfo[] ManagerFields = Types.SelectMany(t => t.GetFields(Statics)).Where(f => typeof(IManager).IsAssignableFrom(f.FieldType)).ToArray();
+
+    /// <summary>
+    /// A new start: the scene made again; stored preferences kept unless fresh. As in a new process,
+    /// the app's static fields take their first values again.
+    /// </summary>
+    public static unsafe void Start(bool fresh = true, bool embedded = false)
     {
         if (fresh) PlayerPrefs.DeleteAll();
-        UIPage.allPages = null;
+        PlayerLoop.Reset();
+        foreach (Type t in Types.Where(t => !t.ContainsGenericParameters))
+        {
+            if (t.BaseType is { IsGenericType: true } b && b.Assembly == t.Assembly)
+                foreach (FieldInfo f in b.GetFields(Statics)) f.SetValue(null, null);
+            FieldInfo[] fields = t.GetFields(Statics);
+            if (fields.Any(f => ManagerFields.Contains(f) || f.IsInitOnly && !f.FieldType.IsValueType && f.FieldType != typeof(string))) continue;
+            foreach (FieldInfo f in fields.Where(f => !f.IsLiteral && !f.IsInitOnly))
+                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (t.TypeInitializer != null) ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
+        }
+        ((IDictionary)typeof(EventDispatcher).GetField("listeners", Statics).GetValue(null)).Clear();
         Scene.Load(embedded);
         PlayerLoop.RunFrames(60);
+        TakeManagers();
     }
 
     public static void Run(params string[] commands)
     {
-        foreach (string c in commands) Program.Run(c);
+        foreach (string c in commands)
+        {
+            Program.Run(c);
+            TakeManagers();
+        }
+    }
+
+    /// <summary>Statics that hold a manager of the editor's driver take the one of the driver made since the start.</summary>
+    static void TakeManagers()
+    {
+        object driver = typeof(Singleton<HouseDriver>).GetField("instance", Statics).GetValue(null);
+        if (driver != null)
+            foreach (FieldInfo f in ManagerFields)
+                f.SetValue(null, typeof(HouseDriver).GetProperties().First(p => p.PropertyType == f.FieldType).GetValue(driver));
     }
 
     public static bool Shown(string page)

@@ -7,6 +7,7 @@ namespace SVGImporter
     {
     }
 
+    [RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
     public class SVGRenderer : MonoBehaviour
     {
         public SVGAsset vectorGraphics;

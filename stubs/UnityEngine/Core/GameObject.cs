@@ -127,7 +127,8 @@ namespace UnityEngine
             var c = (Component)Create(type);
             Attach(c);
             if (fill) FillPlaceholders(c);
-            if (c is MonoBehaviour mb && registered && activeInHierarchy) mb.Activate();
+            // One a placeholder makes stands for the prefab's, which woke when it was made.
+            if (c is MonoBehaviour mb && registered && (activeInHierarchy || fill)) mb.Activate();
             return c;
         }
 
@@ -147,7 +148,10 @@ namespace UnityEngine
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 Type t = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(t) || f.IsInitOnly || (Object)f.GetValue(c) != null) continue;
+                if (f.IsInitOnly || f.GetValue(c) != null && !(f.GetValue(c) is Object o && !o)) continue;
+                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+                if (!typeof(Object).IsAssignableFrom(t)) continue;
                 Object v = null;
                 if (t == typeof(GameObject)) v = MakeChild(f.Name);
                 else if (typeof(Component).IsAssignableFrom(t)) { if (CanMake(t)) v = MakeChild(f.Name).AddComponent(t, true); }

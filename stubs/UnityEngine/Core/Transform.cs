@@ -74,7 +74,11 @@ namespace UnityEngine
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
+        public Transform GetChild(int index)
+        {
+            while (index >= children.Count && gameObject.placeholder >= 0) gameObject.MakeChild("Child" + children.Count);
+            return children[index];
+        }
         public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 

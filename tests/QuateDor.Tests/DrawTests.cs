@@ -1,0 +1,154 @@
+using System.IO;
+using System.Linq;
+using QuateDor.ZHouse.Helper;
+using QuateDor.ZHouse.Models;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The editor as the Android host opens it, driven by touches and the calls its buttons make.</summary>
+public class DrawTests
+{
+    static HouseDriver Driver => Singleton<HouseDriver>.Instance;
+
+    static Level House => HouseHelper.House.FindCurrentLevel();
+
+    /// <summary>The host opens the editor on a new house (type 10000) for a user past the guide.</summary>
+    static void OpenNewHouse()
+    {
+        App.Start(embedded: true);
+        App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
+        ZHousePlayfabsDataClass.SetUserGuidStaus(0);
+        Open("{\"type\":\"10000\",\"data\":\"\"}");
+    }
+
+    static void Open(string message)
+    {
+        string file = Path.Combine(Application.persistentDataPath, "open.json");
+        File.WriteAllText(file, message);
+        App.Run("send MsgManager OpenUnity " + file, "frames 30");
+    }
+
+    static Vector3 OnScreen(float x, float z) => Driver.CMgr.Camera2D.WorldToScreenPoint(new Vector3(x, 0, z));
+
+    /// <summary>A finger drag from a to b, then the view's animations end.</summary>
+    static void Drag(Vector3 a, Vector3 b)
+    {
+        Vector3 c = a + (b - a).normalized * 12, m = (a + b) / 2;
+        App.Run($"touch down {a.x} {a.y}", $"touch move {c.x} {c.y}", $"touch move {m.x} {m.y}", $"touch move {b.x} {b.y}", $"touch up {b.x} {b.y}", "frames 60");
+    }
+
+    static void Tap(Vector3 p) => App.Run($"touch down {p.x} {p.y}", $"touch up {p.x} {p.y}", "frames 60");
+
+    /// <summary>Draws walls from the draw point through the corners (x, z pairs, metres).</summary>
+    static void Draw(params float[] xz)
+    {
+        for (int i = 0; i < xz.Length; i += 2)
+            Drag(Driver.CMgr.Camera2D.WorldToScreenPoint(Driver.HMgr.GetDrawPointController().DrawPoint.Center), OnScreen(xz[i], xz[i + 1]));
+    }
+
+    /// <summary>A 2 m x 3 m room drawn from the draw point at (0, -3.5).</summary>
+    static void DrawRoom() => Draw(0, -0.5f, 2, -0.5f, 2, -3.5f, 0, -3.5f);
+
+    /// <summary>Drags a component out of the catalogue (DrawUI fires DragCreateCom) and drops it at x, z.</summary>
+    static void Place(ComponentEnum type, float x, float z)
+    {
+        EventDispatcher.Trigger("DragCreateCom", type);
+        Vector3 p = OnScreen(x, z) - Global3D.AlignOffset;
+        Drag(p + Vector3.right * 40, p);
+    }
+
+    [Fact]
+    public void HostCreateHouseOpensTheEditorOnAnEmptyHouse()
+    {
+        OpenNewHouse();
+        Assert.True(App.Shown("Draw3D"));
+        Assert.Equal(ViewMode.Draw, Global3D.mode);
+        Assert.True(MessageUtility.NativeParam.IsCreate());
+        Assert.Empty(House.Walls);
+        Assert.Equal(HouseDrawingModel.InitDrawPoint, Driver.HMgr.GetDrawPointController().DrawPoint.Center);
+    }
+
+    [Fact]
+    public void ControllerFactoryMakesEachModelsControllerByClassName()
+    {
+        OpenNewHouse();
+        var wall = ControllerFactory.Create(new WallBase(Vector3.zero, Vector3.right));
+        var door = ControllerFactory.Create(HouseComponentFactory.Create(ComponentEnum.DoubleOpenDoor));
+        Assert.IsType<WallBaseController>(wall);
+        Assert.IsType<DoubleOpenDoorController>(door);
+        Assert.IsType<DoubleOpenDoor>(door.Model);
+        Assert.Same(door, Driver.HMgr.ComponentControllers[door.Model]);
+    }
+
+    [Fact]
+    public void DrawnWallsCloseIntoAnLShapedRoom()
+    {
+        OpenNewHouse();
+        Draw(0, -0.5f, 2, -0.5f, 2, -2, 1, -2, 1, -3.5f, 0, -3.5f);
+        Assert.Equal(6, House.Walls.Count);
+        var room = (RoomController)Assert.Single(Driver.RMgr.Controllers.Values);
+        Assert.Equal(1.7f * 1.1f + 0.7f * 1.5f, room.CalculateArea(), 3);
+        Assert.True(room.PointInInRoom(new Vector3(0.1f, 0, -2), true));
+        Assert.False(room.PointInInRoom(new Vector3(0.09f, 0, -2), true));
+        Assert.False(room.PointInInRoom(new Vector3(1.5f, 0, -3), true));
+    }
+
+    [Fact]
+    public void AVertexIsFoundWithinOneMillimetreOnly()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        Vertex v = House.Vertices.First();
+        Assert.Same(v, House.GetVertex(v.P + new Vector3(0.0009f, 0, -0.0009f)));
+        Assert.Null(House.GetVertex(v.P + new Vector3(0.0011f, 0, 0)));
+    }
+
+    [Fact]
+    public void ADoorPlacedOnAWallSplitsItAroundTheDoor()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        float length = House.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength();
+        Place(ComponentEnum.DoorBase, 1, -3.5f);
+        var door = (BoundComponent)House.HouseComponents.Single(c => c.Type == ComponentEnum.DoorBase);
+        Assert.Equal(5, House.Walls.Count);
+        var pieces = House.Walls.Where(w => w.V1.P.z < -3 && w.V2.P.z < -3).ToList();
+        Assert.Equal(2, pieces.Count);
+        float half = door.Size.x / 2, gapFrom = door.Center.x - half, gapTo = door.Center.x + half;
+        Assert.All(pieces, w => Assert.True(Mathf.Max(w.V1.P.x, w.V2.P.x) <= gapFrom + 0.001f || Mathf.Min(w.V1.P.x, w.V2.P.x) >= gapTo - 0.001f));
+        Assert.Equal(length - door.Size.x, pieces.Sum(w => w.GetLength()), 3);
+    }
+
+    [Fact]
+    public void AMovedPillarGoesBackOnUndo()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        Place(ComponentEnum.PillarBase, 1, -2);
+        Tap(OnScreen(1, 2));
+        var pillar = House.HouseComponents.OfType<PillarBase>().Single();
+        Vector3 at = pillar.Center, screen = Driver.CMgr.Camera2D.WorldToScreenPoint(at);
+        Tap(screen);
+        Drag(screen, OnScreen(at.x + 0.4f, at.z - 0.5f));
+        Assert.True(Vector3.Distance(at, House.HouseComponents.OfType<PillarBase>().Single().Center) > 0.3f);
+        UIManager.Instance.DrawUI.Undo();
+        Assert.Equal(at, House.HouseComponents.OfType<PillarBase>().Single().Center);
+    }
+
+    [Fact]
+    public void ASavedHouseOpensAgainAndExportsItsWallsToDxf()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        string[] walls = House.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
+        App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
+        Assert.Empty(House.Walls);
+        string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt"));
+        Open(saved.Replace("\"type\":\"10000\"", "\"type\":\"10002\""));
+        Assert.Equal(walls, House.Walls.Select(w => w.V1.P + " " + w.V2.P));
+        Assert.Single(Driver.RMgr.Controllers);
+        string dxf = HouseHelper.ToDXF("design", "community");
+        Assert.Equal(4, dxf.Split("0\nPOLYLINE\n8\nWALL\n").Length - 1);
+        Assert.Contains("10\n1900\n20\n-500\n", dxf);
+    }
+}
