@@ -10,7 +10,7 @@ public class DrawTests
 {
     static HouseDriver Driver => Singleton<HouseDriver>.Instance;
 
-    static Level House => HouseHelper.House.FindCurrentLevel();
+    static Level Level => HouseHelper.House.FindCurrentLevel();
 
     /// <summary>The host opens the editor on a new house (type 10000) for a user past the guide.</summary>
     static void OpenNewHouse()
@@ -64,7 +64,7 @@ public class DrawTests
         Assert.True(App.Shown("Draw3D"));
         Assert.Equal(ViewMode.Draw, Global3D.mode);
         Assert.True(MessageUtility.NativeParam.IsCreate());
-        Assert.Empty(House.Walls);
+        Assert.Empty(Level.Walls);
         Assert.Equal(HouseDrawingModel.InitDrawPoint, Driver.HMgr.GetDrawPointController().DrawPoint.Center);
     }
 
@@ -74,9 +74,12 @@ public class DrawTests
         OpenNewHouse();
         var wall = ControllerFactory.Create(new WallBase(Vector3.zero, Vector3.right));
         var door = ControllerFactory.Create(HouseComponentFactory.Create(ComponentEnum.DoubleOpenDoor));
+        var bed = ControllerFactory.Create(HouseComponentFactory.Create(ComponentEnum.PlatformBed));
         Assert.IsType<WallBaseController>(wall);
         Assert.IsType<DoubleOpenDoorController>(door);
         Assert.IsType<DoubleOpenDoor>(door.Model);
+        Assert.IsType<FurnitureController>(bed);
+        Assert.IsType<FurnitureStyle>(bed.Model);
         Assert.Same(door, Driver.HMgr.ComponentControllers[door.Model]);
     }
 
@@ -85,7 +88,7 @@ public class DrawTests
     {
         OpenNewHouse();
         Draw(0, -0.5f, 2, -0.5f, 2, -2, 1, -2, 1, -3.5f, 0, -3.5f);
-        Assert.Equal(6, House.Walls.Count);
+        Assert.Equal(6, Level.Walls.Count);
         var room = (RoomController)Assert.Single(Driver.RMgr.Controllers.Values);
         Assert.Equal(1.7f * 1.1f + 0.7f * 1.5f, room.CalculateArea(), 3);
         Assert.True(room.PointInInRoom(new Vector3(0.1f, 0, -2), true));
@@ -98,9 +101,9 @@ public class DrawTests
     {
         OpenNewHouse();
         DrawRoom();
-        Vertex v = House.Vertices.First();
-        Assert.Same(v, House.GetVertex(v.P + new Vector3(0.0009f, 0, -0.0009f)));
-        Assert.Null(House.GetVertex(v.P + new Vector3(0.0011f, 0, 0)));
+        Vertex v = Level.Vertices.First();
+        Assert.Same(v, Level.GetVertex(v.P + new Vector3(0.0009f, 0, -0.0009f)));
+        Assert.Null(Level.GetVertex(v.P + new Vector3(0.0011f, 0, 0)));
     }
 
     [Fact]
@@ -108,11 +111,13 @@ public class DrawTests
     {
         OpenNewHouse();
         DrawRoom();
-        float length = House.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength();
+        float length = Level.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength();
         Place(ComponentEnum.DoorBase, 1, -3.5f);
-        var door = (BoundComponent)House.HouseComponents.Single(c => c.Type == ComponentEnum.DoorBase);
-        Assert.Equal(5, House.Walls.Count);
-        var pieces = House.Walls.Where(w => w.V1.P.z < -3 && w.V2.P.z < -3).ToList();
+        Assert.Equal(ViewMode.Edit, Global3D.mode);
+        Tap(OnScreen(1, 2));
+        var door = (BoundComponent)Level.HouseComponents.Single(c => c.Type == ComponentEnum.DoorBase);
+        Assert.Equal(5, Level.Walls.Count);
+        var pieces = Level.Walls.Where(w => w.V1.P.z < -3 && w.V2.P.z < -3).ToList();
         Assert.Equal(2, pieces.Count);
         float half = door.Size.x / 2, gapFrom = door.Center.x - half, gapTo = door.Center.x + half;
         Assert.All(pieces, w => Assert.True(Mathf.Max(w.V1.P.x, w.V2.P.x) <= gapFrom + 0.001f || Mathf.Min(w.V1.P.x, w.V2.P.x) >= gapTo - 0.001f));
@@ -126,13 +131,13 @@ public class DrawTests
         DrawRoom();
         Place(ComponentEnum.PillarBase, 1, -2);
         Tap(OnScreen(1, 2));
-        var pillar = House.HouseComponents.OfType<PillarBase>().Single();
+        var pillar = Level.HouseComponents.OfType<PillarBase>().Single();
         Vector3 at = pillar.Center, screen = Driver.CMgr.Camera2D.WorldToScreenPoint(at);
         Tap(screen);
         Drag(screen, OnScreen(at.x + 0.4f, at.z - 0.5f));
-        Assert.True(Vector3.Distance(at, House.HouseComponents.OfType<PillarBase>().Single().Center) > 0.3f);
+        Assert.True(Vector3.Distance(at, Level.HouseComponents.OfType<PillarBase>().Single().Center) > 0.3f);
         UIManager.Instance.DrawUI.Undo();
-        Assert.Equal(at, House.HouseComponents.OfType<PillarBase>().Single().Center);
+        Assert.Equal(at, Level.HouseComponents.OfType<PillarBase>().Single().Center);
     }
 
     [Fact]
@@ -140,12 +145,12 @@ public class DrawTests
     {
         OpenNewHouse();
         DrawRoom();
-        string[] walls = House.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
+        string[] walls = Level.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
         App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
-        Assert.Empty(House.Walls);
+        Assert.Empty(Level.Walls);
         string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt"));
         Open(saved.Replace("\"type\":\"10000\"", "\"type\":\"10002\""));
-        Assert.Equal(walls, House.Walls.Select(w => w.V1.P + " " + w.V2.P));
+        Assert.Equal(walls, Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
         Assert.Single(Driver.RMgr.Controllers);
         string dxf = HouseHelper.ToDXF("design", "community");
         Assert.Equal(4, dxf.Split("0\nPOLYLINE\n8\nWALL\n").Length - 1);
