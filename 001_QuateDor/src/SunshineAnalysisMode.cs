@@ -45,7 +45,7 @@ public class SunshineAnalysisMode : IMode
     public void Hide()
     {
         if (sun == null) return;
-        Object.Destroy(sun);
+        Object.DestroyImmediate(sun);
         sun = null;
         Global3D.DirectionLight.rotation = lightRotation;
         Singleton<ThreeDCreator>.Instance.Clear();

@@ -32,6 +32,7 @@ public abstract class TopMode : IMode
 
     public virtual void PreShow()
     {
+        UIManager.Instance.DrawUI.gameObject.SetActive(false);
     }
 
     public virtual void Show()

@@ -18,8 +18,8 @@ public static class Scene
         new GameObject("Lighting").AddComponent<Light>();
         new GameObject("GridPlane").AddComponent<MeshRenderer>();
         new GameObject("EasyObjectPool").AddComponent<EasyObjectPool>();
-        // What the project's prefabs hold that no code asks for by name: the 3D UI's scripts and
-        // the walking camera's child.
+        // What the project's prefabs hold that no code asks for by name: the 3D UI's scripts, the
+        // walking camera's child and its height keeper.
         Transform ui = Resources.Load<GameObject>("prefab/3DUI").transform;
         ui.GetComponent<UIManager>();
         GameObject point = ui.Find("WorldUIRoot/Dynamic/DrawPoint").gameObject;
@@ -34,8 +34,13 @@ public static class Scene
         for (int i = 0; i < 8; i++) tabs.Find(i + "/Label").GetComponent<UnityEngine.UI.Text>();
         Transform modes = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("ViewModeTitle/ToggleGroup");
         foreach (string n in new[] { "2D", "3D", "Wander" }) modes.Find(n).GetComponent<UnityEngine.UI.Toggle>();
-        Resources.Load<GameObject>("CompassParent").GetComponent<CompassMgr>();
-        Resources.Load<GameObject>("FPSController").transform.Find("FirstPersonCharacter");
+        Transform group = Resources.Load<GameObject>("prefab/UI/3DUI/ModePanelUI").transform.Find("ModePanel/Group");
+        foreach (string n in new[] { "Draw", "Vertical", "Orientation", "Handpainted", "PlanLayout", "SunshineAnalysis", "SuspendedCeiling" }) group.Find(n);
+        Transform compass = Resources.Load<GameObject>("CompassParent").GetComponent<CompassMgr>().transform;
+        compass.Find("Compass").GetComponent<MyCompass>().thisBar = compass.Find("CompassBar").GetComponent<CompassBar>();
+        Resources.Load<GameObject>("FPSController").GetComponent<CameraRepair>().transform.Find("FirstPersonCharacter");
+        // The elevation's wall image tiles a wall texture of its own material.
+        Resources.Load<GameObject>("prefab/UI/3DUI/VerticalUI").transform.Find("ComParent/Wall").GetComponent<UnityEngine.UI.Image>().material = new Material(Shader.Find("UI/Default")) { mainTexture = new Texture2D(128, 128) };
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
