@@ -19,7 +19,8 @@ public static class Scene
         new GameObject("GridPlane").AddComponent<MeshRenderer>();
         new GameObject("EasyObjectPool").AddComponent<EasyObjectPool>();
         // What the project's prefabs hold that no code asks for by name: the 3D UI's scripts, the
-        // walking camera's child and its height keeper.
+        // mode panel's buttons, the compass's bar and editor, the walking camera's child and its
+        // height keeper.
         Transform ui = Resources.Load<GameObject>("prefab/3DUI").transform;
         ui.GetComponent<UIManager>();
         GameObject point = ui.Find("WorldUIRoot/Dynamic/DrawPoint").gameObject;
