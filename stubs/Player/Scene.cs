@@ -35,6 +35,9 @@ public static class Scene
         for (int i = 0; i < 8; i++) tabs.Find(i + "/Label").GetComponent<UnityEngine.UI.Text>();
         Transform modes = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("ViewModeTitle/ToggleGroup");
         foreach (string n in new[] { "2D", "3D", "Wander" }) modes.Find(n).GetComponent<UnityEngine.UI.Toggle>();
+        // The plan-layout option is locked unless the user paid for it (LayoutOption on both panels).
+        Resources.Load<GameObject>("prefab/UI/MyHouse").GetComponent<LayoutOption>();
+        Resources.Load<GameObject>("prefab/UI/3DUI/ModePanelUI").GetComponent<LayoutOption>();
         Transform group = Resources.Load<GameObject>("prefab/UI/3DUI/ModePanelUI").transform.Find("ModePanel/Group");
         foreach (string n in new[] { "Draw", "Vertical", "Orientation", "Handpainted", "PlanLayout", "SunshineAnalysis", "SuspendedCeiling" }) group.Find(n);
         Transform compass = Resources.Load<GameObject>("CompassParent").GetComponent<CompassMgr>().transform;

@@ -39,6 +39,8 @@ public class ModeTests
         int calls = AndroidHost.Calls.Count;
         SwitchTo("SunshineAnalysis");
         SwitchTo("Handpainted");
+        SwitchTo("PlanLayout"); // locked: the tap passes through, the panel stays open
+        App.Run(Panel + "MoreMode");
         Assert.Equal(ViewMode.Draw, Global3D.mode);
         string[] sent = AndroidHost.Calls.Skip(calls).Select(c => c.Method + " " + string.Join(",", c.Args)).ToArray();
         Assert.Contains("umEvent um_unlockRizhao_unity", sent);

@@ -167,6 +167,9 @@ namespace UnityEngine.EventSystems
         // The player clicks an object: a press and release on it in place, as a tap on it would be.
         public void Click(GameObject target)
         {
+            Graphic[] graphics = target.GetComponents<Graphic>();
+            if (graphics.Length > 0 && !Array.Exists(graphics, g => g.raycastTarget)) return; // a tap passes through it
+
             Pointer(Input.mousePosition);
             Press(target);
             Release(target);
