@@ -18,8 +18,8 @@ public static class Scene
         new GameObject("Lighting").AddComponent<Light>();
         new GameObject("GridPlane").AddComponent<MeshRenderer>();
         new GameObject("EasyObjectPool").AddComponent<EasyObjectPool>();
-        // What the project's prefabs hold that no code asks for by name: the 3D UI's scripts and
-        // the walking camera's child.
+        // What the project's prefabs hold that no code asks for by name: the 3D UI's scripts, its
+        // names canvas lying flat, and the walking camera's child.
         Transform ui = Resources.Load<GameObject>("prefab/3DUI").transform;
         ui.GetComponent<UIManager>();
         GameObject point = ui.Find("WorldUIRoot/Dynamic/DrawPoint").gameObject;
@@ -28,10 +28,22 @@ public static class Scene
         ui.Find("WorldUIRoot/Dynamic/DoorPoints").GetComponent<DoorPointUI>();
         ui.Find("WorldUIRoot/Dynamic/StaticPoint").GetComponent<StaticPointUI>();
         ui.Find("WorldUIRoot/Dynamic/StaticPointOnCopy").GetComponent<StaicPointOncopy>();
+        ui.Find("WorldUIRoot/Dynamic/SelectLock").GetComponent<SelectLockManager>();
+        ui.Find("WorldUIName").rotation = Quaternion.Euler(90, 0, 0);
+        Transform names = ui.Find("ScreenUIRoot/Menu/RoomEditUI/RoomNameTabUI");
+        names.parent.GetComponent<RoomEditUI>();
+        for (int i = 0; i < 24; i++) names.Find((i < 12 ? "CommonRoomNames/" : "OtherRoomNames/") + i).GetComponent<UnityEngine.UI.Text>();
         Resources.Load<GameObject>("prefab/PlayerControlUI").transform.Find("PlayerControlUI/LittleMap").GetComponent<LittleMap>();
         Resources.Load<GameObject>("prefab/UI/3DUI/UserGuid").GetComponent<UserGuide>().BgObj.gameObject.SetActive(false);
-        Transform tabs = Resources.Load<GameObject>("prefab/UI/3DUI/Numkey").transform.Find("Tap/ScrollView/Viewport/Content");
+        Transform numkey = Resources.Load<GameObject>("prefab/UI/3DUI/Numkey").transform, tabs = numkey.Find("Tap/ScrollView/Viewport/Content");
         for (int i = 0; i < 8; i++) tabs.Find(i + "/Label").GetComponent<UnityEngine.UI.Text>();
+        for (int i = 0; i < 10; i++) numkey.Find("Number/Key/" + i).GetComponent<UnityEngine.UI.Button>();
+        Transform catalogue = Resources.Load<GameObject>("prefab/UI/3DUI/DrawUI").transform.Find("NewComponents");
+        for (int i = 0; i < 9; i++)
+        {
+            catalogue.Find("ClassificationPanel/content/" + i + "/Text").GetComponent<UnityEngine.UI.Text>();
+            catalogue.Find("ClassificationView/Content/" + i);
+        }
         Transform modes = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("ViewModeTitle/ToggleGroup");
         foreach (string n in new[] { "2D", "3D", "Wander" }) modes.Find(n).GetComponent<UnityEngine.UI.Toggle>();
         Resources.Load<GameObject>("CompassParent").GetComponent<CompassMgr>();

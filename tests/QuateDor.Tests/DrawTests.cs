@@ -8,12 +8,12 @@ using Xunit;
 /// <summary>The editor as the Android host opens it, driven by touches and the calls its buttons make.</summary>
 public class DrawTests
 {
-    static HouseDriver Driver => Singleton<HouseDriver>.Instance;
+    internal static HouseDriver Driver => Singleton<HouseDriver>.Instance;
 
-    static Level Level => HouseHelper.House.FindCurrentLevel();
+    internal static Level Level => HouseHelper.House.FindCurrentLevel();
 
     /// <summary>The host opens the editor on a new house (type 10000) for a user past the guide.</summary>
-    static void OpenNewHouse()
+    internal static void OpenNewHouse()
     {
         App.Start(embedded: true);
         App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
@@ -21,36 +21,36 @@ public class DrawTests
         Open("{\"type\":\"10000\",\"data\":\"\"}");
     }
 
-    static void Open(string message)
+    internal static void Open(string message)
     {
         string file = Path.Combine(Application.persistentDataPath, "open.json");
         File.WriteAllText(file, message);
         App.Run("send MsgManager OpenUnity " + file, "frames 30");
     }
 
-    static Vector3 OnScreen(float x, float z) => Driver.CMgr.Camera2D.WorldToScreenPoint(new Vector3(x, 0, z));
+    internal static Vector3 OnScreen(float x, float z) => Driver.CMgr.Camera2D.WorldToScreenPoint(new Vector3(x, 0, z));
 
     /// <summary>A finger drag from a to b, then the view's animations end.</summary>
-    static void Drag(Vector3 a, Vector3 b)
+    internal static void Drag(Vector3 a, Vector3 b)
     {
         Vector3 c = a + (b - a).normalized * 12, m = (a + b) / 2;
         App.Run($"touch down {a.x} {a.y}", $"touch move {c.x} {c.y}", $"touch move {m.x} {m.y}", $"touch move {b.x} {b.y}", $"touch up {b.x} {b.y}", "frames 60");
     }
 
-    static void Tap(Vector3 p) => App.Run($"touch down {p.x} {p.y}", $"touch up {p.x} {p.y}", "frames 60");
+    internal static void Tap(Vector3 p) => App.Run($"touch down {p.x} {p.y}", $"touch up {p.x} {p.y}", "frames 60");
 
     /// <summary>Draws walls from the draw point through the corners (x, z pairs, metres).</summary>
-    static void Draw(params float[] xz)
+    internal static void Draw(params float[] xz)
     {
         for (int i = 0; i < xz.Length; i += 2)
             Drag(Driver.CMgr.Camera2D.WorldToScreenPoint(Driver.HMgr.GetDrawPointController().DrawPoint.Center), OnScreen(xz[i], xz[i + 1]));
     }
 
     /// <summary>A 2 m x 3 m room drawn from the draw point at (0, -3.5).</summary>
-    static void DrawRoom() => Draw(0, -0.5f, 2, -0.5f, 2, -3.5f, 0, -3.5f);
+    internal static void DrawRoom() => Draw(0, -0.5f, 2, -0.5f, 2, -3.5f, 0, -3.5f);
 
     /// <summary>Drags a component out of the catalogue (DrawUI fires DragCreateCom) and drops it at x, z.</summary>
-    static void Place(ComponentEnum type, float x, float z)
+    internal static void Place(ComponentEnum type, float x, float z)
     {
         EventDispatcher.Trigger("DragCreateCom", type);
         Vector3 p = OnScreen(x, z) - Global3D.AlignOffset;

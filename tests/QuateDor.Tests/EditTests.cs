@@ -1,0 +1,81 @@
+using System.IO;
+using System.Linq;
+using QuateDor.ZHouse.Models;
+using UnityEngine;
+using Xunit;
+using static DrawTests;
+
+/// <summary>Edits of a drawn house through the editor's own panels, touches and keypad.</summary>
+public class EditTests
+{
+    const string Menu = "3DUI(Clone)/ScreenUIRoot/Menu/";
+
+    /// <summary>Taps twice: the first selects, the second opens the selection's edit panel.</summary>
+    static void Edit(Vector3 p)
+    {
+        Tap(p);
+        Tap(p);
+    }
+
+    static void Keypad(string digits)
+    {
+        foreach (char c in digits) App.Run("click " + Menu + "Numkey/Number/Key/" + c);
+        App.Run("click " + Menu + "Numkey/Number/OK", "frames 30");
+    }
+
+    [Fact]
+    public void AWallLengthTypedOnTheKeypadMovesTheWallAndItsNeighboursFollow()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        WallBase top = DrawTests.Level.Walls.Single(w => w.V1.P.z > -1 && w.V2.P.z > -1);
+        Vector3 from = top.V1.P, to = top.V2.P;
+        Edit(OnScreen((from.x + to.x) / 2, from.z));
+        Assert.Same(top, ((WallBaseController)SelectHelper.currentEdit).Wall);
+        Assert.Equal(1700, top.GetInWallLength());
+        Keypad("2000");
+        Assert.Equal(2000, top.GetInWallLength());
+        Assert.Equal(2.2f, Mathf.Max(top.V1.P.x, top.V2.P.x), 3);
+        Assert.Equal(4, DrawTests.Level.Walls.Count);
+        Assert.Contains(DrawTests.Level.Walls, w => Mathf.Abs(w.V1.P.x - 2.2f) < 0.001f && Mathf.Abs(w.V2.P.x - 2.2f) < 0.001f);
+        Assert.Equal(2.2f, DrawTests.Level.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength(), 3);
+        Keypad("300");
+        Assert.Equal(0.3f, top.Tickness, 3);
+        Assert.All(DrawTests.Level.Walls.Where(w => w != top), w => Assert.Equal(0.2f, w.Tickness, 3));
+    }
+
+    [Fact]
+    public void RoomNamesChosenOnThePanelAreKeptInTheSavedHouse()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        var room = (RoomController)Driver.RMgr.Controllers.Values.Single();
+        Vector3 label = OnScreen(0.95f, -2);
+        Edit(label);
+        App.Run("click " + Menu + "RoomEditUI/RoomNameTabUI/CommonRoomNames/主卧");
+        Assert.Equal("主卧", room.Room.Name);
+        Edit(label);
+        App.Run("click " + Menu + "RoomEditUI/RoomNameTabUI/Tap/otherRoomName", "click " + Menu + "RoomEditUI/RoomNameTabUI/OtherRoomNames/+自定义",
+            "type " + Menu + "RoomEditUI/CustomRoomNameUI/Bg/InputFieldNickName 琴房", "click " + Menu + "RoomEditUI/CustomRoomNameUI/Bg/OKBtn");
+        Assert.Equal("琴房", room.Room.Name);
+        App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
+        string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt"));
+        Open(saved.Replace("\"type\":\"10000\"", "\"type\":\"10002\""));
+        Assert.Equal("琴房", Assert.Single(DrawTests.Level.Rooms).Name);
+    }
+
+    [Fact]
+    public void ALongPressedPillarIsDeletedOnConfirm()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        Place(ComponentEnum.PillarBase, 1, -2);
+        Tap(OnScreen(1, 2));
+        Vector3 p = Driver.CMgr.Camera2D.WorldToScreenPoint(DrawTests.Level.HouseComponents.OfType<PillarBase>().Single().Center);
+        App.Run($"touch down {p.x} {p.y}", "frames 90", $"touch up {p.x} {p.y}", "frames 30");
+        Assert.Single(DrawTests.Level.HouseComponents.OfType<PillarBase>());
+        App.Run("click " + Menu + "MessageBox/Background/Ok", "frames 30");
+        Assert.Empty(DrawTests.Level.HouseComponents.OfType<PillarBase>());
+        Assert.Equal(4, DrawTests.Level.Walls.Count);
+    }
+}
