@@ -78,4 +78,19 @@ public class EditTests
         Assert.Empty(DrawTests.Level.HouseComponents.OfType<PillarBase>());
         Assert.Equal(4, DrawTests.Level.Walls.Count);
     }
+
+    [Fact]
+    public void AFurnitureFromTheCatalogueStandsInTheRoomWhereItIsDropped()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        UIManager.Instance.DrawUI.Components();
+        App.Run("frames 30", "click " + Menu + "DrawUI/NewComponents/ClassificationPanel/content/3", "frames 30");
+        Place(ComponentEnum.PlatformBed, 1, -2);
+        Tap(OnScreen(1, 2));
+        var bed = Assert.Single(DrawTests.Level.HouseComponents.OfType<FurnitureStyle>());
+        Assert.Equal(ComponentEnum.PlatformBed, bed.Type);
+        Assert.True(((RoomController)Driver.RMgr.Controllers.Values.Single()).PointInInRoom(bed.Center, true));
+        Assert.Same(bed, Driver.HMgr.ComponentControllers[bed].Model);
+    }
 }
