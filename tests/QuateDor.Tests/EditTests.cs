@@ -93,4 +93,24 @@ public class EditTests
         Assert.True(((RoomController)Driver.RMgr.Controllers.Values.Single()).PointInInRoom(bed.Center, true));
         Assert.Same(bed, Driver.HMgr.ComponentControllers[bed].Model);
     }
+
+    [Fact]
+    public void The3DViewOrbitsTheHouseUnderAFingerAndSwitchesBack()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        const string Modes = Menu + "ViewModeUI/ViewModeTitle/ToggleGroup/";
+        App.Run("click " + Modes + "3D", "frames 120");
+        Assert.Equal(ViewMode.View3D, Global3D.mode);
+        Camera camera = Driver.CMgr.Camera3D;
+        Assert.True(camera.enabled);
+        Vector3 target = Global3D.Camera3DTarget.position, before = camera.transform.position;
+        Vector3 a = new Vector3(Screen.width * 0.2f, Screen.height * 0.3f), b = a + Vector3.right * 100;
+        App.Run($"touch down {a.x} {a.y}", $"touch move {a.x + 50} {a.y}", $"touch move {b.x} {b.y}", $"touch up {b.x} {b.y}", "frames 30");
+        Assert.True(Vector3.Distance(before, camera.transform.position) > 1);
+        Assert.Equal(Vector3.Distance(before, target), Vector3.Distance(camera.transform.position, target), 2);
+        App.Run("click " + Modes + "2D", "frames 120");
+        Assert.Equal(ViewMode.Draw, Global3D.mode);
+        Assert.Equal(4, DrawTests.Level.Walls.Count);
+    }
 }
