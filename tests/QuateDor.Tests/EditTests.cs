@@ -113,4 +113,24 @@ public class EditTests
         Assert.Equal(ViewMode.Draw, Global3D.mode);
         Assert.Equal(4, DrawTests.Level.Walls.Count);
     }
+
+    /// <summary>
+    /// What the long press's confirm runs (the door's 2D icon takes its size from an SVG asset
+    /// that the project lacks, so a finger cannot find it).
+    /// </summary>
+    [Fact]
+    public void ADeletedDoorLeavesTheWallWhole()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        float length = DrawTests.Level.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength();
+        Place(ComponentEnum.DoorBase, 1, -3.5f);
+        Tap(OnScreen(1, 2));
+        var door = (BoundComponent)DrawTests.Level.HouseComponents.Single(c => c.Type == ComponentEnum.DoorBase);
+        Assert.Equal(5, DrawTests.Level.Walls.Count);
+        Singleton<HouseComponentCommandRoute>.Instance.GetDeleteCommand(door).Execute();
+        Assert.DoesNotContain(door, DrawTests.Level.HouseComponents);
+        Assert.Equal(4, DrawTests.Level.Walls.Count);
+        Assert.Equal(length, DrawTests.Level.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength(), 3);
+    }
 }
