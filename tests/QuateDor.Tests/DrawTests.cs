@@ -8,9 +8,9 @@ using Xunit;
 /// <summary>The editor as the Android host opens it, driven by touches and the calls its buttons make.</summary>
 public class DrawTests
 {
-    static HouseDriver Driver => Singleton<HouseDriver>.Instance;
+    internal static HouseDriver Driver => Singleton<HouseDriver>.Instance;
 
-    static Level Level => HouseHelper.House.FindCurrentLevel();
+    internal static Level Level => HouseHelper.House.FindCurrentLevel();
 
     /// <summary>The host opens the editor on a new house (type 10000) for a user past the guide.</summary>
     internal static void OpenNewHouse()
@@ -21,7 +21,7 @@ public class DrawTests
         Open("{\"type\":\"10000\",\"data\":\"\"}");
     }
 
-    static void Open(string message)
+    internal static void Open(string message)
     {
         string file = Path.Combine(Application.persistentDataPath, "open.json");
         File.WriteAllText(file, message);
@@ -31,7 +31,7 @@ public class DrawTests
     internal static Vector3 OnScreen(float x, float z) => Driver.CMgr.Camera2D.WorldToScreenPoint(new Vector3(x, 0, z));
 
     /// <summary>A finger drag from a to b, then the view's animations end.</summary>
-    static void Drag(Vector3 a, Vector3 b)
+    internal static void Drag(Vector3 a, Vector3 b)
     {
         Vector3 c = a + (b - a).normalized * 12, m = (a + b) / 2;
         App.Run($"touch down {a.x} {a.y}", $"touch move {c.x} {c.y}", $"touch move {m.x} {m.y}", $"touch move {b.x} {b.y}", $"touch up {b.x} {b.y}", "frames 60");
@@ -40,7 +40,7 @@ public class DrawTests
     internal static void Tap(Vector3 p) => App.Run($"touch down {p.x} {p.y}", $"touch up {p.x} {p.y}", "frames 60");
 
     /// <summary>Draws walls from the draw point through the corners (x, z pairs, metres).</summary>
-    static void Draw(params float[] xz)
+    internal static void Draw(params float[] xz)
     {
         for (int i = 0; i < xz.Length; i += 2)
             Drag(Driver.CMgr.Camera2D.WorldToScreenPoint(Driver.HMgr.GetDrawPointController().DrawPoint.Center), OnScreen(xz[i], xz[i + 1]));
