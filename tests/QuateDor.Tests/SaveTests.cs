@@ -1,10 +1,11 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using QuateDor.ZHouse.UI;
 using Xunit;
 
-/// <summary>The editor's local saving: the autosave into the backup list and a restore from it.</summary>
+/// <summary>The editor's saving: the autosave into the backup list and a restore from it; the standalone save of a drawn house.</summary>
 public class SaveTests
 {
     [Fact]
@@ -25,5 +26,27 @@ public class SaveTests
         UIEvent.Get<Click>(MessageBoxUI.Instance.transform.Find("Background/Ok").gameObject).action(null);
         App.Run("frames 30");
         Assert.Equal(walls, DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
+    }
+
+    [Fact]
+    public void AHouseSavedInTheStandaloneEditorIsInTheLocalListAndOnTheServerWithItsDxf()
+    {
+        AccountTests.SignUp("13800000031");
+        App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
+        DrawTests.DrawRoom();
+        UIControl.UIPage.ShowPage<HouseInfo>();
+        App.Run("type HouseInfo/Bg/houseLcalName Save Court", "type HouseInfo/Bg/houseLcaNum 4", "click HouseInfo/Bg/sure");
+        AccountTests.Until(() => App.Shown("HouseList"));
+        JsonNode house = AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["community"] == "Save Court");
+        Assert.Equal(4, ((string)house["cadData"]).Split("0\nPOLYLINE\n8\nWALL\n").Length - 1);
+        Assert.NotEmpty(new WWW((string)house["thumbnailPath"]).bytes);
+        Assert.Equal((string)house["threeDData"], new WWW((string)house["threeDDataPath"]).text);
+        DataService ds = new DataService("houselistData.db");
+        houselistData row = ds.TableList<houselistData>(SortEnum.desc).Single(h => h.community == "Save Court");
+        ds.CloseDB();
+        Assert.True(row.sync);
+        Assert.Equal((string)house["id"], row.id);
+        Assert.Equal((string)house["cadData"], row.cadData);
+        Assert.True(System.IO.File.Exists(row.localthumbnailPath));
     }
 }
