@@ -49,4 +49,21 @@ public class SaveTests
         Assert.Equal((string)house["cadData"], row.cadData);
         Assert.True(System.IO.File.Exists(row.localthumbnailPath));
     }
+
+    [Fact]
+    public void AfterACrashANewDrawingOffersTheLastDrawnHouseBack()
+    {
+        DrawTests.OpenNewHouse();
+        DrawTests.DrawRoom();
+        string[] walls = DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
+        App.Start(embedded: true);
+        App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
+        UIControl.UIPage.ShowPage<Draw3D>();
+        Control3D.NewDraw();
+        Assert.Empty(DrawTests.Level.Walls);
+        Assert.Equal("是否载入上一次户型数据", MessageBoxUI.Instance.transform.Find("Background/Content").GetComponent<Text>().text);
+        UIEvent.Get<Click>(MessageBoxUI.Instance.transform.Find("Background/Ok").gameObject).action(null);
+        App.Run("frames 30");
+        Assert.Equal(walls, DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
+    }
 }
