@@ -5,13 +5,21 @@ using UnityEngine.UI;
 using QuateDor.ZHouse.UI;
 using Xunit;
 
-/// <summary>The editor's saving: the autosave into the backup list and a restore from it; the standalone save of a drawn house.</summary>
+/// <summary>The editor's saving: the autosave into the backup list and a restore from it; the hand backup; the crash-recovery cache; the standalone save of a drawn house.</summary>
 public class SaveTests
 {
+    /// <summary>A new house with no backups left by earlier tests of the same user.</summary>
+    static void OpenNewHouse()
+    {
+        DrawTests.OpenNewHouse();
+        string backups = System.IO.Path.Combine(Application.persistentDataPath, "u1");
+        if (System.IO.Directory.Exists(backups)) System.IO.Directory.Delete(backups, true);
+    }
+
     [Fact]
     public void AnAutosavedHouseIsInTheBackupListAndRestoresItsWalls()
     {
-        DrawTests.OpenNewHouse();
+        OpenNewHouse();
         DrawTests.DrawRoom();
         string[] walls = DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
         App.Run("frames 1900");
@@ -26,6 +34,16 @@ public class SaveTests
         UIEvent.Get<Click>(MessageBoxUI.Instance.transform.Find("Background/Ok").gameObject).action(null);
         App.Run("frames 30");
         Assert.Equal(walls, DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
+    }
+
+    [Fact]
+    public void TheSettingsPanelsSaveButtonBacksTheHouseUpByHand()
+    {
+        OpenNewHouse();
+        DrawTests.DrawRoom();
+        UIEvent.Get<Click>(SettingsPanelUI.Instance.transform.Find("Toggle/SaveHouse/saveBtn").gameObject).action(null);
+        AccountTests.Toast("已存档");
+        Assert.Equal("手动", Assert.Single(Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs()).Createtype.ToString());
     }
 
     [Fact]
