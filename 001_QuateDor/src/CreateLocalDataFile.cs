@@ -135,8 +135,7 @@ public class CreateLocalDataFile : Singleton<CreateLocalDataFile>
 
     void IfPathExist()
     {
-        string userId = ZHousePlayfabsDataClass.userInfoReturn().id;
-        string path = Application.persistentDataPath + "/" + userId + "/" +  localdataid + "/";
+        string path = GetCurrentPath();
         if (!Directory.Exists(path))
         {
             Directory.CreateDirectory(path);
