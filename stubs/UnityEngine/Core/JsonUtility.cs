@@ -110,7 +110,7 @@ namespace UnityEngine
             else WriteObject(w, v ?? Object.Create(t), depth + 1);
         }
 
-        static void ReadObject(JObject j, object o)
+        static void ReadObject(JObject j, object o, int depth = 0)
         {
             foreach (FieldInfo f in Fields(o.GetType()))
                 if (j.TryGetValue(f.Name, out JToken t) && t.Type != JTokenType.Null && !typeof(Object).IsAssignableFrom(f.FieldType))
@@ -118,6 +118,16 @@ namespace UnityEngine
                     try { f.SetValue(o, ReadValue(t, f.FieldType, f.GetValue(o))); }
                     catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException) { }
                 }
+                // The serializer has no null lists or objects: one the JSON lacks comes out empty.
+                else if (f.GetValue(o) == null && depth < MaxDepth && !Plain(f.FieldType) && !typeof(Object).IsAssignableFrom(f.FieldType))
+                    f.SetValue(o, Element(f.FieldType) != null ? ReadValue(new JArray(), f.FieldType, null) : Fill(f.FieldType, depth));
+        }
+
+        static object Fill(Type type, int depth)
+        {
+            object target = Object.Create(type);
+            ReadObject(new JObject(), target, depth + 1);
+            return target;
         }
 
         static object ReadValue(JToken t, Type type, object existing)
