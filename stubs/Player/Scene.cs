@@ -57,6 +57,20 @@ public static class Scene
         Resources.Load<GameObject>("FPSController").GetComponent<CameraRepair>().transform.Find("FirstPersonCharacter");
         // The elevation's wall image tiles a wall texture of its own material.
         Resources.Load<GameObject>("prefab/UI/3DUI/VerticalUI").transform.Find("ComParent/Wall").GetComponent<UnityEngine.UI.Image>().material = new Material(Shader.Find("UI/Default")) { mainTexture = new Texture2D(128, 128) };
+        // Copy figure and photo editor: the picture's drag script on the trace editor's image; the
+        // UI root's scaler and its camera (one unit a pixel); the photo editor's mark-area script and
+        // eight text colours; the text mark's bubble and its input image.
+        Resources.Load<GameObject>("prefab/UI/TextureEdite").transform.Find("InputPanleBg/TarGetTexture").GetComponent<PeakCtrl>();
+        UIRoot.Instance.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = Config3D.PhoneSize;
+        Camera uiCamera = UIRoot.Instance.uiCamera;
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = Screen.height / 2f;
+        uiCamera.transform.position = Vector3.back * 100;
+        Transform photo = Resources.Load<GameObject>("UI/Photo/PhotoEditor/PhotoEditor_Panel").GetComponent<CanvasSetting>().transform;
+        for (int i = 0; i < 8; i++) photo.Find("EditTools/ColorSelect/" + i).GetComponent<UnityEngine.UI.Toggle>();
+        TextMark textMark = Resources.Load<GameObject>("UI/Photo/PhotoEditor/TextMark_Panel").GetComponent<TextMark>();
+        textMark.textMarkPanelRectTransform = (RectTransform)textMark.transform.Find("TextMark");
+        textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)

@@ -1,0 +1,83 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The host's picture jobs: tracing a floor plan (type 10100) and marking a photo (type 10200).</summary>
+public class PhotoTests
+{
+    static string Picture()
+    {
+        var tex = new Texture2D(64, 48);
+        for (int y = 0; y < 48; y++)
+            for (int x = 0; x < 64; x++) tex.SetPixel(x, y, new Color(x / 64f, y / 48f, 0.5f));
+        string path = Path.Combine(Application.persistentDataPath, "plan.png");
+        File.WriteAllBytes(path, tex.EncodeToPNG());
+        return path;
+    }
+
+    static void OpenWith(string type, string data)
+    {
+        App.Start(embedded: true);
+        App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
+        ZHousePlayfabsDataClass.SetUserGuidStaus(0);
+        DrawTests.Open(JsonUtility.ToJson(new NativeMessage { type = type, data = data }));
+    }
+
+    [Fact]
+    public void ATracedPictureLiesUnderTheWallsAndIsSavedWithTheHouse()
+    {
+        OpenWith("10100", "{\"localPath\":\"" + Picture() + "\"}");
+        Assert.True(App.Shown("TextureEdite"));
+        App.Run("click TextureEdite(Clone)/InputPanleBg/InputPanle/SureBut", "frames 30");
+        CopyFigure figure = CopyFigure.Instance;
+        Assert.True(figure.IsOpenCopyMode);
+        Assert.Equal(64, figure.GetFigureTexture().width);
+        Assert.True(figure.OnShowFigure);
+        // The draw point's handle is dragged onto the picture, then the tip's start button.
+        StaicPointOncopy.instance.DragBegin(StaicPointOncopy.instance.gameObject);
+        DrawTests.Tap(DrawTests.OnScreen(0, -3.5f) - Global3D.AlignOffset);
+        App.Run("click 3DUI(Clone)/WorldUIRoot/Dynamic/SetDrawPointTip(Clone)/StartDraw", "frames 30");
+        DrawTests.Draw(0, -0.5f, 2, -0.5f, 2, -3.5f, 0, -3.5f);
+        Assert.Equal(4, DrawTests.Level.Walls.Count);
+        Assert.Single(DrawTests.Driver.RMgr.Controllers);
+        App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
+        var sent = JsonUtility.FromJson<NativeMessage>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt")));
+        var house = JsonUtility.FromJson<NativeHouseInfo>(sent.data).houseData;
+        Assert.Contains("\"Walls\":[{", house.threeDData);
+        var info = JsonUtility.FromJson<CopyFiureInfo>(house.figureData);
+        var back = new Texture2D(2, 2);
+        Assert.True(back.LoadImage(File.ReadAllBytes(info.localFigurePath)));
+        Assert.Equal(64, back.width);
+        Assert.Equal(0.5f, back.GetPixel(32, 24).r, 2);
+    }
+
+    [Fact]
+    public void MarksAddedToAPhotoGoBackToTheHost()
+    {
+        var kept = new PhotoJsonStuct.Mark();
+        kept.textureMark.Add(new PhotoJsonStuct.TextureMark { id = "t1", pos = new Vector3(100, -50, 0), size = new Vector2(80, 80), type = PhotoJsonStuct.TextureMarkType.Repair });
+        var open = new PhotoJsonStuct.MarkData { texturePath = Picture(), markData = JsonUtility.ToJson(kept) };
+        OpenWith("10200", JsonUtility.ToJson(open));
+        Assert.True(App.Shown("PhotoEditor_Panel"));
+        // The text tool, a tap on the photo, the words; the ruler tool, a tap; then the sure button.
+        const string Panel = "PhotoEditor_Panel(Clone)/", Tools = "click " + Panel + "EditTools/";
+        float x = Screen.width / 2f, y = Screen.height / 2f;
+        App.Run(Tools + "Menu_Button/Text", "frames 2", $"touch down {x + 20} {y + 30}", $"touch up {x + 20} {y + 30}", "frames 10");
+        App.Run("type " + Panel + "TextMark_Panel(Clone)/TextMark/Image/InputField 墙面开裂");
+        App.Run(Tools + "Menu_Button/Ruler", "frames 2", $"touch down {x - 10} {y - 20}", $"touch up {x - 10} {y - 20}", "frames 10");
+        App.Run(Tools + "Label_Panel/Sure", "frames 10");
+        Assert.False(App.Shown("PhotoEditor_Panel"));
+        var call = AndroidHost.Calls.Last(c => c.Method == "savePhotoEditData");
+        var sent = JsonUtility.FromJson<PhotoJsonStuct.ThumbnailAndMark>(File.ReadAllText((string)call.Args[0]));
+        Assert.True(File.Exists(sent.thumbnailUrl));
+        var mark = JsonUtility.FromJson<PhotoJsonStuct.Mark>(sent.markData);
+        var text = Assert.Single(mark.textMark);
+        Assert.Equal("墙面开裂", text.value);
+        Assert.True(Vector3.Distance(new Vector3(20, 30, 0), text.pos) < 0.01f);
+        Assert.Single(mark.dimensionMark);
+        var texture = Assert.Single(mark.textureMark);
+        Assert.Equal(PhotoJsonStuct.TextureMarkType.Repair, texture.type);
+        Assert.True(Vector3.Distance(new Vector3(100, -50, 0), texture.pos) < 0.01f);
+    }
+}
