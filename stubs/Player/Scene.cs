@@ -59,7 +59,7 @@ public static class Scene
         Resources.Load<GameObject>("prefab/UI/3DUI/VerticalUI").transform.Find("ComParent/Wall").GetComponent<UnityEngine.UI.Image>().material = new Material(Shader.Find("UI/Default")) { mainTexture = new Texture2D(128, 128) };
         // Copy figure and photo editor: the picture's drag script on the trace editor's image; the
         // UI root's scaler and its camera (one unit a pixel); the photo editor's mark-area script and
-        // eight text colours; the text mark's bubble and its input image.
+        // eight text colours; the text mark's bubble, its input image and field.
         Resources.Load<GameObject>("prefab/UI/TextureEdite").transform.Find("InputPanleBg/TarGetTexture").GetComponent<PeakCtrl>();
         UIRoot.Instance.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = Config3D.PhoneSize;
         Camera uiCamera = UIRoot.Instance.uiCamera;
@@ -71,6 +71,8 @@ public static class Scene
         TextMark textMark = Resources.Load<GameObject>("UI/Photo/PhotoEditor/TextMark_Panel").GetComponent<TextMark>();
         textMark.textMarkPanelRectTransform = (RectTransform)textMark.transform.Find("TextMark");
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
+        var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
+        textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)

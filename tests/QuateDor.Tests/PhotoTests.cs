@@ -60,12 +60,12 @@ public class PhotoTests
         var open = new PhotoJsonStuct.MarkData { texturePath = Picture(), markData = JsonUtility.ToJson(kept) };
         OpenWith("10200", JsonUtility.ToJson(open));
         Assert.True(App.Shown("PhotoEditor_Panel"));
-        // The text tool, a tap on the photo, the words; the ruler tool, a tap; then the sure button.
+        // The text tool, a tap on the photo, the words; the ruler tool, a drag; then the sure button.
         const string Panel = "PhotoEditor_Panel(Clone)/", Tools = "click " + Panel + "EditTools/";
         float x = Screen.width / 2f, y = Screen.height / 2f;
         App.Run(Tools + "Menu_Button/Text", "frames 2", $"touch down {x + 20} {y + 30}", $"touch up {x + 20} {y + 30}", "frames 10");
         App.Run("type " + Panel + "TextMark_Panel(Clone)/TextMark/Image/InputField 墙面开裂");
-        App.Run(Tools + "Menu_Button/Ruler", "frames 2", $"touch down {x - 10} {y - 20}", $"touch up {x - 10} {y - 20}", "frames 10");
+        App.Run(Tools + "Menu_Button/Ruler", "frames 2", $"touch down {x - 10} {y - 20}", $"touch move {x + 50} {y - 20}", $"touch move {x + 110} {y - 20}", $"touch up {x + 110} {y - 20}", "frames 10");
         App.Run(Tools + "Label_Panel/Sure", "frames 10");
         Assert.False(App.Shown("PhotoEditor_Panel"));
         var call = AndroidHost.Calls.Last(c => c.Method == "savePhotoEditData");
@@ -75,7 +75,9 @@ public class PhotoTests
         var text = Assert.Single(mark.textMark);
         Assert.Equal("墙面开裂", text.value);
         Assert.True(Vector3.Distance(new Vector3(20, 30, 0), text.pos) < 0.01f);
-        Assert.Single(mark.dimensionMark);
+        var ruler = Assert.Single(mark.dimensionMark);
+        Assert.True(Vector3.Distance(new Vector3(-10, -20, 0), ruler.leftcontrollerpos) < 0.01f);
+        Assert.True(Vector3.Distance(new Vector3(110, -20, 0), ruler.rightcontrollerpos) < 0.01f);
         var texture = Assert.Single(mark.textureMark);
         Assert.Equal(PhotoJsonStuct.TextureMarkType.Repair, texture.type);
         Assert.True(Vector3.Distance(new Vector3(100, -50, 0), texture.pos) < 0.01f);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (core): the player loop (one entry, PlayerLoop.RunFrames), Time, coroutines and yield instructions.
+// Stand-in for the Unity engine (core): the player loop (one entry, PlayerLoop.RunFrames; OnGUI with the pointer's events), Time, coroutines and yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -67,10 +67,24 @@ namespace UnityEngine
             }
             Resume(c => c.Ready(), false);
             Each("LateUpdate");
+            foreach (EventType e in GuiEvents())
+            {
+                Event.current = new Event { type = e };
+                Each("OnGUI");
+            }
             Resume(c => c.wait is WaitForEndOfFrame, true);
             foreach (var d in doomed.ToArray())
                 if (d.Value <= Time.time) { doomed.Remove(d); Object.DestroyNow(d.Key); }
             FrameEnd?.Invoke();
+        }
+
+        // OnGUI gets the frame's pointer event (down, up, or drag when moved while held), then a repaint.
+        static IEnumerable<EventType> GuiEvents()
+        {
+            if (Input.GetMouseButtonDown(0)) yield return EventType.MouseDown;
+            else if (Input.GetMouseButtonUp(0)) yield return EventType.MouseUp;
+            else if (Input.GetMouseButton(0) && (Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0)) yield return EventType.MouseDrag;
+            yield return EventType.Repaint;
         }
 
         static bool Live(MonoBehaviour b) => !b.destroyed && b.enableCalled && b.enabled && b.gameObject.activeInHierarchy;
