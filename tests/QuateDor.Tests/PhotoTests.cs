@@ -25,7 +25,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void ATracedPictureLiesUnderTheWallsAndIsSavedWithTheHouse()
+    public void ATracedPictureIsSavedWithTheHouseAndOpensWithItAgain()
     {
         OpenWith("10100", "{\"localPath\":\"" + Picture() + "\"}");
         Assert.True(App.Shown("TextureEdite"));
@@ -50,6 +50,11 @@ public class PhotoTests
         Assert.True(back.LoadImage(File.ReadAllBytes(info.localFigurePath)));
         Assert.Equal(64, back.width);
         Assert.Equal(0.5f, back.GetPixel(32, 24).r, 2);
+        sent.type = "10002";
+        DrawTests.Open(JsonUtility.ToJson(sent));
+        Assert.Equal(4, DrawTests.Level.Walls.Count);
+        Assert.True(figure.IsOpenCopyMode);
+        Assert.Equal(64, figure.GetFigureTexture().width);
     }
 
     [Fact]
