@@ -57,10 +57,12 @@ public static class Scene
         Resources.Load<GameObject>("FPSController").GetComponent<CameraRepair>().transform.Find("FirstPersonCharacter");
         // The elevation's wall image tiles a wall texture of its own material.
         Resources.Load<GameObject>("prefab/UI/3DUI/VerticalUI").transform.Find("ComParent/Wall").GetComponent<UnityEngine.UI.Image>().material = new Material(Shader.Find("UI/Default")) { mainTexture = new Texture2D(128, 128) };
-        // Copy figure and photo editor: the picture's drag script on the trace editor's image; the
+        // Copy figure and photo editor: the picture's drag and crop scripts on the trace editor; the
         // UI root's scaler and its camera (one unit a pixel); the photo editor's mark-area script and
         // eight text colours; the text mark's bubble, its input image and field.
-        Resources.Load<GameObject>("prefab/UI/TextureEdite").transform.Find("InputPanleBg/TarGetTexture").GetComponent<PeakCtrl>();
+        Transform edit = Resources.Load<GameObject>("prefab/UI/TextureEdite").transform;
+        edit.Find("InputPanleBg/TarGetTexture").GetComponent<PeakCtrl>();
+        edit.Find("RevisePanle").GetComponent<ReviseTexture>();
         UIRoot.Instance.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = Config3D.PhoneSize;
         Camera uiCamera = UIRoot.Instance.uiCamera;
         uiCamera.orthographic = true;

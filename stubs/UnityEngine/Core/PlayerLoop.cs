@@ -48,6 +48,9 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            // A wait for the frame's end begun between frames (by the player's commands) ends that frame.
+            Resume(c => c.wait is WaitForEndOfFrame && c.between, true);
+            inFrame = true;
             Time.Advance(FrameSeconds);
             EarlyUpdate?.Invoke();
             for (int pass = 0; pass < 10; pass++)
@@ -76,7 +79,10 @@ namespace UnityEngine
             foreach (var d in doomed.ToArray())
                 if (d.Value <= Time.time) { doomed.Remove(d); Object.DestroyNow(d.Key); }
             FrameEnd?.Invoke();
+            inFrame = false;
         }
+
+        internal static bool inFrame;
 
         // OnGUI gets the frame's pointer event (down, up, or drag when moved while held), then a repaint.
         static IEnumerable<EventType> GuiEvents()
@@ -161,6 +167,7 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
+        internal bool between;
         float resumeAt;
         internal bool done;
 
@@ -212,6 +219,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 wait = y;
                 waitFrame = Time.frameCount;
+                between = !PlayerLoop.inFrame;
                 if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
                 if (y is Coroutine c && c.done) continue;
                 return;
