@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (core): the player loop (one entry, PlayerLoop.RunFrames), Time, coroutines and yield instructions.
+// Stand-in for the Unity engine (core): the player loop (one entry, PlayerLoop.RunFrames; OnGUI with the pointer's events), Time, coroutines and yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +48,9 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            // A wait for the frame's end begun between frames (by the player's commands) ends that frame.
+            Resume(c => c.wait is WaitForEndOfFrame && c.between, true);
+            inFrame = true;
             Time.Advance(FrameSeconds);
             EarlyUpdate?.Invoke();
             for (int pass = 0; pass < 10; pass++)
@@ -67,10 +70,27 @@ namespace UnityEngine
             }
             Resume(c => c.Ready(), false);
             Each("LateUpdate");
+            foreach (EventType e in GuiEvents())
+            {
+                Event.current = new Event { type = e };
+                Each("OnGUI");
+            }
             Resume(c => c.wait is WaitForEndOfFrame, true);
             foreach (var d in doomed.ToArray())
                 if (d.Value <= Time.time) { doomed.Remove(d); Object.DestroyNow(d.Key); }
             FrameEnd?.Invoke();
+            inFrame = false;
+        }
+
+        internal static bool inFrame;
+
+        // OnGUI gets the frame's pointer event (down, up, or drag when moved while held), then a repaint.
+        static IEnumerable<EventType> GuiEvents()
+        {
+            if (Input.GetMouseButtonDown(0)) yield return EventType.MouseDown;
+            else if (Input.GetMouseButtonUp(0)) yield return EventType.MouseUp;
+            else if (Input.GetMouseButton(0) && (Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0)) yield return EventType.MouseDrag;
+            yield return EventType.Repaint;
         }
 
         static bool Live(MonoBehaviour b) => !b.destroyed && b.enableCalled && b.enabled && b.gameObject.activeInHierarchy;
@@ -147,6 +167,7 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
+        internal bool between;
         float resumeAt;
         internal bool done;
 
@@ -198,6 +219,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 wait = y;
                 waitFrame = Time.frameCount;
+                between = !PlayerLoop.inFrame;
                 if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
                 if (y is Coroutine c && c.done) continue;
                 return;
