@@ -135,12 +135,12 @@ public class MsgManager : MonoBehaviour
     {     
         NativeInterface.ShowNativeLoading(true);
         MessageUtility.NativeParam.exit=ExitMsg.IsExitUnity;//存储退出unity的状态,当退出unity后会重置消息类型，此时带回原生官长的exit值应为之前值
+        if (MessageUtility.NativeParam.IsCreate())
+            MessageUtility.NativeParam.type = OpenUnityView.Draw;//带入原生的文件处理类型不能是创建第一个户型或新手引导，否则原生会进行创建房间或者json错误，会导致闪退
         MessageUtility.SaveHouseParamToLocal(houseDetail,msgFilePath);
         
         yield return new WaitForFixedUpdate();
         NativeInterface.ShowNativeLoading(false);
-        if (MessageUtility.NativeParam.IsCreate())
-            MessageUtility.NativeParam.type = OpenUnityView.Draw;//带入原生的文件处理类型不能是创建第一个户型或新手引导，否则原生会进行创建房间或者json错误，会导致闪退
 
         NativeInterface.SaveHouseData(msgFilePath);
         if (!string.IsNullOrEmpty(ExitMsg.JumpViewId))

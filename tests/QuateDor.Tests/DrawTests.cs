@@ -149,7 +149,8 @@ public class DrawTests
         App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
         Assert.Empty(Level.Walls);
         string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt"));
-        Open(saved.Replace("\"type\":\"10000\"", "\"type\":\"10002\""));
+        Assert.Contains("\"type\":\"10002\"", saved); // the host gets no create type back
+        Open(saved);
         Assert.Equal(walls, Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
         Assert.Single(Driver.RMgr.Controllers);
         string dxf = HouseHelper.ToDXF("design", "community");

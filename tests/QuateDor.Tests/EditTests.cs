@@ -60,7 +60,7 @@ public class EditTests
         Assert.Equal("琴房", room.Room.Name);
         App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
         string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt"));
-        Open(saved.Replace("\"type\":\"10000\"", "\"type\":\"10002\""));
+        Open(saved);
         Assert.Equal("琴房", Assert.Single(DrawTests.Level.Rooms).Name);
     }
 

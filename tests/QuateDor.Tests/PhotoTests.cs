@@ -50,7 +50,6 @@ public class PhotoTests
         Assert.True(back.LoadImage(File.ReadAllBytes(info.localFigurePath)));
         Assert.Equal(64, back.width);
         Assert.Equal(0.5f, back.GetPixel(32, 24).r, 2);
-        sent.type = "10002";
         DrawTests.Open(JsonUtility.ToJson(sent));
         Assert.Equal(4, DrawTests.Level.Walls.Count);
         Assert.True(figure.IsOpenCopyMode);
