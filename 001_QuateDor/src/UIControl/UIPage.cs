@@ -98,7 +98,7 @@ namespace UIControl
             m_currentPageNodes.Add(page);
             if (page.mode == UIMode.HideOther)
             {
-                foreach (UIPage other in m_currentPageNodes)
+                foreach (UIPage other in m_currentPageNodes.ToArray())
                 {
                     if (other != page && other.isActive())
                     {

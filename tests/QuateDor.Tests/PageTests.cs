@@ -1,0 +1,134 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using QuateDor.ZHouse.Unity.Http;
+using QuateDor.ZHouse.Unity.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The pages a signed-in user opens in the standalone app.</summary>
+public class PageTests
+{
+    const string Info = "CustomerInfo/ScrollView/Viewport/Content/";
+
+    static JsonArray List(string table) => ((JsonObject)typeof(ZHouseServer.Program).GetField("db", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))[table].AsArray();
+
+    static string Input(string path) => Program.Resolve(path).GetComponent<InputField>().text;
+
+    static void OpenCustomerInfo()
+    {
+        App.Run("click MainScene/BgGroup/MyHouseBtn");
+        AccountTests.Until(() => App.Shown("HouseList") && Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content").transform.childCount == 1);
+        Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content/00").GetComponent<UIMultiScrollIndex>().click_onclick();
+        App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn5", "frames 20");
+        Assert.True(App.Shown("CustomerInfo"));
+    }
+
+    /// <summary>Opens a sub-page from its button, scrolls its list to the given row and confirms.</summary>
+    static void Pick(string button, string page, string scroll, int row)
+    {
+        App.Run("click " + Info + button);
+        Program.Resolve(page + "/Bg/" + scroll + "/Content").transform.localPosition = new Vector3(0, 350 + 70 * row, 0);
+        App.Run("click " + page + "/Bg/SureBtn");
+        Assert.False(App.Shown(page));
+    }
+
+    [Fact]
+    public void CustomerInfoSavedFromItsPageIsOnTheServerAndLocalAndReadsBack()
+    {
+        AccountTests.SignUp("13800000031");
+        bool saved = false;
+        HttpManager.RequestPost(RequestType.HOUSE_SYNC, "[{\"id\":\"\",\"community\":\"Info Court\",\"floor\":\"7\",\"createDate\":\"2024-02-01 10:00:00\"}]", r => saved = r.Code == HttpRequestStates.Success);
+        AccountTests.Until(() => saved);
+        DataService ds = new DataService("houselistData.db");
+        ds.DelObject<houselistData>("1=1");
+        ds.DelObject<customerInfoData>("1=1");
+        ds.CloseDB();
+        OpenCustomerInfo();
+        Assert.Equal("Info Court", Input(Info + "BaseInfo/InputFieldBuildName"));
+        App.Run("type " + Info + "BaseInfo/InputFieldName Li Wei");
+        Pick("BaseInfo/RenovationTypeBtn", "RenovationType", "BedScroll", 1);
+        Pick("SubInfo/DecorationClass", "DecorationClass", "DecorationScroll", 1);
+        Pick("SubInfo/OwerOccupationBtn", "OwerOccupation", "OccupationScroll", 0);
+        Pick("SubInfo/familyMemberBtn", "familyMember", "familyMemberScroll", 2);
+        Assert.Equal("Li Wei", Input(Info + "BaseInfo/InputFieldName"));
+        App.Run("click CustomerInfo/BackBtn");
+        AccountTests.Until(() => App.Shown("MyHouse") && !App.Shown("CustomerInfo"));
+
+        JsonNode customer = AccountTests.Server("customers").Select(c => c.Value).Single(c => (string)c["community"] == "Info Court");
+        Assert.Equal("Li Wei", (string)customer["name"]);
+        CustomerSubClass options = new CustomerSubClass();
+        Assert.Equal(options.ReturnBenRoom(1, CustomerReturnType.Decoration), (string)customer["decorationType"]);
+        Assert.Equal(options.ReturnBenRoom(0, CustomerReturnType.OwerOccupation), (string)customer["occupation"]);
+        Assert.Equal(options.ReturnBenRoom(2, CustomerReturnType.familyMember), (string)customer["peopleNumber"]);
+        Assert.StartsWith(options.ReturnBenRoom(1, CustomerReturnType.BedRoom), (string)customer["houseType"]);
+        Assert.Equal((string)customer["id"], (string)AccountTests.Server("houses").Single(h => (string)h.Value["community"] == "Info Court").Value["customerInfoId"]);
+        ds = new DataService("houselistData.db");
+        customerInfoData row = ds.GetTableElementList<customerInfoData>("houseCreateDate = '2024-02-01 10:00:00'").Single();
+        Assert.Equal(("Li Wei", (string)customer["id"], (string)customer["peopleNumber"]), (row.name, row.id, row.peopleNumber));
+        // Without the local row the page reads the info back from the server.
+        ds.DelObject<customerInfoData>("1=1");
+        ds.CloseDB();
+        App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn5", "frames 20");
+        AccountTests.Until(() => Input(Info + "BaseInfo/InputFieldName") == "Li Wei");
+        Assert.Equal((string)customer["occupation"], Program.Resolve(Info + "SubInfo/OwerOccupationBtn").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void LogoutReturnsToHomePageAndEndsTheServersToken()
+    {
+        AccountTests.SignUp("13800000032");
+        string token = ZHousePlayfabsDataClass.TokenReturn().access_token;
+        Assert.NotNull(AccountTests.Server("tokens")[token]);
+        App.Run("click MainScene/Personal/Bg/buttonGroup/PersonalCenter", "click PersonalCenter/QuitBtn", "click Quit/Bg/SureBtn");
+        AccountTests.Until(() => App.Shown("HomePage"));
+        Assert.False(App.Shown("MainScene") || App.Shown("PersonalCenter"));
+        Assert.Null(AccountTests.Server("tokens")[token]);
+        Assert.Null(ZHousePlayfabsDataClass.userInfoReturn());
+    }
+
+    [Fact]
+    public void FeedbackReachesTheServer()
+    {
+        AccountTests.SignUp("13800000033");
+        App.Run("click MainScene/Personal/Bg/buttonGroup/PersonalCenter", "click PersonalCenter/FeedBackBtn", "type FeedBack/Bg/InputField walls snap well", "click FeedBack/Bg/SureBtn");
+        AccountTests.Toast("提交成功！");
+        JsonNode feedback = List("feedbacks").Last();
+        Assert.Equal("walls snap well", (string)feedback["content"]);
+        Assert.Equal(ZHousePlayfabsDataClass.userInfoReturn().id, (string)feedback["userId"]);
+    }
+
+    [Fact]
+    public void TheCadTitleBlockIsSavedOnTheServerAndReadBack()
+    {
+        AccountTests.SignUp("13800000034");
+        const string Settings = "CustomCAD/ScrollView/Viewport/Content/Page1/Page2/Settings/";
+        App.Run("click MainScene/CAD&PersonalGroup/CADButton", "type " + Settings + "Title/Input Sun Court", "type " + Settings + "Company/Input Acme Design",
+            "click CustomCAD/ScrollView/Viewport/Content/Page1/Page2/Save");
+        AccountTests.Toast("保存成功");
+        JsonNode cad = AccountTests.Server("cads")[ZHousePlayfabsDataClass.userInfoReturn().id];
+        Assert.Equal(("Sun Court", "Acme Design"), ((string)cad["Title"], (string)cad["Company"]));
+        App.Start(false);
+        App.Run("click MainScene/CAD&PersonalGroup/CADButton");
+        AccountTests.Until(() => Input(Settings + "Title/Input") == "Sun Court");
+        Assert.Equal("13800000034", Input(Settings + "DesignerPhone/Input"));
+    }
+
+    [Fact]
+    public void TheTutorialListsTheServersGuidesInOrder()
+    {
+        AccountTests.SignUp("13800000035");
+        JsonArray guides = List("guides");
+        guides.Clear();
+        guides.Add(new JsonObject { ["id"] = "g2", ["name"] = "Rooms", ["path"] = "http://127.0.0.1/2.mp4", ["fileSize"] = "2M", ["displayOrder"] = 2 });
+        guides.Add(new JsonObject { ["id"] = "g1", ["name"] = "Walls", ["path"] = "http://127.0.0.1/1.mp4", ["fileSize"] = "1M", ["displayOrder"] = 1 });
+        App.Run("click MainScene/BgGroup/TutorialBtn");
+        Transform content = Program.Resolve("NoviceTutorial/MeuUIPos/Scroll View/Viewport/Content").transform;
+        AccountTests.Until(() => content.childCount == 3);
+        Assert.Equal(new[] { "Walls", "Rooms" }, Enumerable.Range(1, 2).Select(i => content.GetChild(i).Find("Name").GetComponent<Text>().text));
+        App.Run("click NoviceTutorial/MeuUIPos/Scroll View/Viewport/Content/g1");
+        Assert.Equal("http://127.0.0.1/1.mp4", Application.OpenedUrls.Last());
+        App.Run("click NoviceTutorial/BackBtn");
+        Assert.True(App.Shown("MainScene"));
+    }
+}
