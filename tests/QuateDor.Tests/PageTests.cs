@@ -88,6 +88,19 @@ public class PageTests
     }
 
     [Fact]
+    public void ANewNicknameIsSavedOnTheServerAndShownOnPersonalCenter()
+    {
+        AccountTests.SignUp("13800000036");
+        App.Run("click MainScene/Personal/Bg/buttonGroup/PersonalCenter", "click PersonalCenter/CustomCADBtn", "click CustomCAD/topBar/back/BackBtn");
+        Assert.True(App.Shown("PersonalCenter"));
+        App.Run("click PersonalCenter/ReviseNickNameBtn", "type ReviseNickName/InputFieldNickName Xiao Li", "click ReviseNickName/SureBtn");
+        AccountTests.Until(() => App.Shown("PersonalCenter"));
+        Assert.Equal("Xiao Li", Program.Resolve("PersonalCenter/ReviseNickNameBtn/userName").GetComponent<Text>().text);
+        Assert.Equal("Xiao Li", (string)AccountTests.Server("users")[ZHousePlayfabsDataClass.userInfoReturn().id]["nickname"]);
+        Assert.Equal("Xiao Li", ZHousePlayfabsDataClass.userInfoReturn().nickname);
+    }
+
+    [Fact]
     public void FeedbackReachesTheServer()
     {
         AccountTests.SignUp("13800000033");

@@ -153,9 +153,7 @@ namespace UIControl
             }
             if (m_currentPageNodes.Count > 0)
             {
-                UIPage prePage = m_currentPageNodes[m_currentPageNodes.Count - 1];
-                prePage.Active();
-                prePage.Refresh();
+                m_currentPageNodes[m_currentPageNodes.Count - 1].Show();
             }
         }
 
