@@ -144,4 +144,45 @@ public class PageTests
         App.Run("click NoviceTutorial/BackBtn");
         Assert.True(App.Shown("MainScene"));
     }
+
+    [Fact]
+    public void ANewerVersionOnTheServerIsOffered()
+    {
+        App.Start();
+        AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = "99.0.0", ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
+        try
+        {
+            AccountTests.SignUp("13800000037");
+            AccountTests.Until(() => App.Shown("AppVerison"));
+            Assert.Equal("Faster walls\nNew rooms", Program.Resolve("AppVerison/Bg/Scroll View/Viewport/Content/Text").GetComponent<Text>().text);
+            App.Run("click AppVerison/Bg/Type0/SureBtn");
+            Assert.Equal("http://127.0.0.1/zhouse.apk", Application.OpenedUrls.Last());
+            App.Run("click AppVerison/Bg/Type0/OffBtn");
+            Assert.False(App.Shown("AppVerison"));
+            Assert.True(App.Shown("MainScene"));
+        }
+        finally
+        {
+            AccountTests.Server("versions").Remove("android");
+        }
+    }
+
+    [Fact]
+    public void HouseInfoSavesADrawnHouseOnTheServer()
+    {
+        AccountTests.SignUp("13800000038");
+        App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
+        Assert.True(App.Shown("Draw3D"));
+        DrawTests.DrawRoom();
+        UIControl.UIPage.ShowPage<HouseInfo>();
+        App.Run("type HouseInfo/Bg/houseLcalName Draw Court", "type HouseInfo/Bg/houseLcaNum 9", "click HouseInfo/Bg/sure");
+        AccountTests.Until(() => !App.Shown("HouseInfo") && !App.Shown("Loading"));
+        JsonNode house = AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["community"] == "Draw Court");
+        Assert.Equal("9", (string)house["floor"]);
+        Assert.Contains("\"Walls\"", (string)house["threeDData"]);
+        DataService ds = new DataService("houselistData.db");
+        houselistData row = ds.TableList<houselistData>(SortEnum.desc).Single(h => h.community == "Draw Court");
+        ds.CloseDB();
+        Assert.Equal(((string)house["id"], (string)house["createDate"]), (row.id.Trim(), row.createDate));
+    }
 }

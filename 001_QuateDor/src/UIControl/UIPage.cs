@@ -137,7 +137,7 @@ namespace UIControl
         }
 
         /// <summary>
-        /// 关闭最上层页面，重新显示它下面的页面
+        /// 关闭最上层页面；关闭的是普通页面时重新显示它下面的页面（弹窗不曾隐藏它）
         /// </summary>
         public static void ClosePage()
         {
@@ -151,7 +151,7 @@ namespace UIControl
             {
                 closePage.Hide();
             }
-            if (m_currentPageNodes.Count > 0)
+            if (m_currentPageNodes.Count > 0 && closePage.type == UIType.Normal)
             {
                 m_currentPageNodes[m_currentPageNodes.Count - 1].Show();
             }
