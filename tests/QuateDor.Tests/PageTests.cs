@@ -185,4 +185,20 @@ public class PageTests
         ds.CloseDB();
         Assert.Equal(((string)house["id"], (string)house["createDate"]), (row.id.Trim(), row.createDate));
     }
+
+    [Fact]
+    public void ClearCacheEmptiesTheCacheFolderAndAboutMeDialsTheHotline()
+    {
+        AccountTests.SignUp("13800000039");
+        string cached = FileCache.CacheRoot + "/u/photo/1.jpg";
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(cached));
+        System.IO.File.WriteAllText(cached, "x");
+        App.Run("click MainScene/Personal/Bg/buttonGroup/PersonalCenter", "click PersonalCenter/ClearCache", "click ClearCache/Bg/SureBtn");
+        AccountTests.Toast("缓存已清除");
+        Assert.False(System.IO.File.Exists(cached));
+        App.Run("click ClearCache/Bg/OffBtn", "click PersonalCenter/topBar/BackBtn", "click MainScene/Personal/Bg/buttonGroup/AboutMe", "click AboutMe/Bottom/PhoneIco");
+        Assert.StartsWith("tel:", Application.OpenedUrls.Last());
+        App.Run("click AboutMe/topBar/BackBtn");
+        Assert.True(App.Shown("MainScene"));
+    }
 }
