@@ -98,7 +98,7 @@ namespace UIControl
             m_currentPageNodes.Add(page);
             if (page.mode == UIMode.HideOther)
             {
-                foreach (UIPage other in m_currentPageNodes)
+                foreach (UIPage other in m_currentPageNodes.ToArray())
                 {
                     if (other != page && other.isActive())
                     {
@@ -137,7 +137,7 @@ namespace UIControl
         }
 
         /// <summary>
-        /// 关闭最上层页面，重新显示它下面的页面（弹窗下面的页面不刷新）
+        /// 关闭最上层页面；关闭的是普通页面时重新显示它下面的页面（弹窗不曾隐藏它）
         /// </summary>
         public static void ClosePage()
         {
@@ -151,11 +151,9 @@ namespace UIControl
             {
                 closePage.Hide();
             }
-            if (m_currentPageNodes.Count > 0 && closePage.type != UIType.PopUp)
+            if (m_currentPageNodes.Count > 0 && closePage.type == UIType.Normal)
             {
-                UIPage prePage = m_currentPageNodes[m_currentPageNodes.Count - 1];
-                prePage.Active();
-                prePage.Refresh();
+                m_currentPageNodes[m_currentPageNodes.Count - 1].Show();
             }
         }
 
