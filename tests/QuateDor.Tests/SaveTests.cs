@@ -49,7 +49,7 @@ public class SaveTests
     [Fact]
     public void AHouseSavedInTheStandaloneEditorIsInTheLocalListAndOnTheServerWithItsDxf()
     {
-        AccountTests.SignUp("13800000031");
+        AccountTests.SignUp("13800000041");
         App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
         DrawTests.DrawRoom();
         UIControl.UIPage.ShowPage<HouseInfo>();
