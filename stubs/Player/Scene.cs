@@ -1,8 +1,10 @@
 // Stand-in for Unity's player: the app's first scene, the objects the code looks up by name.
 using MarchingBytes;
 using UIControl;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Scene
 {
@@ -85,5 +87,45 @@ public static class Scene
         {
             init.AddComponent<Init>();
         }
+        // Copy figure and photo editor from the host. The UI root is its pages' canvas, seen by the UI
+        // camera. The trace editor's input panel lies at the bottom, its crop panel is hidden until
+        // asked, with the rotate and scale handle; the draw point's handle on the picture lies at the
+        // lower left. The photo editor's taps make marks in the middle of the screen, its
+        // mark tools are one toggle group; the text mark's event triggers
+        // drag its bubble, its field resizes it, its delete image (shown while it is selected, in its
+        // corner) asks the delete page, whose buttons answer.
+        UIRoot.Instance.gameObject.AddComponent<Canvas>().worldCamera = uiCamera;
+        ((RectTransform)edit.Find("InputPanleBg/InputPanle")).anchoredPosition = new Vector2(0, -560);
+        edit.Find("RevisePanle").gameObject.SetActive(false);
+        edit.Find("RevisePanle/RowBg/Row").GetComponent<RowRotateCtrl>().GetComponent<Image>();
+        var handle = (RectTransform)ui.Find("WorldUIRoot/Dynamic/StaticPointOnCopy");
+        handle.GetComponent<Image>();
+        handle.anchoredPosition = new Vector2(-380, -760);
+        ((RectTransform)photo.Find("EditTools/CreateSpace")).sizeDelta = new Vector2(750, 1000);
+        Transform tools = photo.Find("EditTools/Menu_Button");
+        foreach (string n in new[] { "None", "Ruler", "Texture", "Text" }) tools.Find(n).GetComponent<Toggle>().group = tools.GetComponent<ToggleGroup>();
+        EventTrigger drag = textMark.textMarkPanelRectTransform.GetComponent<EventTrigger>();
+        drag.triggers.Add(Trigger(EventTriggerType.BeginDrag, d => textMark.OnMarkBeginDrag()));
+        drag.triggers.Add(Trigger(EventTriggerType.Drag, d => textMark.OnTextMarkDrag()));
+        drag.triggers.Add(Trigger(EventTriggerType.EndDrag, d => textMark.OnMarkEndOfDrag()));
+        UnityEventTools.AddPersistentListener(field.onValueChanged, text => textMark.OnInputFieldValueChange());
+        var bin = (RectTransform)textMark.textMarkPanelRectTransform.Find("Delete_Image");
+        textMark.m_Delete_Image = bin.gameObject;
+        bin.GetComponent<Image>();
+        bin.anchoredPosition = new Vector2(-35, 35);
+        bin.sizeDelta = new Vector2(30, 30);
+        bin.gameObject.SetActive(false);
+        bin.gameObject.AddComponent<EventTrigger>().triggers.Add(Trigger(EventTriggerType.PointerClick, d => textMark.OnDeleteClick()));
+        Transform delete = Resources.Load<GameObject>("UI/Photo/Delete_Panel").transform;
+        UnityEventTools.AddPersistentListener(delete.Find("DeleteComponent_Panel/Sure_Button").GetComponent<Button>().onClick, delete.GetComponent<DeleteComponent>().OnSubmitClick);
+        UnityEventTools.AddPersistentListener(delete.Find("DeleteComponent_Panel/Cancel_Button").GetComponent<Button>().onClick, delete.GetComponent<DeleteComponent>().OnCancelClick);
+    }
+
+    /// <summary>An event trigger's entry as a prefab holds it: the call is a persistent one.</summary>
+    static EventTrigger.Entry Trigger(EventTriggerType id, UnityEngine.Events.UnityAction<BaseEventData> call)
+    {
+        var entry = new EventTrigger.Entry { eventID = id };
+        UnityEventTools.AddPersistentListener(entry.callback, call);
+        return entry;
     }
 }

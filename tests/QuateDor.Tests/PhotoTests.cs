@@ -35,8 +35,8 @@ public class PhotoTests
         Assert.Equal(64, figure.GetFigureTexture().width);
         Assert.True(figure.OnShowFigure);
         // The draw point's handle is dragged onto the picture, then the tip's start button.
-        StaicPointOncopy.instance.DragBegin(StaicPointOncopy.instance.gameObject);
-        DrawTests.Tap(DrawTests.OnScreen(0, -3.5f) - Global3D.AlignOffset);
+        Vector3 handle = DrawTests.Driver.CMgr.Camera2D.WorldToScreenPoint(StaicPointOncopy.instance.transform.position);
+        DrawTests.Drag(handle, DrawTests.OnScreen(0, -3.5f) - Global3D.AlignOffset);
         App.Run("click 3DUI(Clone)/WorldUIRoot/Dynamic/SetDrawPointTip(Clone)/StartDraw", "frames 30");
         DrawTests.Draw(0, -0.5f, 2, -0.5f, 2, -3.5f, 0, -3.5f);
         Assert.Equal(4, DrawTests.Level.Walls.Count);
@@ -56,6 +56,15 @@ public class PhotoTests
         Assert.Equal(64, figure.GetFigureTexture().width);
     }
 
+    const string Panel = "PhotoEditor_Panel(Clone)/", Tools = "click " + Panel + "EditTools/", TypeText = "type " + Panel + "TextMark_Panel(Clone)/TextMark/Image/InputField ";
+
+    /// <summary>A touch on the photo editor, x and y from the screen's centre in the UI's reference pixels.</summary>
+    static string Touch(string phase, float x, float y)
+    {
+        float k = Screen.width / Config3D.PhoneSize.x;
+        return $"touch {phase} {Screen.width / 2f + x * k} {Screen.height / 2f + y * k}";
+    }
+
     [Fact]
     public void MarksAddedToAPhotoGoBackToTheHost()
     {
@@ -65,11 +74,9 @@ public class PhotoTests
         OpenWith("10200", JsonUtility.ToJson(open));
         Assert.True(App.Shown("PhotoEditor_Panel"));
         // The text tool, a tap on the photo, the words; the ruler tool, a drag; then the sure button.
-        const string Panel = "PhotoEditor_Panel(Clone)/", Tools = "click " + Panel + "EditTools/";
-        float x = Screen.width / 2f, y = Screen.height / 2f;
-        App.Run(Tools + "Menu_Button/Text", "frames 2", $"touch down {x + 20} {y + 30}", $"touch up {x + 20} {y + 30}", "frames 10");
-        App.Run("type " + Panel + "TextMark_Panel(Clone)/TextMark/Image/InputField 墙面开裂");
-        App.Run(Tools + "Menu_Button/Ruler", "frames 2", $"touch down {x - 10} {y - 20}", $"touch move {x + 50} {y - 20}", $"touch move {x + 110} {y - 20}", $"touch up {x + 110} {y - 20}", "frames 10");
+        App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", 20, 30), Touch("up", 20, 30), "frames 10");
+        App.Run(TypeText + "墙面开裂");
+        App.Run(Tools + "Menu_Button/Ruler", "frames 2", Touch("down", -10, -20), Touch("move", 50, -20), Touch("move", 110, -20), Touch("up", 110, -20), "frames 10");
         App.Run(Tools + "Label_Panel/Sure", "frames 10");
         Assert.False(App.Shown("PhotoEditor_Panel"));
         var call = AndroidHost.Calls.Last(c => c.Method == "savePhotoEditData");
@@ -85,5 +92,23 @@ public class PhotoTests
         var texture = Assert.Single(mark.textureMark);
         Assert.Equal(PhotoJsonStuct.TextureMarkType.Repair, texture.type);
         Assert.True(Vector3.Distance(new Vector3(100, -50, 0), texture.pos) < 0.01f);
+    }
+
+    [Fact]
+    public void TextMarksAreAddedOneAfterAnotherMovedByTheirBubbleAndDeleted()
+    {
+        OpenWith("10200", JsonUtility.ToJson(new PhotoJsonStuct.MarkData { texturePath = Picture() }));
+        App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", -200, 100), Touch("up", -200, 100), "frames 10", TypeText + "门洞加宽");
+        App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", 150, -200), Touch("up", 150, -200), "frames 10");
+        Assert.Equal(2, Object.FindObjectsOfType<TextMark>().Length);
+        // The first is dragged by its bubble; the second, tapped, shows its delete image in its corner.
+        App.Run(Touch("down", -200, 100), Touch("move", -190, 100), Touch("move", -100, 200), Touch("move", -50, 250), Touch("up", -50, 250), "frames 10");
+        App.Run(Touch("down", 150, -200), Touch("up", 150, -200), Touch("down", 115, -165), Touch("up", 115, -165), "frames 10");
+        App.Run("click Delete_Panel/DeleteComponent_Panel/Sure_Button", Tools + "Label_Panel/Sure", "frames 10");
+        var call = AndroidHost.Calls.Last(c => c.Method == "savePhotoEditData");
+        var sent = JsonUtility.FromJson<PhotoJsonStuct.ThumbnailAndMark>(File.ReadAllText((string)call.Args[0]));
+        var text = Assert.Single(JsonUtility.FromJson<PhotoJsonStuct.Mark>(sent.markData).textMark);
+        Assert.Equal("门洞加宽", text.value);
+        Assert.True(Vector3.Distance(new Vector3(-50, 250, 0), text.pos) < 0.01f, text.pos.ToString());
     }
 }

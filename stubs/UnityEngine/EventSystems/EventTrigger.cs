@@ -10,6 +10,8 @@ namespace UnityEngine.EventSystems
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
+        // Serializable as in Unity: Instantiate gives the copy the entries with their persistent calls.
+        [System.Serializable]
         public class Entry
         {
             public EventTriggerType eventID = EventTriggerType.PointerClick;

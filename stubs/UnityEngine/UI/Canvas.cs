@@ -69,7 +69,8 @@ namespace UnityEngine
             float k = h * s / Screen.height;
             rt.localScale = new Vector3(k, k, k);
             rt.rotation = cam.transform.rotation;
-            rt.position = cam.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, planeDistance));
+            // A camera held under the canvas (the UI root's) moves with it: the canvas keeps its place.
+            if (!cam.transform.IsChildOf(transform)) rt.position = cam.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, planeDistance));
         }
     }
 
