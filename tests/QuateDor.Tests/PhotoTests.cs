@@ -65,13 +65,18 @@ public class PhotoTests
         return $"touch {phase} {Screen.width / 2f + x * k} {Screen.height / 2f + y * k}";
     }
 
-    [Fact]
-    public void MarksAddedToAPhotoGoBackToTheHost()
+    /// <summary>The host opens a photo that has a repair mark at (100, -50).</summary>
+    static void OpenPhotoWithARepairMark()
     {
         var kept = new PhotoJsonStuct.Mark();
         kept.textureMark.Add(new PhotoJsonStuct.TextureMark { id = "t1", pos = new Vector3(100, -50, 0), size = new Vector2(80, 80), type = PhotoJsonStuct.TextureMarkType.Repair });
-        var open = new PhotoJsonStuct.MarkData { texturePath = Picture(), markData = JsonUtility.ToJson(kept) };
-        OpenWith("10200", JsonUtility.ToJson(open));
+        OpenWith("10200", JsonUtility.ToJson(new PhotoJsonStuct.MarkData { texturePath = Picture(), markData = JsonUtility.ToJson(kept) }));
+    }
+
+    [Fact]
+    public void MarksAddedToAPhotoGoBackToTheHost()
+    {
+        OpenPhotoWithARepairMark();
         Assert.True(App.Shown("PhotoEditor_Panel"));
         // The text tool, a tap on the photo, the words; the ruler tool, a drag; then the sure button.
         App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", 20, 30), Touch("up", 20, 30), "frames 10");
@@ -97,7 +102,7 @@ public class PhotoTests
     [Fact]
     public void TextMarksAreAddedOneAfterAnotherMovedByTheirBubbleAndDeleted()
     {
-        OpenWith("10200", JsonUtility.ToJson(new PhotoJsonStuct.MarkData { texturePath = Picture() }));
+        OpenPhotoWithARepairMark();
         App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", -200, 100), Touch("up", -200, 100), "frames 10", TypeText + "门洞加宽");
         App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", 150, -200), Touch("up", 150, -200), "frames 10");
         Assert.Equal(2, Object.FindObjectsOfType<TextMark>().Length);
@@ -107,8 +112,10 @@ public class PhotoTests
         App.Run("click Delete_Panel/DeleteComponent_Panel/Sure_Button", Tools + "Label_Panel/Sure", "frames 10");
         var call = AndroidHost.Calls.Last(c => c.Method == "savePhotoEditData");
         var sent = JsonUtility.FromJson<PhotoJsonStuct.ThumbnailAndMark>(File.ReadAllText((string)call.Args[0]));
-        var text = Assert.Single(JsonUtility.FromJson<PhotoJsonStuct.Mark>(sent.markData).textMark);
+        var mark = JsonUtility.FromJson<PhotoJsonStuct.Mark>(sent.markData);
+        var text = Assert.Single(mark.textMark);
         Assert.Equal("门洞加宽", text.value);
         Assert.True(Vector3.Distance(new Vector3(-50, 250, 0), text.pos) < 0.01f, text.pos.ToString());
+        Assert.Single(mark.textureMark); // closing the delete page does not make the host's marks again
     }
 }

@@ -90,7 +90,8 @@ namespace UIControl
             {
                 m_currentPageNodes = new List<UIPage>();
             }
-            if (page.type != UIType.Normal && page.mode != UIMode.NeedBack)
+            // A page that hides nothing (DoNothing: the delete confirmation) is no step back: closing it shows no page again.
+            if (page.type != UIType.Normal && page.mode != UIMode.NeedBack || page.mode == UIMode.DoNothing)
             {
                 return;
             }
