@@ -88,16 +88,18 @@ public static class Scene
             init.AddComponent<Init>();
         }
         // Copy figure and photo editor from the host. The UI root is its pages' canvas, seen by the UI
-        // camera. The trace editor's input panel lies at the bottom, its crop panel is hidden until
-        // asked, with the rotate and scale handle; the draw point's handle on the picture lies at the
-        // lower left. The photo editor's taps make marks in the middle of the screen, its
-        // mark tools are one toggle group; the text mark's event triggers
-        // drag its bubble, its field resizes it, its delete image (shown while it is selected, in its
-        // corner) asks the delete page, whose buttons answer.
+        // camera. The trace editor's input panel lies at the bottom; its crop panel, hidden until asked,
+        // holds the rotate and scale handle over the picture and its mask; the draw point's handle on
+        // the picture lies at the lower left. In the photo editor taps make marks in the middle of the
+        // screen, the mark tools are one toggle group; the text mark's event triggers drag its bubble,
+        // its field resizes it, its delete image (in its corner while it is selected) asks the delete
+        // page, whose buttons answer.
         UIRoot.Instance.gameObject.AddComponent<Canvas>().worldCamera = uiCamera;
         ((RectTransform)edit.Find("InputPanleBg/InputPanle")).anchoredPosition = new Vector2(0, -560);
-        edit.Find("RevisePanle").gameObject.SetActive(false);
-        edit.Find("RevisePanle/RowBg/Row").GetComponent<RowRotateCtrl>().GetComponent<Image>();
+        Transform crop = edit.Find("RevisePanle");
+        crop.gameObject.SetActive(false);
+        foreach (string n in new[] { "Texture", "Bg0" }) crop.Find(n);
+        crop.Find("RowBg/Row").GetComponent<RowRotateCtrl>().GetComponent<Image>();
         var handle = (RectTransform)ui.Find("WorldUIRoot/Dynamic/StaticPointOnCopy");
         handle.GetComponent<Image>();
         handle.anchoredPosition = new Vector2(-380, -760);
