@@ -178,6 +178,10 @@ public class Draw3D : ZHouseUIPage
         if (data == null)
         {
             Control3D.ClearDraw();
+            if (MsgManager.instant == null)
+            {
+                Singleton<HouseDriver>.Instance.GetLocalIdFromNative("createnewdataid");
+            }
 
             EventDispatcher.Trigger(QuateDor.ZHouse.HouseEvents.EnterDraw3D, new houseInfoClass());
         }
@@ -293,6 +297,10 @@ public class Draw3D : ZHouseUIPage
         {
             HandPaintedPanel.Instance.PerspectiveHandPaintedUI.SwitchTopCamera();
             return;
+        }
+        else if (MsgManager.instant == null)
+        {
+            BackFution();
         }
         else
         {
