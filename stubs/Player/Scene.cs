@@ -75,6 +75,8 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
+        // The house list's row: a tap opens its house in MyHouse, as the row prefab's button does.
+        Resources.Load<GameObject>("prefab/UI/HouseList").transform.Find("MeuUIPos/Scroll View").GetComponentInChildren<UIWarpContent>().goItemPrefab.AddComponent<HouseRowTap>();
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
@@ -86,4 +88,10 @@ public static class Scene
             init.AddComponent<Init>();
         }
     }
+}
+
+/// <summary>The house list row prefab's button: its tap calls the row's click_onclick.</summary>
+public class HouseRowTap : MonoBehaviour, IPointerClickHandler
+{
+    public void OnPointerClick(PointerEventData eventData) => GetComponent<UIMultiScrollIndex>().click_onclick();
 }

@@ -19,7 +19,7 @@ public class PageTests
     {
         App.Run("click MainScene/BgGroup/MyHouseBtn");
         AccountTests.Until(() => App.Shown("HouseList") && Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content").transform.childCount == 1);
-        Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content/00").GetComponent<UIMultiScrollIndex>().click_onclick();
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00");
         App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn5", "frames 20");
         Assert.True(App.Shown("CustomerInfo"));
     }
@@ -174,8 +174,7 @@ public class PageTests
         App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
         Assert.True(App.Shown("Draw3D"));
         DrawTests.DrawRoom();
-        UIControl.UIPage.ShowPage<HouseInfo>();
-        App.Run("type HouseInfo/Bg/houseLcalName Draw Court", "type HouseInfo/Bg/houseLcaNum 9", "click HouseInfo/Bg/sure");
+        App.Run("click Draw3D/Title/BackBtn", "type HouseInfo/Bg/houseLcalName Draw Court", "type HouseInfo/Bg/houseLcaNum 9", "click HouseInfo/Bg/sure");
         AccountTests.Until(() => !App.Shown("HouseInfo") && !App.Shown("Loading"));
         JsonNode house = AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["community"] == "Draw Court");
         Assert.Equal("9", (string)house["floor"]);

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>The host's picture jobs: tracing a floor plan (type 10100) and marking a photo (type 10200).</summary>
 public class PhotoTests
 {
-    static string Picture()
+    internal static string Picture()
     {
         var tex = new Texture2D(64, 48);
         for (int y = 0; y < 48; y++)
@@ -16,7 +16,7 @@ public class PhotoTests
         return path;
     }
 
-    static void OpenWith(string type, string data)
+    internal static void OpenWith(string type, string data)
     {
         App.Start(embedded: true);
         App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");

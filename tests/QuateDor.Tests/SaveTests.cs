@@ -5,9 +5,14 @@ using UnityEngine.UI;
 using QuateDor.ZHouse.UI;
 using Xunit;
 
-/// <summary>The editor's saving: the autosave into the backup list and a restore from it; the hand backup; the crash-recovery cache; the standalone save of a drawn house.</summary>
+/// <summary>The editor's saving: the autosave into the backup list and a restore from it; the hand backup; the crash-recovery cache; the standalone save of a drawn house and the sync of one opened again.</summary>
 public class SaveTests
 {
+    const string Settings = "3DUI(Clone)/ScreenUIRoot/Menu/ViewModeUI/SettingsPanel/Toggle/";
+
+    /// <summary>MainScene's new house in the normal drawing mode, as a signed-in user starts one.</summary>
+    static void NewStandaloneHouse() => App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
+
     /// <summary>A new house with no backups left by earlier tests of the same user.</summary>
     static void OpenNewHouse()
     {
@@ -41,8 +46,23 @@ public class SaveTests
     {
         OpenNewHouse();
         DrawTests.DrawRoom();
-        UIEvent.Get<Click>(SettingsPanelUI.Instance.transform.Find("Toggle/SaveHouse/saveBtn").gameObject).action(null);
+        App.Run("click " + Settings + "SaveHouse/saveBtn");
         AccountTests.Toast("已存档");
+        Assert.Equal("手动", Assert.Single(Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs()).Createtype.ToString());
+    }
+
+    [Fact]
+    public void AStandaloneNewDrawingsFirstHandBackupIsListedAfterARestart()
+    {
+        AccountTests.SignUp("13800000042");
+        NewStandaloneHouse();
+        DrawTests.DrawRoom();
+        App.Run("click " + Settings + "SaveHouse/saveBtn");
+        AccountTests.Toast("已存档");
+        App.Start(fresh: false);
+        NewStandaloneHouse();
+        App.Run("click " + Settings + "BackupListToggle");
+        Assert.Single(SettingsPanelUI.Instance.GetComponentsInChildren<BackupItem>());
         Assert.Equal("手动", Assert.Single(Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs()).Createtype.ToString());
     }
 
@@ -50,10 +70,9 @@ public class SaveTests
     public void AHouseSavedInTheStandaloneEditorIsInTheLocalListAndOnTheServerWithItsDxf()
     {
         AccountTests.SignUp("13800000041");
-        App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
+        NewStandaloneHouse();
         DrawTests.DrawRoom();
-        UIControl.UIPage.ShowPage<HouseInfo>();
-        App.Run("type HouseInfo/Bg/houseLcalName Save Court", "type HouseInfo/Bg/houseLcaNum 4", "click HouseInfo/Bg/sure");
+        App.Run("click Draw3D/Title/BackBtn", "type HouseInfo/Bg/houseLcalName Save Court", "type HouseInfo/Bg/houseLcaNum 4", "click HouseInfo/Bg/sure");
         AccountTests.Until(() => App.Shown("HouseList"));
         JsonNode house = AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["community"] == "Save Court");
         Assert.Equal(4, ((string)house["cadData"]).Split("0\nPOLYLINE\n8\nWALL\n").Length - 1);
@@ -69,19 +88,36 @@ public class SaveTests
     }
 
     [Fact]
-    public void AfterACrashANewDrawingOffersTheLastDrawnHouseBack()
+    public void LeavingAHouseOpenedFromMyHouseSyncsItsRenamedRoom()
+    {
+        AccountTests.SignUp("13800000043");
+        NewStandaloneHouse();
+        DrawTests.DrawRoom();
+        App.Run("click Draw3D/Title/BackBtn", "type HouseInfo/Bg/houseLcalName Sync Court", "type HouseInfo/Bg/houseLcaNum 2", "click HouseInfo/Bg/sure");
+        const string List = "HouseList/MeuUIPos/Scroll View/Viewport/Content";
+        AccountTests.Until(() => App.Shown("HouseList") && Program.Resolve(List).GetComponentsInChildren<UIMultiScrollIndex>().Any(r => r.houseName.text == "Sync Court 2"));
+        string row = Program.Resolve(List).GetComponentsInChildren<UIMultiScrollIndex>().Single(r => r.houseName.text == "Sync Court 2").name;
+        App.Run("click " + List + "/" + row, "click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn0", "frames 30");
+        // A room is selected by a tap, its name panel opened by a second (off the screen's centre, where the placeholders lie).
+        DrawTests.Tap(DrawTests.OnScreen(0.4f, -1));
+        DrawTests.Tap(DrawTests.OnScreen(0.4f, -1));
+        App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/RoomEditUI/RoomNameTabUI/CommonRoomNames/主卧", "click Draw3D/Title/BackBtn");
+        AccountTests.Until(() => App.Shown("MyHouse") && !App.Shown("Draw3D"));
+        JsonNode house = AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["community"] == "Sync Court");
+        Assert.Contains("主卧", (string)house["threeDData"]);
+    }
+
+    [Fact]
+    public void AfterACrashTheCopyFiguresStartOffersTheLastDrawnHouseBack()
     {
         DrawTests.OpenNewHouse();
         DrawTests.DrawRoom();
         string[] walls = DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
-        App.Start(embedded: true);
-        App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
-        UIControl.UIPage.ShowPage<Draw3D>();
-        Control3D.NewDraw();
+        PhotoTests.OpenWith("10100", "{\"localPath\":\"" + PhotoTests.Picture() + "\"}");
+        App.Run("click TextureEdite(Clone)/InputPanleBg/InputPanle/SureBut");
         Assert.Empty(DrawTests.Level.Walls);
         Assert.Equal("是否载入上一次户型数据", MessageBoxUI.Instance.transform.Find("Background/Content").GetComponent<Text>().text);
-        UIEvent.Get<Click>(MessageBoxUI.Instance.transform.Find("Background/Ok").gameObject).action(null);
-        App.Run("frames 30");
+        App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/MessageBox/Background/Ok", "frames 30");
         Assert.Equal(walls, DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
     }
 }
