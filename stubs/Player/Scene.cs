@@ -75,6 +75,11 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
+        // The editor by touch: the hint that starts a new room is a graphic low on the screen (away from
+        // the placeholders' panels in the middle).
+        Transform hint = ui.Find("WorldUIRoot/Dynamic/StaticPoint");
+        hint.GetComponent<UnityEngine.UI.Image>();
+        ((RectTransform)hint).anchoredPosition = new Vector2(0, -760);
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
