@@ -244,7 +244,7 @@ public class DrawUI : ZHouseHttpBest
         }
         gearRect = transform.Find("NewComponents/GearPanel/GearView/content") as RectTransform;
         gearRect.parent.GetComponent<ScrollRect>().onValueChanged.AddListener(GearViewHandle);
-        foreach (Button btn in compomentContent.GetComponentsInChildren<Button>())
+        foreach (Button btn in compomentContent.GetComponentsInChildren<Button>(true))
         {
             // Gives the icon the same component code as its button. Collected copies register
             // dragging on this icon, and ComponentUIIconBeginDrag parses the dragged object's

@@ -1,5 +1,9 @@
 // Stand-in for Unity's player: the app's first scene, the objects the code looks up by name.
+using System;
+using System.Linq;
 using MarchingBytes;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Models.Interface;
 using UIControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -80,6 +84,55 @@ public static class Scene
         Transform hint = ui.Find("WorldUIRoot/Dynamic/StaticPoint");
         hint.GetComponent<UnityEngine.UI.Image>();
         ((RectTransform)hint).anchoredPosition = new Vector2(0, -760);
+        Transform draw = catalogue.parent.GetComponent<DrawUI>().transform;
+        draw.Find("Components").gameObject.AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<PersistentCall>().method = "Components";
+        // DrawUI's catalogue: one Button a part that the editor places (named by its ComponentEnum) and a
+        // Style row of the template table (named by its Component_ID, as the other catalogues name theirs),
+        // with its Text and icon; doors on page 0, windows 1, the other parts 2, a page a table column
+        // from 3 (8 is the favourites). Pages lie side by side from the view's left edge, the items in two
+        // rows low on the screen.
+        var template = new table.Config();
+        for (var load = new TemplateLoader().AndoridGetComponentTemplateBin(template); load.MoveNext();) { }
+        var columns = template.Sample.Where(s => s.Component_Type == "Style").Select(s => s.Component_column).Distinct().ToList();
+        var items = Enum.GetValues(typeof(ComponentEnum)).Cast<ComponentEnum>()
+            .Where(e => e > 0 && (int)e < 100 && e != ComponentEnum.DrawPoint && typeof(IAlign).IsAssignableFrom(typeof(HouseDriver).Assembly.GetType(e + "Controller")))
+            .Select(e => (name: e.ToString(), text: e.ToString(), page: e.ToString().Contains("Door") ? 0 : e.ToString().Contains("Window") ? 1 : 2))
+            .Concat(template.Sample.Where(s => s.Component_Type == "Style").Select(s => (name: s.Component_ID, text: s.Component_Name, page: 3 + columns.IndexOf(s.Component_column))))
+            .Select(i => (i.name, i.text, page: i.page < 8 ? i.page : i.page + 1)).ToList();
+        ((RectTransform)catalogue).sizeDelta = new Vector2(750, 1000);
+        ((RectTransform)catalogue.Find("ClassificationView")).sizeDelta = new Vector2(750, 300);
+        ((RectTransform)catalogue.Find("ClassificationPanel")).sizeDelta = new Vector2(750, 80);
+        ((RectTransform)catalogue.Find("ClassificationPanel")).anchoredPosition = new Vector2(0, -170);
+        RectTransform content = (RectTransform)catalogue.Find("ClassificationView/Content"), bar = (RectTransform)catalogue.Find("ClassificationPanel/content");
+        content.anchorMin = content.anchorMax = content.pivot = bar.anchorMin = bar.anchorMax = bar.pivot = new Vector2(0, 0.5f);
+        bar.sizeDelta = new Vector2(110 * (items.Max(i => i.page) + 1), 80);
+        float left = 0;
+        for (int p = 0; p <= items.Max(i => i.page); p++)
+        {
+            var onPage = items.Where(i => i.page == p).ToList();
+            RectTransform tab = (RectTransform)bar.Find(p.ToString());
+            tab.anchorMin = tab.anchorMax = new Vector2(0, 0.5f);
+            tab.anchoredPosition = new Vector2(55 + 110 * p, 0);
+            tab.Find("Text").GetComponent<UnityEngine.UI.Text>().text = p < 3 ? new[] { "门", "窗", "结构" }[p] : p == 8 ? "收藏" : template.Sample.First(s => s.Component_column == columns[p < 8 ? p - 3 : p - 4]).Column_name;
+            RectTransform page = (RectTransform)content.Find(p.ToString());
+            page.anchorMin = page.anchorMax = page.pivot = new Vector2(0, 0.5f);
+            page.sizeDelta = new Vector2(Math.Max(750, 150 * ((onPage.Count + 1) / 2)), 300);
+            page.anchoredPosition = new Vector2(left, 0);
+            left += page.sizeDelta.x + 30;
+            for (int k = 0; k < onPage.Count; k++)
+            {
+                RectTransform item = (RectTransform)new GameObject(onPage[k].name, typeof(RectTransform)).transform;
+                item.SetParent(page, false);
+                item.anchorMin = item.anchorMax = new Vector2(0, 0.5f);
+                item.anchoredPosition = new Vector2(75 + 150 * (k / 2), k % 2 == 0 ? -300 : -440);
+                item.sizeDelta = new Vector2(140, 130);
+                item.gameObject.AddComponent<UnityEngine.UI.Image>();
+                item.gameObject.AddComponent<UnityEngine.UI.Button>();
+                foreach (string n in new[] { "Text", "icon" }) new GameObject(n, typeof(RectTransform)).transform.SetParent(item, false);
+                item.Find("Text").gameObject.AddComponent<UnityEngine.UI.Text>().text = onPage[k].text;
+                item.Find("icon").gameObject.AddComponent<UnityEngine.UI.Image>();
+            }
+        }
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
@@ -90,5 +143,23 @@ public static class Scene
         {
             init.AddComponent<Init>();
         }
+    }
+}
+
+/// <summary>
+/// A button's call that the prefab's inspector sets (its persistent listener): on Awake the Button calls
+/// the method of that name on the nearest script above it.
+/// </summary>
+public class PersistentCall : MonoBehaviour
+{
+    public string method;
+
+    void Awake()
+    {
+        GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+        {
+            MonoBehaviour target = GetComponentsInParent<MonoBehaviour>().First(b => b.GetType().GetMethod(method) != null);
+            target.GetType().GetMethod(method).Invoke(target, null);
+        });
     }
 }
