@@ -86,6 +86,13 @@ public static class Scene
         ((RectTransform)hint).anchoredPosition = new Vector2(0, -760);
         Transform draw = catalogue.parent.GetComponent<DrawUI>().transform;
         draw.Find("Components").gameObject.AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<PersistentCall>().method = "Components";
+        // The doors' and windows' SVG icons, drawn at their model's default size (width by depth).
+        foreach (ComponentEnum e in Enum.GetValues(typeof(ComponentEnum)))
+            if (typeof(HouseDriver).Assembly.GetType("QuateDor.ZHouse.Models." + e) is Type model && typeof(DoorAndWindow).IsAssignableFrom(model))
+            {
+                Vector3 size = ((BoundComponent)Activator.CreateInstance(model)).Size;
+                Resources.Load<SVGImporter.SVGAsset>("SVG/" + e).bounds = new Bounds(Vector3.zero, new Vector3(size.x, size.z));
+            }
         // DrawUI's catalogue: one Button a part that the editor places (named by its ComponentEnum) and a
         // Style row of the template table (named by its Component_ID, as the other catalogues name theirs),
         // with its Text and icon; doors on page 0, windows 1, the other parts 2, a page a table column

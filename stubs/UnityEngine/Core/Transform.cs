@@ -98,6 +98,13 @@ namespace UnityEngine
                 rotation = wr;
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
                 m_LocalScale = new Vector3(ps.x != 0f ? ws.x / ps.x : 0f, ps.y != 0f ? ws.y / ps.y : 0f, ps.z != 0f ? ws.z / ps.z : 0f);
+                // Turned against its parent, each own axis keeps its world length through the parent axis it now lies along.
+                if (p != null && ps.x * ps.y * ps.z != 0f)
+                {
+                    Matrix4x4 toParent = p.worldToLocalMatrix;
+                    float Along(Vector3 axis, float length) => Vector3.Dot(toParent.MultiplyVector(wr * axis * length), m_LocalRotation * axis);
+                    m_LocalScale = new Vector3(Along(Vector3.right, ws.x), Along(Vector3.up, ws.y), Along(Vector3.forward, ws.z));
+                }
             }
             if (p != null && p.gameObject.registered) gameObject.Register();
             if (was != gameObject.activeInHierarchy) gameObject.ActiveChanged(!was);
