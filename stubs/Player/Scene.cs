@@ -96,8 +96,8 @@ public static class Scene
         // DrawUI's catalogue: one Button a part that the editor places (named by its ComponentEnum) and a
         // Style row of the template table (named by its Component_ID, as the other catalogues name theirs),
         // with its Text and icon; doors on page 0, windows 1, the other parts 2, a page a table column
-        // from 3 (8 is the favourites). Pages lie side by side from the view's left edge, the items in two
-        // rows low on the screen.
+        // from 3 (8 is the favourites). Pages lie side by side from the view's left edge, the items in rows
+        // of seven low on the screen.
         var template = new table.Config();
         for (var load = new TemplateLoader().AndoridGetComponentTemplateBin(template); load.MoveNext();) { }
         var columns = template.Sample.Where(s => s.Component_Type == "Style").Select(s => s.Component_column).Distinct().ToList();
@@ -123,7 +123,7 @@ public static class Scene
             tab.Find("Text").GetComponent<UnityEngine.UI.Text>().text = p < 3 ? new[] { "门", "窗", "结构" }[p] : p == 8 ? "收藏" : template.Sample.First(s => s.Component_column == columns[p < 8 ? p - 3 : p - 4]).Column_name;
             RectTransform page = (RectTransform)content.Find(p.ToString());
             page.anchorMin = page.anchorMax = page.pivot = new Vector2(0, 0.5f);
-            page.sizeDelta = new Vector2(Math.Max(750, 150 * ((onPage.Count + 1) / 2)), 300);
+            page.sizeDelta = new Vector2(750, 300);
             page.anchoredPosition = new Vector2(left, 0);
             left += page.sizeDelta.x + 30;
             for (int k = 0; k < onPage.Count; k++)
@@ -131,8 +131,8 @@ public static class Scene
                 RectTransform item = (RectTransform)new GameObject(onPage[k].name, typeof(RectTransform)).transform;
                 item.SetParent(page, false);
                 item.anchorMin = item.anchorMax = new Vector2(0, 0.5f);
-                item.anchoredPosition = new Vector2(75 + 150 * (k / 2), k % 2 == 0 ? -300 : -440);
-                item.sizeDelta = new Vector2(140, 130);
+                item.anchoredPosition = new Vector2(53 + 107 * (k % 7), -230 - 80 * (k / 7));
+                item.sizeDelta = new Vector2(100, 75);
                 item.gameObject.AddComponent<UnityEngine.UI.Image>();
                 item.gameObject.AddComponent<UnityEngine.UI.Button>();
                 foreach (string n in new[] { "Text", "icon" }) new GameObject(n, typeof(RectTransform)).transform.SetParent(item, false);

@@ -49,12 +49,18 @@ public class DrawTests
     /// <summary>A 2 m x 3 m room drawn from the draw point at (0, -3.5).</summary>
     internal static void DrawRoom() => Draw(0, -0.5f, 2, -0.5f, 2, -3.5f, 0, -3.5f);
 
-    /// <summary>Drags a component out of the catalogue (DrawUI fires DragCreateCom) and drops it at x, z.</summary>
+    /// <summary>
+    /// Opens the catalogue with DrawUI's Components button, picks the item's page and drags the item (named by its
+    /// ComponentEnum, or by its Component_ID for the template table's) to x, z.
+    /// </summary>
     internal static void Place(ComponentEnum type, float x, float z)
     {
-        EventDispatcher.Trigger("DragCreateCom", type);
-        Vector3 p = OnScreen(x, z) - Global3D.AlignOffset;
-        Drag(p + Vector3.right * 40, p);
+        const string Catalogue = "3DUI(Clone)/ScreenUIRoot/Menu/DrawUI/NewComponents/";
+        string name = (int)type > 99 ? ((int)type).ToString() : type.ToString();
+        App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/DrawUI/Components", "frames 30");
+        Transform item = GameObject.Find(Catalogue + "ClassificationView/Content").GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == name).transform;
+        App.Run("click " + Catalogue + "ClassificationPanel/content/" + item.parent.name, "frames 30");
+        Drag(UIManager.Instance.UICamera.WorldToScreenPoint(item.position), OnScreen(x, z) - Global3D.AlignOffset);
     }
 
     [Fact]
@@ -94,6 +100,17 @@ public class DrawTests
         Assert.True(room.PointInInRoom(new Vector3(0.1f, 0, -2), true));
         Assert.False(room.PointInInRoom(new Vector3(0.09f, 0, -2), true));
         Assert.False(room.PointInInRoom(new Vector3(1.5f, 0, -3), true));
+    }
+
+    [Fact]
+    public void ASecondRoomStartsFromTheHintDroppedOnTheFirstRoomsWall()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        Drag(Driver.CMgr.Camera2D.WorldToScreenPoint(StaticPointUI.Instance.transform.position), OnScreen(0, -2) - Global3D.AlignOffset);
+        Assert.Equal(new Vector3(0, 0, -2), Driver.HMgr.GetDrawPointController().DrawPoint.Center);
+        Draw(-1.5f, -2, -1.5f, -3.5f, 0, -3.5f);
+        Assert.Equal(2, Driver.RMgr.Controllers.Count);
     }
 
     [Fact]

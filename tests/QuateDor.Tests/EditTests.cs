@@ -84,8 +84,6 @@ public class EditTests
     {
         OpenNewHouse();
         DrawRoom();
-        UIManager.Instance.DrawUI.Components();
-        App.Run("frames 30", "click " + Menu + "DrawUI/NewComponents/ClassificationPanel/content/3", "frames 30");
         Place(ComponentEnum.PlatformBed, 1, -2);
         Tap(OnScreen(1, 2));
         var bed = Assert.Single(DrawTests.Level.HouseComponents.OfType<FurnitureStyle>());
@@ -114,12 +112,8 @@ public class EditTests
         Assert.Equal(4, DrawTests.Level.Walls.Count);
     }
 
-    /// <summary>
-    /// What the long press's confirm runs (the door's 2D icon takes its size from an SVG asset
-    /// that the project lacks, so a finger cannot find it).
-    /// </summary>
     [Fact]
-    public void ADeletedDoorLeavesTheWallWhole()
+    public void ADoorTappedTakesItsWidthFromTheKeypadAndALongPressDeletesItLeavingTheWallWhole()
     {
         OpenNewHouse();
         DrawRoom();
@@ -128,7 +122,12 @@ public class EditTests
         Tap(OnScreen(1, 2));
         var door = (BoundComponent)DrawTests.Level.HouseComponents.Single(c => c.Type == ComponentEnum.DoorBase);
         Assert.Equal(5, DrawTests.Level.Walls.Count);
-        Singleton<HouseComponentCommandRoute>.Instance.GetDeleteCommand(door).Execute();
+        Vector3 p = OnScreen(door.Center.x, door.Center.z);
+        Edit(p);
+        Keypad("1200");
+        Assert.Equal(1.2f, door.Size.x, 3);
+        Tap(OnScreen(1, 2));
+        App.Run($"touch down {p.x} {p.y}", "frames 90", $"touch up {p.x} {p.y}", "frames 30", "click " + Menu + "MessageBox/Background/Ok", "frames 30");
         Assert.DoesNotContain(door, DrawTests.Level.HouseComponents);
         Assert.Equal(4, DrawTests.Level.Walls.Count);
         Assert.Equal(length, DrawTests.Level.Walls.Single(w => w.V1.P.z < -3 && w.V2.P.z < -3).GetLength(), 3);
