@@ -79,13 +79,12 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
-        // The editor by touch: the hint that starts a new room is a graphic low on the screen (away from
-        // the placeholders' panels in the middle).
+        // The editor by touch. The hint that starts a new room is a graphic low on the screen (away from the
+        // placeholders' panels in the middle); DrawUI's Components button opens the catalogue.
         Transform hint = ui.Find("WorldUIRoot/Dynamic/StaticPoint");
         hint.GetComponent<UnityEngine.UI.Image>();
         ((RectTransform)hint).anchoredPosition = new Vector2(0, -760);
-        Transform draw = catalogue.parent.GetComponent<DrawUI>().transform;
-        draw.Find("Components").gameObject.AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<PersistentCall>().method = "Components";
+        catalogue.parent.GetComponent<DrawUI>().transform.Find("Components").gameObject.AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<PersistentCall>().method = "Components";
         // The doors' and windows' SVG icons, drawn at their model's default size (width by depth).
         foreach (ComponentEnum e in Enum.GetValues(typeof(ComponentEnum)))
             if (typeof(HouseDriver).Assembly.GetType("QuateDor.ZHouse.Models." + e) is Type model && typeof(DoorAndWindow).IsAssignableFrom(model))
@@ -113,7 +112,6 @@ public static class Scene
         RectTransform content = (RectTransform)catalogue.Find("ClassificationView/Content"), bar = (RectTransform)catalogue.Find("ClassificationPanel/content");
         content.anchorMin = content.anchorMax = content.pivot = bar.anchorMin = bar.anchorMax = bar.pivot = new Vector2(0, 0.5f);
         bar.sizeDelta = new Vector2(110 * (items.Max(i => i.page) + 1), 80);
-        float left = 0;
         for (int p = 0; p <= items.Max(i => i.page); p++)
         {
             var onPage = items.Where(i => i.page == p).ToList();
@@ -124,8 +122,7 @@ public static class Scene
             RectTransform page = (RectTransform)content.Find(p.ToString());
             page.anchorMin = page.anchorMax = page.pivot = new Vector2(0, 0.5f);
             page.sizeDelta = new Vector2(750, 300);
-            page.anchoredPosition = new Vector2(left, 0);
-            left += page.sizeDelta.x + 30;
+            page.anchoredPosition = new Vector2(780 * p, 0);
             for (int k = 0; k < onPage.Count; k++)
             {
                 RectTransform item = (RectTransform)new GameObject(onPage[k].name, typeof(RectTransform)).transform;
