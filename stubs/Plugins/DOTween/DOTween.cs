@@ -43,15 +43,6 @@ namespace DG.Tweening
         public Tweener OnUpdate(TweenCallback action) { onUpdate = action; return this; }
         public Tweener OnComplete(TweenCallback action) { onComplete = action; return this; }
 
-        public void Kill(bool complete = false)
-        {
-            if (complete)
-            {
-                Step(float.PositiveInfinity);
-            }
-            active = false;
-        }
-
         internal void Step(float deltaTime)
         {
             if (!active)
@@ -96,6 +87,23 @@ namespace DG.Tweening
                 case Ease.OutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
                 default: return t * (2f - t);
             }
+        }
+    }
+
+    // As in DOTween, Kill is an extension method that lets a null tween be (DOTween only logs it).
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tweener t, bool complete = false)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            if (complete)
+            {
+                t.Step(float.PositiveInfinity);
+            }
+            t.active = false;
         }
     }
 

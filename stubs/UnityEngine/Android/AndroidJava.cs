@@ -15,8 +15,8 @@ namespace UnityEngine
         }
     }
 
-    // The host activity of a phone without the hardware or permissions asked for: it records each call and answers
-    // false, null or zero unless Answers (by method name) or Fields (by field name) say otherwise.
+    // The host activity of a phone without the hardware or permissions asked for: it records each call (printed with
+    // UNITY_LOG=1) and answers false, null or zero unless Answers (by method name) or Fields (by field name) say otherwise.
     public static class AndroidHost
     {
         public static readonly List<AndroidCall> Calls = new List<AndroidCall>();
@@ -28,6 +28,7 @@ namespace UnityEngine
             lock (Calls)
             {
                 Calls.Add(new AndroidCall { Class = cls, Method = method, Args = args ?? new object[0] });
+                if (System.Environment.GetEnvironmentVariable("UNITY_LOG") == "1") System.Console.Error.WriteLine("[host] " + Calls[Calls.Count - 1]);
             }
             return Answers.TryGetValue(method, out object v) ? v : null;
         }

@@ -94,7 +94,7 @@ namespace UnityEngine
 
         public static string deviceUniqueIdentifier => id ??= Hex(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName)));
         public static string deviceModel => "Generic Android Phone";
-        public static bool supportsGyroscope => false;
+        public static bool supportsGyroscope => true;
 
         static string Hex(byte[] b) => Convert.ToHexString(b).ToLowerInvariant();
     }

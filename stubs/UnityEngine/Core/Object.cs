@@ -118,6 +118,23 @@ namespace UnityEngine
             ok = true;
             if (v == null || v is string || type.IsPrimitive || type.IsEnum) return v;
             if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+            if (v is Events.UnityEventBase ev)
+            {
+                // The copy's persistent calls go to the copies of their targets (and of the objects a call captured).
+                var n = (Events.UnityEventBase)Create(v.GetType());
+                foreach (Delegate d in ev.persistent)
+                {
+                    object target = d.Target is Object t ? map.TryGetValue(t, out Object tm) ? tm : t : d.Target;
+                    if (target != null && !(target is Object))
+                    {
+                        target = Create(d.Target.GetType());
+                        foreach (FieldInfo f in target.GetType().GetFields(Fields))
+                            f.SetValue(target, f.GetValue(d.Target) is Object fo && map.TryGetValue(fo, out Object fm) ? fm : f.GetValue(d.Target));
+                    }
+                    n.persistent.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
+                }
+                return n;
+            }
             if (v is Array a)
             {
                 Type et = a.GetType().GetElementType();

@@ -39,6 +39,7 @@ namespace UnityEngine
         public static void Reset()
         {
             GameObject.Clear();
+            Resources.Clear();
             behaviours.Clear();
             coroutines.Clear();
             invokes.Clear();

@@ -39,6 +39,9 @@ namespace UnityEngine
             catch (Exception) { return null; }
         }
 
+        // A new start loads its assets anew.
+        internal static void Clear() => loaded.Clear();
+
         public static Object[] LoadAll(string path) => new Object[0];
         public static Object[] LoadAll(string path, Type systemTypeInstance) => new Object[0];
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();

@@ -72,6 +72,9 @@ namespace UnityEngine
 
         public static void FeedScroll(float delta) => scroll += delta;
 
+        // The phone turned to face this heading (degrees from north).
+        public static void FeedHeading(float degrees) => compass.trueHeading = compass.magneticHeading = degrees;
+
         // A key pressed this frame: down and held now, up on the next frame.
         public static void FeedKey(KeyCode key)
         {
@@ -140,8 +143,8 @@ namespace UnityEngine
     public class Compass
     {
         public bool enabled { get; set; }
-        public float trueHeading => 0f;
-        public float magneticHeading => 0f;
+        public float trueHeading { get; internal set; }
+        public float magneticHeading { get; internal set; }
     }
 
     public class Gyroscope
