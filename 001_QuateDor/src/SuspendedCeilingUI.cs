@@ -127,7 +127,7 @@ public class SuspendedCeilingUI : MonoBehaviour
 
     public void Redo()
     {
-        Singleton<HouseDriver>.Instance.UndoRedo.Redo();
+        Singleton<HouseDriver>.Instance.SuspendedUndoRedo.Redo();
         SelectHelper.ForceDeSelect();
     }
 

@@ -1,8 +1,10 @@
 // Stand-in for Unity's player: the app's first scene, the objects the code looks up by name.
 using MarchingBytes;
 using UIControl;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Scene
 {
@@ -75,6 +77,54 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
+        // View modes: the compass's confirm and close buttons. The ceiling panel's buttons, its tab (which
+        // shows its page) and the catalogue's icon button template with its image, the templates hidden.
+        // The walking camera's joystick walk, body and look (through its own camera, the pitch axis that
+        // reads the phone's rotation); the walk-through's joystick with its graphic on the lower left of
+        // the screen; the big map's script with the map camera, the map closed.
+        MyCompass myCompass = compass.Find("Compass").GetComponent<MyCompass>();
+        UnityEventTools.AddPersistentListener(compass.Find("Compass/Done").GetComponent<Button>().onClick, myCompass.downHandle);
+        UnityEventTools.AddPersistentListener(compass.Find("Compass/Close").GetComponent<Button>().onClick, myCompass.closeHandle);
+        Transform ceiling = Resources.Load<GameObject>("prefab/UI/3DUI/SuspendedCeilingUI").transform;
+        SuspendedCeilingUI ceilingUI = ceiling.GetComponent<SuspendedCeilingUI>();
+        UnityEventTools.AddPersistentListener(ceiling.Find("Components").GetComponent<Button>().onClick, ceilingUI.Components);
+        UnityEventTools.AddPersistentListener(ceiling.Find("Undo").GetComponent<Button>().onClick, ceilingUI.Undo);
+        UnityEventTools.AddPersistentListener(ceiling.Find("Redo").GetComponent<Button>().onClick, ceilingUI.Redo);
+        UnityEventTools.AddPersistentListener(ceiling.Find("Center").GetComponent<Button>().onClick, ceilingUI.SetCameraCenter);
+        ceiling.Find("SuspendedUI/Tap/button").gameObject.SetActive(false);
+        foreach (RectTransform full in new[] { (RectTransform)ui.Find("ScreenUIRoot/Menu"), (RectTransform)ceiling })
+        {
+            full.anchorMin = full.sizeDelta = Vector2.zero;
+            full.anchorMax = Vector2.one;
+        }
+        var panel = (RectTransform)ceiling.Find("SuspendedUI");
+        panel.anchorMin = panel.pivot = Vector2.zero;
+        panel.anchorMax = Vector2.right;
+        panel.sizeDelta = new Vector2(0, 517);
+        GameObject grid = new GameObject("grid", typeof(RectTransform), typeof(GridLayoutGroup)), icon = new GameObject("button", typeof(RectTransform), typeof(Image), typeof(Button));
+        new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(icon.transform, false);
+        new GameObject("icon", typeof(RectTransform), typeof(Image)).transform.SetParent(icon.transform, false);
+        icon.transform.SetParent(grid.transform, false);
+        ((RectTransform)icon.transform).anchoredPosition = new Vector2(-250, 100);
+        grid.transform.SetParent(new GameObject("TapPage", typeof(RectTransform)).transform, false);
+        grid.transform.parent.SetParent(panel, false);
+        UnityEventTools.AddPersistentListener(ceiling.Find("SuspendedUI/Tap/button").GetComponent<Toggle>().onValueChanged, on => ceilingUI.OnToggleValueChanged(on, grid.transform.parent.gameObject));
+        grid.SetActive(false);
+        icon.SetActive(false);
+        Transform fps = Resources.Load<GameObject>("FPSController").transform, eye = fps.Find("FirstPersonCharacter");
+        fps.GetComponent<JoystickControl>();
+        fps.GetComponent<CharacterController>();
+        MouseLook look = eye.GetComponent<MouseLook>();
+        look._camera = eye.GetComponent<Camera>();
+        look.axes = MouseLook.RotationAxes.MouseY;
+        Transform control = Resources.Load<GameObject>("prefab/PlayerControlUI").transform;
+        var stick = (RectTransform)control.Find("PlayerControlUI/RotateJoystick");
+        stick.GetComponent<EasyJoystick>().GetComponent<Image>();
+        stick.anchorMin = Vector2.zero;
+        stick.anchorMax = new Vector2(0.5f, 0.25f);
+        stick.sizeDelta = Vector2.zero;
+        control.GetComponent<PlayerControlUIManage>().playerModelCamera = control.Find("PlayerControlUI/AllRoomLMCamera").GetComponent<Camera>();
+        control.Find("PlayerControlUI/LittleMap/AllRoomCanvas").GetComponent<Canvas>().enabled = false;
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
