@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using QuateDor.ZHouse.Helper;
 using QuateDor.ZHouse.Models;
@@ -8,6 +9,9 @@ using Xunit;
 public class ModeTests
 {
     const string Panel = "click 3DUI(Clone)/ScreenUIRoot/Menu/ModePanelUI/";
+    const string Compass = "click 3DUI(Clone)/ScreenUIRoot/Menu/CompassParent(Clone)/Compass/";
+    const string Ceiling = "click 3DUI(Clone)/ScreenUIRoot/Menu/SuspendedCeilingUI/";
+    const string Walk = "click PlayerControlUIRoot/PlayerControlUI/";
 
     static void SwitchTo(string mode) => App.Run(Panel + "MoreMode", Panel + "ModePanel/Group/" + mode, "frames 60");
 
@@ -50,11 +54,76 @@ public class ModeTests
         App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\",\"operationDTOList\":[{\"url\":\"/zhouse/solar\"}]}");
         SwitchTo("SunshineAnalysis");
         Assert.Equal(ViewMode.Draw, Global3D.mode);
-        CompassMgr.Instance.GetComponentInChildren<MyCompass>().downHandle();
-        App.Run("frames 60");
+        App.Run(Compass + "Done", "frames 60");
         Assert.Equal(ViewMode.SunshineAnalysis, Global3D.mode);
         Assert.NotEqual(Quaternion.identity, Global3D.DirectionLight.rotation);
         SwitchTo("Draw");
         Assert.Equal(Quaternion.identity, Global3D.DirectionLight.rotation);
+    }
+
+    [Fact]
+    public void TheHeadingTheCompassIsTurnedToGoesToTheHostOnBack()
+    {
+        DrawTests.OpenNewHouse();
+        DrawTests.DrawRoom();
+        App.Run("click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
+        DrawTests.Open(File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt")).Replace("\"type\":\"10002\"", "\"type\":\"10004\""));
+        int calls = AndroidHost.Calls.Count;
+        App.Run("compass 90", "frames 60", Compass + "Done", "click Draw3D/Title/BackBtn");
+        AndroidCall save = AndroidHost.Calls.Skip(calls).Single(c => c.Method == "saveOrientation");
+        Assert.Equal(90, float.Parse(JsonUtility.FromJson<OrientationClass>((string)save.Args[0]).orientation), 1);
+    }
+
+    [Fact]
+    public void ACeilingDraggedFromTheCatalogueIntoARoomIsAddedUndoneAndRedone()
+    {
+        DrawTests.OpenNewHouse();
+        DrawTests.Draw(0, -0.5f, 2.5f, -0.5f, 2.5f, -3.5f, 0, -3.5f); // wider than the 2 m ceiling
+        SwitchTo("SuspendedCeiling");
+        Vector3 p = DrawTests.OnScreen(1.2f, -2) - Global3D.AlignOffset;
+        App.Run(Ceiling + "Components", "frames 30", "touch down 180 516", "touch move 200 540", $"touch move {p.x} {p.y}", $"touch up {p.x} {p.y}", "frames 30");
+        BoundComponent Added() => DrawTests.Level.HouseComponents.OfType<BoundComponent>().SingleOrDefault(c => c.Type == ComponentEnum.FURNITURE_SUSPENDED_CEILING);
+        Assert.Equal(1.2f, Added().Center.x, 3);
+        Assert.Equal(-2f, Added().Center.z, 3);
+        App.Run(Ceiling + "Undo");
+        Assert.Null(Added());
+        App.Run(Ceiling + "Redo");
+        Assert.NotNull(Added());
+    }
+
+    static void WalkInARoom()
+    {
+        DrawTests.OpenNewHouse();
+        DrawTests.DrawRoom();
+        App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/ViewModeUI/ViewModeTitle/ToggleGroup/Wander", "frames 120");
+    }
+
+    [Fact]
+    public void TheJoystickWalksTheCameraADragTurnsItAndTheBigMapOpensAndCloses()
+    {
+        WalkInARoom();
+        Transform eye = DrawTests.Driver.CMgr.CameraPlayer.transform;
+        Vector3 at = eye.position;
+        App.Run("touch down 200 200", "touch move 200 260", "touch move 200 300", "frames 30", "touch up 200 300"); // the stick pushed up
+        Assert.True(eye.position.z - at.z > 1);
+        Assert.Equal(at.x, eye.position.x, 3);
+        App.Run("touch down 800 1200", "touch move 700 1200", "touch move 600 1200", "touch up 600 1200", "frames 60");
+        Assert.InRange(eye.eulerAngles.y, 1, 90);
+        Canvas map = GameObject.Find("PlayerControlUIRoot/PlayerControlUI/LittleMap/AllRoomCanvas").GetComponent<Canvas>();
+        App.Run(Walk + "LittleMap/ShowMap");
+        Assert.True(map.enabled);
+        App.Run(Walk + "LittleMap/AllRoomCanvas/SelectPoint/LittleMapAllRoom/CloseButton");
+        Assert.False(map.enabled);
+    }
+
+    [Fact]
+    public void TheGyroscopeLookSendsAnUnpaidUserToThePurchasePage()
+    {
+        WalkInARoom();
+        int calls = AndroidHost.Calls.Count;
+        App.Run(Walk + "LightControl");
+        Assert.Equal("0001", MsgManager.instant.ExitMsg.JumpViewId);
+        Assert.Contains(AndroidHost.Calls.Skip(calls), c => c.Method == "umEvent" && (string)c.Args[0] == "um_unlockTuoluoyi_unity");
+        Assert.False(Singleton<GyroscopeControl>.Instance.GyroscopeControlSwitch);
     }
 }
