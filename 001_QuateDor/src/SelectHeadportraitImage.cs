@@ -50,7 +50,7 @@ public class SelectHeadportraitImage : ZHouseHttpBest
         userInfoClass m_userInfo = ZHousePlayfabsDataClass.userInfoReturn();
         userInfoChangeRequestClass user = new userInfoChangeRequestClass();
         user.userId = m_userInfo.id;
-        user.headPortrait = url;
+        user.headPortrait = m_userInfo.headPortrait = url;
         // The remaining fields are copied from the cached user info so that the request sends them
         // unchanged.
         user.operateBy =m_userInfo.id ;

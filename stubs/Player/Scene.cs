@@ -75,6 +75,12 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
+        // A house list row: its button opens the house (click_onclick); it knows the list and the no-data group.
+        Transform houses = Resources.Load<GameObject>("prefab/UI/HouseList").transform, scroll = houses.Find("MeuUIPos/Scroll View");
+        UIMultiScrollIndex row = scroll.GetComponent<UIWarpContent>().goItemPrefab.GetComponent<UIMultiScrollIndex>();
+        row.ParentG = scroll.gameObject;
+        row.noDataGroupG = houses.Find("NoDataGroup").gameObject;
+        row.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(row, nameof(row.click_onclick));
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)

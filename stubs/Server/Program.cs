@@ -17,7 +17,7 @@ namespace ZHouseServer
     {
         static readonly string[] Keyed = { "users", "tokens", "codes", "houses", "customers", "cads", "versions", "configs" };
         static readonly string[] Listed = { "histories", "collects", "locations", "feedbacks", "activations", "guides" };
-        static readonly string[] Public = { "user/check-phone", "user/send-verification-code", "user/register", "user/login", "user/get-token" };
+        static readonly string[] Public = { "user/check-phone", "user/send-verification-code", "user/register", "user/reset-password", "user/login", "user/get-token" };
         static readonly string[] Routes = Public.Concat(new[] { "user/logout", "user/save", "user-extend/save", "user/activate-code", "user-location-log/save",
             "feedback-info/save", "app-version/get-latest", "system-config/get-by-name", "user-guide/find-all", "house/get-list", "house/sync", "house/save",
             "house/get-detail", "house/delete", "house/save-orientation", "houseHistory/batchSave", "houseHistory/list", "customer-info/save",
@@ -36,7 +36,10 @@ namespace ZHouseServer
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
-        /// <summary>Serves on 127.0.0.1:port from a background thread, keeping data in dataDir.</summary>
+        /// <summary>
+        /// Serves port from a background thread, keeping data in dataDir. Any host name is answered: the
+        /// player's web proxy brings the storage addresses that the app downloads from here.
+        /// </summary>
         public static void Start(string port, string dataDir)
         {
             dataDir = Path.GetFullPath(dataDir);
@@ -47,7 +50,7 @@ namespace ZHouseServer
             foreach (string t in Keyed.Where(t => db[t] == null)) db[t] = new JsonObject();
             foreach (string t in Listed.Where(t => db[t] == null)) db[t] = new JsonArray();
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://*:" + port + "/");
             listener.Start();
             Console.WriteLine("ZHouse server stand-in on http://127.0.0.1:" + port + "/, data in " + dataDir);
             new System.Threading.Thread(() =>
@@ -138,6 +141,16 @@ namespace ZHouseServer
                     };
                     Obj("users")[id] = u;
                     return PublicUser(u);
+                }
+                case "user/reset-password":
+                {
+                    JsonObject u = FindUser(S("phone"));
+                    if (u == null) return Fail(400, "该手机号未注册", false);
+                    if (Obj("codes")[S("phone")] == null) return Fail(400, "请先获取验证码", false);
+                    if (S("password").Length == 0) return Fail(400, "密码不能为空", false);
+                    Obj("codes").Remove(S("phone"));
+                    u["password"] = Hash(S("phone"), S("password"));
+                    return true;
                 }
                 case "user/login":
                 {

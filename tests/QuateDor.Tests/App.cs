@@ -25,6 +25,7 @@ public static class App
         probe.Stop();
         ZHouseServer.Program.Start(port.ToString(), Path.Combine(data, "server"));
         Environment.SetEnvironmentVariable("ZHOUSE_SERVER", "http://127.0.0.1:" + port);
+        Program.UseServerAsProxy();
     }
 
     const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

@@ -57,7 +57,7 @@ public class HouseTests
     {
         Start("13800000023", new houselistData { id = "", community = "Sun Court", floor = "5", createDate = "2024-01-04 09:00:00" });
         OpenList(2);
-        Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content/00").GetComponent<UIMultiScrollIndex>().click_onclick();
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00");
         App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn4");
         Assert.Equal("Sun Court5", Program.Resolve("MyHouse/ScrollView/Viewport/Content/houseBarBg/HouseLocalInfo").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(App.Shown("SunTip"));

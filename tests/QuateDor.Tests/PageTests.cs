@@ -19,7 +19,7 @@ public class PageTests
     {
         App.Run("click MainScene/BgGroup/MyHouseBtn");
         AccountTests.Until(() => App.Shown("HouseList") && Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content").transform.childCount == 1);
-        Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content/00").GetComponent<UIMultiScrollIndex>().click_onclick();
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00");
         App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn5", "frames 20");
         Assert.True(App.Shown("CustomerInfo"));
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UI/Events/Input): UnityEvent with runtime listeners, called in the order added.
+// Stand-in for the Unity engine (UI/Events/Input): UnityEvent with runtime listeners, called in the order added, after the ones a prefab holds.
 using System;
 using System.Collections.Generic;
 
@@ -21,11 +21,23 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
+        // The calls a prefab holds (a public method of an object, set in Unity's inspector): they are
+        // copied with the prefab, pointing at the copy's objects, and run before the runtime listeners.
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        [Serializable]
+        class PersistentCall { public Object m_Target; public string m_MethodName; }
+
+        /// <summary>What the inspector sets; the player's scene sets it for the prefabs it stands in for.</summary>
+        public void AddPersistentListener(Object target, string methodName) => m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
+
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
 
         public void Invoke()
         {
+            foreach (PersistentCall p in m_PersistentCalls.ToArray())
+                if (p.m_Target) p.m_Target.GetType().GetMethod(p.m_MethodName, Type.EmptyTypes).Invoke(p.m_Target, null);
             foreach (UnityAction c in Calls()) c();
         }
     }

@@ -27,6 +27,7 @@ namespace QuateDor.ZHouse.Unity.Http
             CMF_SAVE = new RequestType("user/save"),
             API_SendVerificationCode = new RequestType("user/send-verification-code"),
             API_AddUser = new RequestType("user/register"),
+            API_ResetPassWord = new RequestType("user/reset-password"),
             API_Out_Login = new RequestType("user/logout"),
             API_Active_Code = new RequestType("user/activate-code"),
             getLoginLatLng = new RequestType("user-location-log/save"),
