@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -44,6 +45,54 @@ public class AccountTests
         Toast(DebugMsg.ReturnDebugMsg(DebugType.NoUser));
         Assert.True(App.Shown("Login"));
         Assert.False(App.Shown("MainScene"));
+    }
+
+    [Fact]
+    public void AResetPasswordLogsInWhereTheOldOneAndAWrongCodeAreRefused()
+    {
+        SignUp("13800000017");
+        App.Start();
+        App.Run("click HomePage/LoginButton", "click Login/ResetPassWord", "type ResetPassWord/InputFieldphone 13800000017");
+        Until(() => Program.Resolve("ResetPassWord/CreatVerifyNo/getVerNumber").GetComponent<Text>().color != Color.white);
+        App.Run("click ResetPassWord/CreatVerifyNo/getVerNumber");
+        Until(() => Server("codes")["13800000017"] != null);
+        App.Run("type ResetPassWord/InputFieldVerificationCode 1", "type ResetPassWord/InputFieldPassword secret2", "click ResetPassWord/ResetButton");
+        Toast(DebugMsg.ReturnDebugMsg(DebugType.VerifNoError));
+        App.Run("type ResetPassWord/InputFieldVerificationCode " + Server("codes")["13800000017"], "click ResetPassWord/ResetButton");
+        Toast("密码修改成功");
+        Assert.True(App.Shown("Login"));
+
+        LogIn("13800000017", "secret1");
+        Toast(DebugMsg.ReturnDebugMsg(DebugType.NoUser));
+        LogIn("13800000017", "secret2");
+        Until(() => App.Shown("MainScene"));
+    }
+
+    [Fact]
+    public void AHeadPhotoOutlivesANicknameChangeAndShowsOnASecondPhone()
+    {
+        SignUp("13800000018");
+        var picture = new Texture2D(64, 48);
+        string path = Path.Combine(Application.persistentDataPath, "face.png");
+        File.WriteAllBytes(path, picture.EncodeToPNG());
+        const string Panel = "EditHeadportraitPhoto_Panel";
+        App.Run("click MainScene/Personal/Bg/buttonGroup/PersonalCenter", "click PersonalCenter/GetPhotoTypeBtn", "click " + Panel + "/LoadDevicePhoto_Panel/OpenDeviceFile_Panel/OpenAlbum_Button",
+            "send " + Panel + "(Clone) MerryPermissionCallBack Y", "send " + Panel + "(Clone) GetImagePath " + path);
+        Until(() => Program.Resolve(Panel + "/Select&Cancel_Panel").activeSelf);
+        App.Run("click " + Panel + "/Select&Cancel_Panel/Select_Button");
+        Until(() => !App.Shown(Panel));
+        App.Run("click PersonalCenter/ReviseNickNameBtn", "type ReviseNickName/InputFieldNickName Wei", "click ReviseNickName/SureBtn");
+        JsonObject user = Server("users")[ZHousePlayfabsDataClass.userInfoReturn().id].AsObject();
+        Until(() => (string)user["nickname"] == "Wei");
+        var uploaded = new Texture2D(2, 2);
+        Assert.True(uploaded.LoadImage(new WWW((string)user["headPortrait"]).bytes));
+
+        // The second phone has the account but not the photo.
+        Directory.Delete(Path.Combine(Application.persistentDataPath, "ZhouseData", (string)user["id"]), true);
+        LogIn("13800000018", "secret1");
+        Until(() => App.Shown("MainScene"));
+        Texture2D shown = Program.Resolve("MainScene/Personal/Bg/photoBg/HeadPortrait").GetComponent<Image>().sprite.texture;
+        Assert.Equal((uploaded.width, uploaded.height, uploaded.GetPixel(1, 1)), (shown.width, shown.height, shown.GetPixel(1, 1)));
     }
 
     [Fact]

@@ -42,6 +42,18 @@ public class HouseTests
     }
 
     [Fact]
+    public void ADeletedHouseLeavesTheListAndTheServer()
+    {
+        Start("13800000025", new houselistData { id = "", community = "Local Court", floor = "1", createDate = "2024-01-01 09:00:00" });
+        OpenList(2);
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00/BtnDelete", "click HouseList/MessageBox/Background/Ok");
+        AccountTests.Until(() => Rows().Length == 1);
+        Assert.Equal(new[] { "Local Court 1" }, Rows());
+        string user = ZHousePlayfabsDataClass.userInfoReturn().id;
+        Assert.True((bool)AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["userId"] == user)["isDel"]);
+    }
+
+    [Fact]
     public void ARefusedTokenShowsTheLocalHousesAndIsRenewed()
     {
         Start("13800000024", new houselistData { id = "", community = "Local Court", floor = "1", createDate = "2024-01-01 09:00:00" });

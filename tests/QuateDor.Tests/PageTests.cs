@@ -146,13 +146,17 @@ public class PageTests
     }
 
     [Fact]
-    public void ANewerVersionOnTheServerIsOffered()
+    public void ANewerVersionOnTheServerIsOfferedAndTheAppsOwnIsNot()
     {
         App.Start();
-        AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = "99.0.0", ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
+        AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = HouseDrawingModel.VersionNumber.TrimStart('v'), ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
         try
         {
             AccountTests.SignUp("13800000037");
+            App.Run("frames 30");
+            Assert.False(App.Shown("AppVerison"));
+            AccountTests.Server("versions")["android"]["versionNumber"] = "2.1.4";
+            App.Start(fresh: false);
             AccountTests.Until(() => App.Shown("AppVerison"));
             Assert.Equal("Faster walls\nNew rooms", Program.Resolve("AppVerison/Bg/Scroll View/Viewport/Content/Text").GetComponent<Text>().text);
             App.Run("click AppVerison/Bg/Type0/SureBtn");

@@ -37,7 +37,7 @@ namespace UnityEngine
         public static string streamingAssetsPath => streamingAssets ??= FindStreamingAssets();
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
-        public static string version => "2.1.3";
+        public static string version => "2.1.3"; // the app's own, HouseDrawingModel.VersionNumber
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         static string FindStreamingAssets()
