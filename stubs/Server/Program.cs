@@ -1,4 +1,4 @@
-// Stand-in for the app's web service and file storage: accounts and tokens, houses with their history, customer info, CAD title blocks, favourites, logs and stored files on 127.0.0.1, kept in a data folder.
+// Stand-in for the app's web service and file storage: accounts and tokens, houses with their history, customer info, CAD title blocks, favourites, logs and stored files, kept in a data folder; it answers any host name on its port.
 using System;
 using System.Collections.Generic;
 using System.IO;
