@@ -125,6 +125,12 @@ public static class Scene
         stick.sizeDelta = Vector2.zero;
         control.GetComponent<PlayerControlUIManage>().playerModelCamera = control.Find("PlayerControlUI/AllRoomLMCamera").GetComponent<Camera>();
         control.Find("PlayerControlUI/LittleMap/AllRoomCanvas").GetComponent<Canvas>().enabled = false;
+        // A house list row: its button opens the house (click_onclick); it knows the list and the no-data group.
+        Transform houses = Resources.Load<GameObject>("prefab/UI/HouseList").transform, scroll = houses.Find("MeuUIPos/Scroll View");
+        UIMultiScrollIndex row = scroll.GetComponent<UIWarpContent>().goItemPrefab.GetComponent<UIMultiScrollIndex>();
+        row.ParentG = scroll.gameObject;
+        row.noDataGroupG = houses.Find("NoDataGroup").gameObject;
+        UnityEventTools.AddPersistentListener(row.GetComponent<Button>().onClick, row.click_onclick);
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)

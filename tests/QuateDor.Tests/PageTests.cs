@@ -19,7 +19,7 @@ public class PageTests
     {
         App.Run("click MainScene/BgGroup/MyHouseBtn");
         AccountTests.Until(() => App.Shown("HouseList") && Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content").transform.childCount == 1);
-        Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content/00").GetComponent<UIMultiScrollIndex>().click_onclick();
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00");
         App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn5", "frames 20");
         Assert.True(App.Shown("CustomerInfo"));
     }
@@ -146,13 +146,17 @@ public class PageTests
     }
 
     [Fact]
-    public void ANewerVersionOnTheServerIsOffered()
+    public void ANewerVersionOnTheServerIsOfferedAndTheAppsOwnIsNot()
     {
         App.Start();
-        AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = "99.0.0", ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
+        AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = HouseDrawingModel.VersionNumber.TrimStart('v'), ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
         try
         {
             AccountTests.SignUp("13800000037");
+            App.Run("frames 30");
+            Assert.False(App.Shown("AppVerison"));
+            AccountTests.Server("versions")["android"]["versionNumber"] = "2.1.4";
+            App.Start(fresh: false);
             AccountTests.Until(() => App.Shown("AppVerison"));
             Assert.Equal("Faster walls\nNew rooms", Program.Resolve("AppVerison/Bg/Scroll View/Viewport/Content/Text").GetComponent<Text>().text);
             App.Run("click AppVerison/Bg/Type0/SureBtn");
