@@ -42,6 +42,18 @@ public class HouseTests
     }
 
     [Fact]
+    public void ADeletedHouseLeavesTheListAndTheServer()
+    {
+        Start("13800000025", new houselistData { id = "", community = "Local Court", floor = "1", createDate = "2024-01-01 09:00:00" });
+        OpenList(2);
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00/BtnDelete", "click HouseList/MessageBox/Background/Ok");
+        AccountTests.Until(() => Rows().Length == 1);
+        Assert.Equal(new[] { "Local Court 1" }, Rows());
+        string user = ZHousePlayfabsDataClass.userInfoReturn().id;
+        Assert.True((bool)AccountTests.Server("houses").Select(h => h.Value).Single(h => (string)h["userId"] == user)["isDel"]);
+    }
+
+    [Fact]
     public void ARefusedTokenShowsTheLocalHousesAndIsRenewed()
     {
         Start("13800000024", new houselistData { id = "", community = "Local Court", floor = "1", createDate = "2024-01-01 09:00:00" });
@@ -57,7 +69,7 @@ public class HouseTests
     {
         Start("13800000023", new houselistData { id = "", community = "Sun Court", floor = "5", createDate = "2024-01-04 09:00:00" });
         OpenList(2);
-        Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content/00").GetComponent<UIMultiScrollIndex>().click_onclick();
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/00");
         App.Run("click MyHouse/ScrollView/Viewport/Content/Scrollcontent/Content/btn4");
         Assert.Equal("Sun Court5", Program.Resolve("MyHouse/ScrollView/Viewport/Content/houseBarBg/HouseLocalInfo").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(App.Shown("SunTip"));
