@@ -1,5 +1,9 @@
 // Stand-in for Unity's player: the app's first scene, the objects the code looks up by name.
+using System;
+using System.Linq;
 using MarchingBytes;
+using QuateDor.ZHouse.Models;
+using QuateDor.ZHouse.Models.Interface;
 using UIControl;
 using UnityEditor.Events;
 using UnityEngine;
@@ -77,6 +81,64 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
+        // The editor by touch. The hint that starts a new room is a graphic low on the screen (away from the
+        // placeholders' panels in the middle); DrawUI's Components button opens the catalogue.
+        Transform hint = ui.Find("WorldUIRoot/Dynamic/StaticPoint");
+        hint.GetComponent<Image>();
+        ((RectTransform)hint).anchoredPosition = new Vector2(0, -760);
+        UnityEventTools.AddPersistentListener(catalogue.parent.Find("Components").GetComponent<Button>().onClick, catalogue.parent.GetComponent<DrawUI>().Components);
+        // The doors' and windows' SVG icons, drawn at their model's default size (width by depth).
+        foreach (ComponentEnum e in Enum.GetValues(typeof(ComponentEnum)))
+            if (typeof(HouseDriver).Assembly.GetType("QuateDor.ZHouse.Models." + e) is Type model && typeof(DoorAndWindow).IsAssignableFrom(model))
+            {
+                Vector3 size = ((BoundComponent)Activator.CreateInstance(model)).Size;
+                Resources.Load<SVGImporter.SVGAsset>("SVG/" + e).bounds = new Bounds(Vector3.zero, new Vector3(size.x, size.z));
+            }
+        // DrawUI's catalogue: one Button a part that the editor places (named by its ComponentEnum) and a
+        // Style row of the template table (named by its Component_ID, as the other catalogues name theirs),
+        // with its Text and icon; doors on page 0, windows 1, the other parts 2, a page a table column
+        // from 3 (8 is the favourites). Pages lie side by side from the view's left edge, the items in rows
+        // of seven low on the screen.
+        var template = new table.Config();
+        for (var load = new TemplateLoader().AndoridGetComponentTemplateBin(template); load.MoveNext();) { }
+        var columns = template.Sample.Where(s => s.Component_Type == "Style").Select(s => s.Component_column).Distinct().ToList();
+        var items = Enum.GetValues(typeof(ComponentEnum)).Cast<ComponentEnum>()
+            .Where(e => e > 0 && (int)e < 100 && e != ComponentEnum.DrawPoint && typeof(IAlign).IsAssignableFrom(typeof(HouseDriver).Assembly.GetType(e + "Controller")))
+            .Select(e => (name: e.ToString(), text: e.ToString(), page: e.ToString().Contains("Door") ? 0 : e.ToString().Contains("Window") ? 1 : 2))
+            .Concat(template.Sample.Where(s => s.Component_Type == "Style").Select(s => (name: s.Component_ID, text: s.Component_Name, page: 3 + columns.IndexOf(s.Component_column))))
+            .Select(i => (i.name, i.text, page: i.page < 8 ? i.page : i.page + 1)).ToList();
+        ((RectTransform)catalogue).sizeDelta = new Vector2(750, 1000);
+        ((RectTransform)catalogue.Find("ClassificationView")).sizeDelta = new Vector2(750, 300);
+        ((RectTransform)catalogue.Find("ClassificationPanel")).sizeDelta = new Vector2(750, 80);
+        ((RectTransform)catalogue.Find("ClassificationPanel")).anchoredPosition = new Vector2(0, -170);
+        RectTransform content = (RectTransform)catalogue.Find("ClassificationView/Content"), bar = (RectTransform)catalogue.Find("ClassificationPanel/content");
+        content.anchorMin = content.anchorMax = content.pivot = bar.anchorMin = bar.anchorMax = bar.pivot = new Vector2(0, 0.5f);
+        bar.sizeDelta = new Vector2(110 * (items.Max(i => i.page) + 1), 80);
+        for (int p = 0; p <= items.Max(i => i.page); p++)
+        {
+            var onPage = items.Where(i => i.page == p).ToList();
+            RectTransform tab = (RectTransform)bar.Find(p.ToString());
+            tab.anchorMin = tab.anchorMax = new Vector2(0, 0.5f);
+            tab.anchoredPosition = new Vector2(55 + 110 * p, 0);
+            tab.Find("Text").GetComponent<Text>().text = p < 3 ? new[] { "门", "窗", "结构" }[p] : p == 8 ? "收藏" : template.Sample.First(s => s.Component_column == columns[p < 8 ? p - 3 : p - 4]).Column_name;
+            RectTransform page = (RectTransform)content.Find(p.ToString());
+            page.anchorMin = page.anchorMax = page.pivot = new Vector2(0, 0.5f);
+            page.sizeDelta = new Vector2(750, 300);
+            page.anchoredPosition = new Vector2(780 * p, 0);
+            for (int k = 0; k < onPage.Count; k++)
+            {
+                RectTransform item = (RectTransform)new GameObject(onPage[k].name, typeof(RectTransform)).transform;
+                item.SetParent(page, false);
+                item.anchorMin = item.anchorMax = new Vector2(0, 0.5f);
+                item.anchoredPosition = new Vector2(53 + 107 * (k % 7), -230 - 80 * (k / 7));
+                item.sizeDelta = new Vector2(100, 75);
+                item.gameObject.AddComponent<Image>();
+                item.gameObject.AddComponent<Button>();
+                foreach (string n in new[] { "Text", "icon" }) new GameObject(n, typeof(RectTransform)).transform.SetParent(item, false);
+                item.Find("Text").gameObject.AddComponent<Text>().text = onPage[k].text;
+                item.Find("icon").gameObject.AddComponent<Image>();
+            }
+        }
         // View modes: the compass's confirm and close buttons. The ceiling panel's buttons, its tab (which
         // shows its page) and the catalogue's icon button template with its image, the templates hidden.
         // The walking camera's joystick walk, body and look (through its own camera, the pitch axis that
@@ -143,3 +205,4 @@ public static class Scene
         }
     }
 }
+
