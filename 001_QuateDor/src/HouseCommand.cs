@@ -102,14 +102,5 @@ public class HouseCommand : ICommand
             dpCtrl.UpdateCanSeeWallLine();
         }
         Singleton<HouseDriver>.Instance.HMgr.ShowFurnitureIcon(false);
-
-        if (HouseCommand.currentIndex != HouseCommand.cacheHouses.Count - 1)
-        {
-            for (int i = HouseCommand.cacheHouses.Count - 1; i > HouseCommand.currentIndex; i--)
-            {
-                HouseCommand.cacheHouses.RemoveAt(i);
-            }
-        }
-
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for Unity's player: the app's first scene, the objects the code looks up by name.
+using System.Linq;
 using MarchingBytes;
 using UIControl;
 using UnityEngine;
@@ -75,6 +76,34 @@ public static class Scene
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");
         var field = textMark.imageRectTransform.Find("InputField").GetComponent<UnityEngine.UI.InputField>();
         textMark.imageRectTransform.GetComponent<InputFieldController>().m_InputField = field;
+        // The world UI (draw point, door points, new-room hint) is a world space canvas lying flat, a
+        // hundred units a metre: it stays put while the 2D camera pans.
+        Canvas world = ui.Find("WorldUIRoot").GetComponent<Canvas>();
+        world.renderMode = RenderMode.WorldSpace;
+        world.transform.rotation = Quaternion.Euler(90, 0, 0);
+        world.transform.localScale = Vector3.one * 0.01f;
+        // DrawUI's Undo, Redo and SetCameraCenter buttons; DoorPoints' two marker images with their
+        // colliders; the custom thickness keypad's digit keys; the user guide's twenty steps (Bg),
+        // each with its continue and skip buttons, the first with its don't-show button, the others
+        // with theirs; a Property child with its Target a keypad tab on each component's model;
+        // the settings panel's auto-check toggle.
+        Transform drawUI = Resources.Load<GameObject>("prefab/UI/3DUI/DrawUI").transform;
+        foreach (string n in new[] { "Undo", "Redo", "SetCameraCenter" })
+            drawUI.Find(n).gameObject.AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<PersistentCall>().method = n;
+        for (int i = 0; i < 2; i++) ui.Find("WorldUIRoot/Dynamic/DoorPoints/" + i).gameObject.AddComponent<BoxCollider>().GetComponent<UnityEngine.UI.Image>();
+        Transform numberInput = Resources.Load<GameObject>("prefab/UI/3DUI/NumberInputUI").transform;
+        for (int i = 0; i < 10; i++) numberInput.Find("Number/Key/" + i).GetComponent<UnityEngine.UI.Button>();
+        Transform guide = Resources.Load<GameObject>("prefab/UI/3DUI/UserGuid").GetComponent<UserGuide>().BgObj;
+        guide.name = "Bg";
+        guide.parent.Find("FirstStepPage").gameObject.SetActive(false);
+        for (int i = 0; i < 20; i++)
+            foreach (string n in new[] { "GoonBut", "SkipBut", i == 0 ? "NoShowFirst" : "NoShow" }) guide.Find(i + "/" + n).GetComponent<UnityEngine.UI.Button>();
+        var templates = new table.Config();
+        for (var load = new TemplateLoader().AndoridGetComponentTemplateBin(templates); load.MoveNext();) { }
+        foreach (string model in System.Enum.GetNames(typeof(QuateDor.ZHouse.Models.ComponentEnum)).Concat(templates.Sample.Select(s => s.Component_Obj_Name)).Distinct())
+            for (int i = 0; i < 8; i++) Resources.Load<GameObject>("prefab/Com/" + model).transform.Find("Property/" + i + "/Target");
+        Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<UnityEngine.UI.Toggle>()
+            .gameObject.AddComponent<PersistentCall>().method = "ToggleAutoCheck";
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
@@ -85,5 +114,26 @@ public static class Scene
         {
             init.AddComponent<Init>();
         }
+    }
+}
+
+/// <summary>
+/// A call that the prefab's inspector sets (a persistent listener): on Awake the Button's click, or
+/// the Toggle's change with its value, calls the method of that name on the nearest script above it.
+/// </summary>
+public class PersistentCall : MonoBehaviour
+{
+    public string method;
+
+    void Awake()
+    {
+        if (GetComponents<UnityEngine.UI.Toggle>().Length > 0) GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(v => Call(v));
+        else GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Call());
+    }
+
+    void Call(params object[] args)
+    {
+        MonoBehaviour target = GetComponentsInParent<MonoBehaviour>().First(b => b.GetType().GetMethod(method) != null);
+        target.GetType().GetMethod(method).Invoke(target, args);
     }
 }

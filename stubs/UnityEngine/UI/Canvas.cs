@@ -8,7 +8,8 @@ namespace UnityEngine
 
     // A root canvas covers the screen, scaled by its CanvasScaler, as Unity drives it: with a worldCamera it stands
     // 100 units in front of that camera and fills its view (screen space camera); without one it lies on the
-    // screen plane, screen coordinates being world coordinates (overlay).
+    // screen plane, screen coordinates being world coordinates (overlay). A world space canvas stays where it is
+    // put, its worldCamera being only the camera of its events.
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : MonoBehaviour
     {
@@ -49,9 +50,11 @@ namespace UnityEngine
         void OnEnable() => Fit();
         void LateUpdate() => Fit();
 
+        public RenderMode renderMode { get; set; }
+
         void Fit()
         {
-            if (!isRootCanvas) return;
+            if (!isRootCanvas || renderMode == RenderMode.WorldSpace) return;
             UI.CanvasScaler[] scaler = GetComponents<UI.CanvasScaler>();
             float s = scaler.Length > 0 ? scaler[0].ScaleFor(Screen.width, Screen.height) : 1f;
             var rt = GetComponent<RectTransform>();
@@ -72,6 +75,8 @@ namespace UnityEngine
             rt.position = cam.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, planeDistance));
         }
     }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
     {
