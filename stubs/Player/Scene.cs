@@ -89,8 +89,8 @@ public static class Scene
         // the settings panel's auto-check toggle.
         Transform drawUI = Resources.Load<GameObject>("prefab/UI/3DUI/DrawUI").transform;
         foreach (string n in new[] { "Undo", "Redo", "SetCameraCenter" })
-            drawUI.Find(n).gameObject.AddComponent<UnityEngine.UI.Button>().gameObject.AddComponent<PersistentCall>().method = n;
-        for (int i = 0; i < 2; i++) ui.Find("WorldUIRoot/Dynamic/DoorPoints/" + i).gameObject.AddComponent<BoxCollider>().GetComponent<UnityEngine.UI.Image>();
+            drawUI.Find(n).GetComponent<UnityEngine.UI.Button>().GetComponent<PersistentCall>().method = n;
+        for (int i = 0; i < 2; i++) ui.Find("WorldUIRoot/Dynamic/DoorPoints/" + i).GetComponent<BoxCollider>().GetComponent<UnityEngine.UI.Image>();
         Transform numberInput = Resources.Load<GameObject>("prefab/UI/3DUI/NumberInputUI").transform;
         for (int i = 0; i < 10; i++) numberInput.Find("Number/Key/" + i).GetComponent<UnityEngine.UI.Button>();
         Transform guide = Resources.Load<GameObject>("prefab/UI/3DUI/UserGuid").GetComponent<UserGuide>().BgObj;
@@ -103,7 +103,7 @@ public static class Scene
         foreach (string model in System.Enum.GetNames(typeof(QuateDor.ZHouse.Models.ComponentEnum)).Concat(templates.Sample.Select(s => s.Component_Obj_Name)).Distinct())
             for (int i = 0; i < 8; i++) Resources.Load<GameObject>("prefab/Com/" + model).transform.Find("Property/" + i + "/Target");
         Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<UnityEngine.UI.Toggle>()
-            .gameObject.AddComponent<PersistentCall>().method = "ToggleAutoCheck";
+            .GetComponent<PersistentCall>().method = "ToggleAutoCheck";
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)

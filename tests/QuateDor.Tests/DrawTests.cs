@@ -8,6 +8,8 @@ using Xunit;
 /// <summary>The editor as the Android host opens it, driven by touches and the calls its buttons make.</summary>
 public class DrawTests
 {
+    internal const string Menu = "3DUI(Clone)/ScreenUIRoot/Menu/";
+
     internal static HouseDriver Driver => Singleton<HouseDriver>.Instance;
 
     internal static Level Level => HouseHelper.House.FindCurrentLevel();
@@ -136,8 +138,67 @@ public class DrawTests
         Tap(screen);
         Drag(screen, OnScreen(at.x + 0.4f, at.z - 0.5f));
         Assert.True(Vector3.Distance(at, Level.HouseComponents.OfType<PillarBase>().Single().Center) > 0.3f);
-        UIManager.Instance.DrawUI.Undo();
+        App.Run("click " + Menu + "DrawUI/Undo");
         Assert.Equal(at, Level.HouseComponents.OfType<PillarBase>().Single().Center);
+    }
+
+    [Fact]
+    public void AnUndoneWallComesBackOnRedo()
+    {
+        OpenNewHouse();
+        Draw(0, -0.5f, 2, -0.5f);
+        string[] walls = Level.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
+        App.Run("click " + Menu + "DrawUI/Undo");
+        Assert.Single(Level.Walls);
+        App.Run("click " + Menu + "DrawUI/Redo");
+        Assert.Equal(walls, Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
+        Draw(2, -2);
+        Assert.Equal(3, Level.Walls.Count);
+    }
+
+    [Fact]
+    public void WallsDrawnAfterChoosingTheThickness120CloseARoomThatThick()
+    {
+        OpenNewHouse();
+        App.Run("click " + Menu + "WallTicknessSettingUI/ToggleGroupPanel/120");
+        DrawRoom();
+        Assert.Equal(4, Level.Walls.Count);
+        Assert.All(Level.Walls, w => Assert.Equal(0.12f, w.Tickness, 3));
+        Assert.Single(Driver.RMgr.Controllers);
+    }
+
+    /// <summary>The laser meter's length moves the draw point to the wall's new end, where the next wall starts.</summary>
+    [Fact]
+    public void AWallGivenItsLengthByTheLaserMeterIsDrawnOnFromItsNewEnd()
+    {
+        OpenNewHouse();
+        Draw(0, -0.5f);
+        App.Run("send Init/BlueCall BlueToothDistance 2.45", "frames 30");
+        Assert.Equal(2450, Level.Walls.Single().GetInWallLength());
+        Drag(OnScreen(0, -1.05f), OnScreen(2, -1.05f));
+        Assert.Equal(2, Level.Walls.Count);
+        Assert.All(Level.Walls, w => Assert.InRange(Mathf.Max(w.V1.P.z, w.V2.P.z), -1.15f, -1.05f));
+    }
+
+    [Fact]
+    public void TheGuideGoesOnOrIsSkippedAndANewUserCanDeclineIt()
+    {
+        const string Guide = Menu + "UserGuid/";
+        App.Start(embedded: true);
+        App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
+        Open("{\"type\":\"10001\",\"data\":\"\"}");
+        App.Run("click " + Guide + "Bg/0/GoonBut");
+        Assert.True(UserGuide.Instance.BgObj.Find("1").gameObject.activeSelf);
+        App.Run("click " + Guide + "Bg/1/SkipBut");
+        Assert.False(UserGuide.Instance.IsActive());
+        Assert.False(ZHousePlayfabsDataClass.GetUserGuidOver());
+        App.Start(embedded: true);
+        App.Run("send MsgManager getUserInfo {\"id\":\"u2\",\"phone\":\"13800000002\"}");
+        Open("{\"type\":\"10000\",\"data\":\"\"}");
+        Assert.True(UserGuide.Instance.IsActive());
+        App.Run("click " + Guide + "Bg/0/NoShowFirst", "click " + Guide + "FirstStepPage/PageBg/OK");
+        Assert.False(UserGuide.Instance.IsActive());
+        Assert.True(ZHousePlayfabsDataClass.GetUserGuidOver());
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class SaveTests
         App.Run("frames 1900");
         var backup = Assert.Single(Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs());
         Assert.Equal("自动", backup.Createtype.ToString());
-        UIManager.Instance.DrawUI.Undo();
+        App.Run("click " + DrawTests.Menu + "DrawUI/Undo");
         Assert.Equal(3, DrawTests.Level.Walls.Count);
         SettingsPanelUI.Instance.transform.Find("Toggle/BackupListToggle").GetComponent<Toggle>().isOn = true;
         App.Run("frames 2");
