@@ -37,7 +37,7 @@ namespace UnityEngine
         public static string streamingAssetsPath => streamingAssets ??= FindStreamingAssets();
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
-        public static string version => "1.0.0";
+        public static string version => "2.1.3"; // the app's own, HouseDrawingModel.VersionNumber
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         static string FindStreamingAssets()
@@ -94,7 +94,7 @@ namespace UnityEngine
 
         public static string deviceUniqueIdentifier => id ??= Hex(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName)));
         public static string deviceModel => "Generic Android Phone";
-        public static bool supportsGyroscope => false;
+        public static bool supportsGyroscope => true;
 
         static string Hex(byte[] b) => Convert.ToHexString(b).ToLowerInvariant();
     }
