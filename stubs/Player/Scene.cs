@@ -218,7 +218,7 @@ public static class Scene
         guide.parent.Find("FirstStepPage").gameObject.SetActive(false);
         for (int i = 0; i < 20; i++)
             foreach (string n in new[] { "GoonBut", "SkipBut", i == 0 ? "NoShowFirst" : "NoShow" }) guide.Find(i + "/" + n).GetComponent<Button>();
-        foreach (string model in Enum.GetNames(typeof(ComponentEnum)).Concat(template.Sample.Select(s => s.Component_Obj_Name)).Distinct())
+        foreach (string model in Enum.GetNames(typeof(ComponentEnum)).Concat(template.Sample.Select(s => s.Component_Obj_Name)).Where(n => !string.IsNullOrEmpty(n)).Distinct())
             for (int i = 0; i < 8; i++) Resources.Load<GameObject>("prefab/Com/" + model).transform.Find("Property/" + i + "/Target");
         Toggle autoCheck = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<Toggle>();
         UnityEventTools.AddPersistentListener(autoCheck.onValueChanged, on => autoCheck.GetComponentInParent<SettingsPanelUI>().ToggleAutoCheck(on));
