@@ -193,6 +193,35 @@ public static class Scene
         row.ParentG = scroll.gameObject;
         row.noDataGroupG = houses.Find("NoDataGroup").gameObject;
         UnityEventTools.AddPersistentListener(row.GetComponent<Button>().onClick, row.click_onclick);
+        // The world UI (draw point, door points, new-room hint) is a world space canvas lying flat, a
+        // unit a pixel of the editor's first view (ten metres the screen's height): it stays put while
+        // the 2D camera pans. The draw point's handle is a finger wide (80 units).
+        Canvas world = ui.Find("WorldUIRoot").GetComponent<Canvas>();
+        world.renderMode = RenderMode.WorldSpace;
+        world.transform.rotation = Quaternion.Euler(90, 0, 0);
+        world.transform.localScale = Vector3.one * (10f / Screen.height);
+        point.GetComponent<BoxCollider>().size = new Vector3(80, 80, 1);
+        // DrawUI's Undo, Redo and SetCameraCenter buttons; DoorPoints' two marker images with their
+        // colliders; the custom thickness keypad's digit keys; the user guide's twenty steps (Bg, the
+        // first-open page hidden), each with its continue and skip buttons, the first with its
+        // don't-show button, the others with theirs; a Property child with its Target a keypad tab on
+        // each component's model; the settings panel's auto-check toggle.
+        DrawUI drawUI = catalogue.parent.GetComponent<DrawUI>();
+        UnityEventTools.AddPersistentListener(drawUI.transform.Find("Undo").GetComponent<Button>().onClick, drawUI.Undo);
+        UnityEventTools.AddPersistentListener(drawUI.transform.Find("Redo").GetComponent<Button>().onClick, drawUI.Redo);
+        UnityEventTools.AddPersistentListener(drawUI.transform.Find("SetCameraCenter").GetComponent<Button>().onClick, drawUI.SetCameraCenter);
+        for (int i = 0; i < 2; i++) ui.Find("WorldUIRoot/Dynamic/DoorPoints/" + i).GetComponent<BoxCollider>().GetComponent<Image>();
+        Transform numberInput = Resources.Load<GameObject>("prefab/UI/3DUI/NumberInputUI").transform;
+        for (int i = 0; i < 10; i++) numberInput.Find("Number/Key/" + i).GetComponent<Button>();
+        Transform guide = Resources.Load<GameObject>("prefab/UI/3DUI/UserGuid").GetComponent<UserGuide>().BgObj;
+        guide.name = "Bg";
+        guide.parent.Find("FirstStepPage").gameObject.SetActive(false);
+        for (int i = 0; i < 20; i++)
+            foreach (string n in new[] { "GoonBut", "SkipBut", i == 0 ? "NoShowFirst" : "NoShow" }) guide.Find(i + "/" + n).GetComponent<Button>();
+        foreach (string model in Enum.GetNames(typeof(ComponentEnum)).Concat(template.Sample.Select(s => s.Component_Obj_Name)).Where(n => !string.IsNullOrEmpty(n)).Distinct())
+            for (int i = 0; i < 8; i++) Resources.Load<GameObject>("prefab/Com/" + model).transform.Find("Property/" + i + "/Target");
+        Toggle autoCheck = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<Toggle>();
+        UnityEventTools.AddPersistentListener(autoCheck.onValueChanged, on => autoCheck.GetComponentInParent<SettingsPanelUI>().ToggleAutoCheck(on));
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)
