@@ -13,6 +13,8 @@ public class SaveTests
     /// <summary>MainScene's new house in the normal drawing mode, as a signed-in user starts one.</summary>
     static void NewStandaloneHouse() => App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/NormalModeBut", "frames 30");
 
+    static string PathOf(Transform t) => t.parent ? PathOf(t.parent) + "/" + t.name : t.name;
+
     /// <summary>A new house with no backups left by earlier tests of the same user.</summary>
     static void OpenNewHouse()
     {
@@ -32,12 +34,9 @@ public class SaveTests
         Assert.Equal("自动", backup.Createtype.ToString());
         App.Run("click " + DrawTests.Menu + "DrawUI/Undo");
         Assert.Equal(3, DrawTests.Level.Walls.Count);
-        SettingsPanelUI.Instance.transform.Find("Toggle/BackupListToggle").GetComponent<Toggle>().isOn = true;
-        App.Run("frames 2");
-        BackupItem item = Assert.Single(SettingsPanelUI.Instance.GetComponentsInChildren<BackupItem>());
-        item.transform.Find("RecoveryBtn").GetComponent<Button>().onClick.Invoke();
-        UIEvent.Get<Click>(MessageBoxUI.Instance.transform.Find("Background/Ok").gameObject).action(null);
-        App.Run("frames 30");
+        App.Run("click " + Settings + "BackupListToggle");
+        Transform item = Assert.Single(SettingsPanelUI.Instance.GetComponentsInChildren<BackupItem>()).transform;
+        App.Run("click " + PathOf(item) + "/RecoveryBtn", "click " + PathOf(MessageBoxUI.Instance.transform) + "/Background/Ok", "frames 30");
         Assert.Equal(walls, DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P));
     }
 
