@@ -222,6 +222,25 @@ public static class Scene
             for (int i = 0; i < 8; i++) Resources.Load<GameObject>("prefab/Com/" + model).transform.Find("Property/" + i + "/Target");
         Toggle autoCheck = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<Toggle>();
         UnityEventTools.AddPersistentListener(autoCheck.onValueChanged, on => autoCheck.GetComponentInParent<SettingsPanelUI>().ToggleAutoCheck(on));
+        // What the prefabs keep out of the screen's middle, so that a touch there reaches the plan: the
+        // title bar at the top, the settings panel at the right edge (which its code slides out of view),
+        // the wall label's and the distance input's texts and the screenshot canvas's pictures take no touch.
+        var modeUI = (RectTransform)Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform;
+        modeUI.anchorMin = modeUI.sizeDelta = Vector2.zero;
+        modeUI.anchorMax = Vector2.one;
+        var title = (RectTransform)modeUI.Find("ViewModeTitle");
+        title.anchorMin = title.anchorMax = new Vector2(0.5f, 1);
+        title.anchoredPosition = new Vector2(0, -100);
+        var settingsPanel = (RectTransform)modeUI.Find("SettingsPanel");
+        settingsPanel.anchorMin = settingsPanel.anchorMax = settingsPanel.pivot = Vector2.one;
+        settingsPanel.sizeDelta = new Vector2(430.5f, 1500);
+        settingsPanel.anchoredPosition = new Vector2(430.5f, -137.5f);
+        catalogue.parent.Find("WallLabel").GetComponent<WallLabelUI>();
+        foreach (WallLabelUI label in catalogue.parent.GetComponentsInChildren<WallLabelUI>(true))
+            foreach (string n in new[] { "Length", "Angle", "length", "angle" }) label.transform.Find(n).GetComponent<Text>().raycastTarget = false;
+        Resources.Load<GameObject>("prefab/UI/3DUI/CopyFigure").GetComponent<CopyFigure>().DisInput.raycastTarget = false;
+        var screenshot = ui.Find("HandPaintedScreenshotCanvas").GetComponent<HandPaintedScreenshotCanvas>();
+        screenshot.Photo.raycastTarget = screenshot.Thum.raycastTarget = false;
         GameObject init = new GameObject("Init");
         init.AddComponent<AppStart>();
         if (embedded)

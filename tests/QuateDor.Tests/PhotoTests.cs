@@ -81,7 +81,7 @@ public class PhotoTests
         // The text tool, a tap on the photo, the words; the ruler tool, a drag; then the sure button.
         App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", 20, 30), Touch("up", 20, 30), "frames 10");
         App.Run(TypeText + "墙面开裂");
-        App.Run(Tools + "Menu_Button/Ruler", "frames 2", Touch("down", -10, -20), Touch("move", 50, -20), Touch("move", 110, -20), Touch("up", 110, -20), "frames 10");
+        App.Run(Tools + "Menu_Button/Ruler", "frames 2", Touch("down", -10, -120), Touch("move", 50, -120), Touch("move", 110, -120), Touch("up", 110, -120), "frames 10");
         App.Run(Tools + "Label_Panel/Sure", "frames 10");
         Assert.False(App.Shown("PhotoEditor_Panel"));
         var call = AndroidHost.Calls.Last(c => c.Method == "savePhotoEditData");
@@ -92,8 +92,8 @@ public class PhotoTests
         Assert.Equal("墙面开裂", text.value);
         Assert.True(Vector3.Distance(new Vector3(20, 30, 0), text.pos) < 0.01f);
         var ruler = Assert.Single(mark.dimensionMark);
-        Assert.True(Vector3.Distance(new Vector3(-10, -20, 0), ruler.leftcontrollerpos) < 0.01f);
-        Assert.True(Vector3.Distance(new Vector3(110, -20, 0), ruler.rightcontrollerpos) < 0.01f);
+        Assert.True(Vector3.Distance(new Vector3(-10, -120, 0), ruler.leftcontrollerpos) < 0.01f);
+        Assert.True(Vector3.Distance(new Vector3(110, -120, 0), ruler.rightcontrollerpos) < 0.01f);
         var texture = Assert.Single(mark.textureMark);
         Assert.Equal(PhotoJsonStuct.TextureMarkType.Repair, texture.type);
         Assert.True(Vector3.Distance(new Vector3(100, -50, 0), texture.pos) < 0.01f);
@@ -115,7 +115,7 @@ public class PhotoTests
         var mark = JsonUtility.FromJson<PhotoJsonStuct.Mark>(sent.markData);
         var text = Assert.Single(mark.textMark);
         Assert.Equal("门洞加宽", text.value);
-        Assert.True(Vector3.Distance(new Vector3(-50, 250, 0), text.pos) < 0.01f, text.pos.ToString());
+        Assert.True(Vector3.Distance(new Vector3(-50, 250, 0), text.pos) < 0.01f);
         Assert.Single(mark.textureMark); // closing the delete page does not make the host's marks again
     }
 }
