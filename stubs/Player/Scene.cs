@@ -220,15 +220,15 @@ public static class Scene
             foreach (string n in new[] { "GoonBut", "SkipBut", i == 0 ? "NoShowFirst" : "NoShow" }) guide.Find(i + "/" + n).GetComponent<Button>();
         foreach (string model in Enum.GetNames(typeof(ComponentEnum)).Concat(template.Sample.Select(s => s.Component_Obj_Name)).Where(n => !string.IsNullOrEmpty(n)).Distinct())
             for (int i = 0; i < 8; i++) Resources.Load<GameObject>("prefab/Com/" + model).transform.Find("Property/" + i + "/Target");
-        Toggle autoCheck = Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<Toggle>();
+        Toggle autoCheck = modes.parent.parent.Find("SettingsPanel/Toggle/AutoCheck").GetComponent<Toggle>();
         UnityEventTools.AddPersistentListener(autoCheck.onValueChanged, on => autoCheck.GetComponentInParent<SettingsPanelUI>().ToggleAutoCheck(on));
         // What the prefabs keep out of the screen's middle, so that a touch there reaches the plan: the
         // title bar at the top, the settings panel at the right edge (which its code slides out of view),
         // the wall label's and the distance input's texts and the screenshot canvas's pictures take no touch.
-        var modeUI = (RectTransform)Resources.Load<GameObject>("prefab/UI/3DUI/ViewModeUI").transform;
+        var modeUI = (RectTransform)modes.parent.parent;
         modeUI.anchorMin = modeUI.sizeDelta = Vector2.zero;
         modeUI.anchorMax = Vector2.one;
-        var title = (RectTransform)modeUI.Find("ViewModeTitle");
+        var title = (RectTransform)modes.parent;
         title.anchorMin = title.anchorMax = new Vector2(0.5f, 1);
         title.anchoredPosition = new Vector2(0, -100);
         var settingsPanel = (RectTransform)modeUI.Find("SettingsPanel");
