@@ -109,6 +109,8 @@ public class TexTureEdite : ZHouseUIPage
             };
             UIControl.UIPage.ClosePage<TexTureEdite>();
             UnityEngine.Object.Destroy(gameObject);
+            // Inside the host the editor page is open beneath; from the home screen it opens now.
+            if (MsgManager.instant == null) UIControl.UIPage.ShowPage<Draw3D>();
             Control3D.NewDraw(info);
             ResetTarGetState(true);
         });

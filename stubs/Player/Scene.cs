@@ -250,6 +250,10 @@ public static class Scene
         else
         {
             init.AddComponent<Init>();
+            // The scene's SelectTexture, which SelectDrawMode's copy button asks (SelectTexture.Instance) and the
+            // host answers by name: it outlives the page, whose CopyMode child holds none.
+            init.AddComponent<SelectTexture>();
+            new GameObject("CopyMode").transform.SetParent(Resources.Load<GameObject>("prefab/UI/SelectDrawMode").transform.Find("ButBg"), false);
         }
         // Copy figure and photo editor from the host. The UI root is its pages' canvas, seen by the UI
         // camera. The trace editor's input panel lies at the bottom; its crop panel, hidden until asked,

@@ -95,5 +95,14 @@ public class HouseTests
         ds.CloseDB();
         Assert.True(row.sync);
         Assert.Equal((string)house["id"], row.id.Trim());
+        App.Run("click HouseList/BackBtn");
+        OpenList(2);
+        string synced = Program.Resolve("HouseList/MeuUIPos/Scroll View/Viewport/Content").GetComponentsInChildren<UIMultiScrollIndex>().Single(r => r.houseName.text == "Upload Court 2").name;
+        App.Run("click HouseList/MeuUIPos/Scroll View/Viewport/Content/" + synced + "/BtnDelete", "click HouseList/MessageBox/Background/Ok");
+        AccountTests.Until(() => Rows().SequenceEqual(new[] { "Server Court 3" }));
+        Assert.True((bool)house["isDel"]);
+        ds = new DataService("houselistData.db");
+        Assert.DoesNotContain(ds.TableList<houselistData>(SortEnum.desc), h => h.community == "Upload Court");
+        ds.CloseDB();
     }
 }

@@ -164,6 +164,11 @@ public class PageTests
             App.Run("click AppVerison/Bg/Type0/OffBtn");
             Assert.False(App.Shown("AppVerison"));
             Assert.True(App.Shown("MainScene"));
+            AccountTests.Server("versions")["android"]["isMandatoryUpgrade"] = "1";
+            App.Start(fresh: false);
+            AccountTests.Until(() => App.Shown("AppVerison"));
+            App.Run("key Escape");
+            Assert.True(App.Shown("AppVerison"));
         }
         finally
         {

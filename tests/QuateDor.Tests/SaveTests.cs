@@ -109,11 +109,17 @@ public class SaveTests
     [Fact]
     public void AfterACrashTheCopyFiguresStartOffersTheLastDrawnHouseBack()
     {
-        DrawTests.OpenNewHouse();
+        AccountTests.SignUp("13800000044");
+        NewStandaloneHouse();
         DrawTests.DrawRoom();
         string[] walls = DrawTests.Level.Walls.Select(w => w.V1.P + " " + w.V2.P).ToArray();
-        PhotoTests.OpenWith("10100", "{\"localPath\":\"" + PhotoTests.Picture() + "\"}");
-        App.Run("click TextureEdite(Clone)/InputPanleBg/InputPanle/SureBut");
+        App.Start(fresh: false);
+        // The host answers the object the app names in its call.
+        string Asker(string method) => (string)AndroidHost.Calls.Last(c => c.Method == method).Args[0];
+        App.Run("click MainScene/BgGroup/CreatHouseBtn", "click SelectDrawMode/ButBg/CopyModeBut");
+        App.Run($"send {Asker("HasMerryPermission")} MerryPermissionCallBack Y");
+        App.Run($"send {Asker("startPickFromAlbum")} PickImageCallBack_Path {PhotoTests.Picture()}");
+        App.Run("click TextureEdite/InputPanleBg/InputPanle/SureBut");
         Assert.Empty(DrawTests.Level.Walls);
         Assert.Equal("是否载入上一次户型数据", MessageBoxUI.Instance.transform.Find("Background/Content").GetComponent<Text>().text);
         App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/MessageBox/Background/Ok", "frames 30");
