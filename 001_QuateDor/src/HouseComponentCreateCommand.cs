@@ -30,6 +30,7 @@ public class HouseComponentDeleteCommand : HouseComponentCommand
     }
     public override void Undo()
     {
+        HouseHelper.House.AddComponentToCurrentLevel(component);
         HouseComponentCommand.manager.Create(component);
     }
 }

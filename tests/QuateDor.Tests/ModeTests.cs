@@ -75,7 +75,7 @@ public class ModeTests
     }
 
     [Fact]
-    public void ACeilingDraggedFromTheCatalogueIntoARoomIsAddedUndoneAndRedone()
+    public void ACeilingDraggedFromTheCatalogueIntoARoomIsAddedUndoneRedoneAndItsDeleteUndone()
     {
         DrawTests.OpenNewHouse();
         DrawTests.Draw(0, -0.5f, 2.5f, -0.5f, 2.5f, -3.5f, 0, -3.5f); // wider than the 2 m ceiling
@@ -88,6 +88,12 @@ public class ModeTests
         App.Run(Ceiling + "Undo");
         Assert.Null(Added());
         App.Run(Ceiling + "Redo");
+        Assert.NotNull(Added());
+        DrawTests.Tap(DrawTests.OnScreen(1.2f, -2));
+        App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/ComponentDelete", "click 3DUI(Clone)/ScreenUIRoot/Menu/MessageBox/Background/Ok", "frames 30");
+        Assert.Null(Added());
+        App.Run(Ceiling + "Undo", "click Draw3D/Title/BackBtn", "send MsgManager SaveHouseData");
+        DrawTests.Open(File.ReadAllText(Path.Combine(Application.persistentDataPath, "msg.txt")));
         Assert.NotNull(Added());
     }
 
