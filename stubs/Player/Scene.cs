@@ -75,7 +75,14 @@ public static class Scene
         uiCamera.orthographicSize = Screen.height / 2f;
         uiCamera.transform.position = Vector3.back * 100;
         Transform photo = Resources.Load<GameObject>("UI/Photo/PhotoEditor/PhotoEditor_Panel").GetComponent<CanvasSetting>().transform;
-        for (int i = 0; i < 8; i++) photo.Find("EditTools/ColorSelect/" + i).GetComponent<UnityEngine.UI.Toggle>();
+        // The text colours' swatches, in TextColor's order: yellow, blue, pink, green, purple, red, white, black.
+        Color[] swatches = { Color.yellow, Color.blue, new Color(1, 0.75f, 0.8f), Color.green, new Color(0.5f, 0, 0.5f), Color.red, Color.white, Color.black };
+        for (int i = 0; i < 8; i++)
+        {
+            Transform swatch = photo.Find("EditTools/ColorSelect/" + i);
+            swatch.GetComponent<UnityEngine.UI.Toggle>();
+            swatch.Find("Background").GetComponent<Image>().color = swatches[i];
+        }
         TextMark textMark = Resources.Load<GameObject>("UI/Photo/PhotoEditor/TextMark_Panel").GetComponent<TextMark>();
         textMark.textMarkPanelRectTransform = (RectTransform)textMark.transform.Find("TextMark");
         textMark.imageRectTransform = (RectTransform)textMark.transform.Find("TextMark/Image");

@@ -78,9 +78,12 @@ public class PhotoTests
     {
         OpenPhotoWithARepairMark();
         Assert.True(App.Shown("PhotoEditor_Panel"));
-        // The text tool, a tap on the photo, the words; the ruler tool, a drag; then the sure button.
-        App.Run(Tools + "Menu_Button/Text", "frames 2", Touch("down", 20, 30), Touch("up", 20, 30), "frames 10");
+        // The text tool, a colour, a tap on the photo, the words, twice; the ruler tool, a drag; then the sure button.
+        App.Run(Tools + "Menu_Button/Text", "frames 2", Tools + "ColorSelect/3", Touch("down", 20, 30), Touch("up", 20, 30), "frames 10");
         App.Run(TypeText + "墙面开裂");
+        System.Threading.Thread.Sleep(1000); // a mark's id is the time to the second
+        App.Run(Tools + "Menu_Button/Text", "frames 2", Tools + "ColorSelect/5", Touch("down", -200, 200), Touch("up", -200, 200), "frames 10");
+        App.Run("type " + Panel + "TextMark_Panel(Clone)/TextMark/Image/InputField#1 渗水");
         App.Run(Tools + "Menu_Button/Ruler", "frames 2", Touch("down", -10, -120), Touch("move", 50, -120), Touch("move", 110, -120), Touch("up", 110, -120), "frames 10");
         App.Run(Tools + "Label_Panel/Sure", "frames 10");
         Assert.False(App.Shown("PhotoEditor_Panel"));
@@ -88,9 +91,13 @@ public class PhotoTests
         var sent = JsonUtility.FromJson<PhotoJsonStuct.ThumbnailAndMark>(File.ReadAllText((string)call.Args[0]));
         Assert.True(File.Exists(sent.thumbnailUrl));
         var mark = JsonUtility.FromJson<PhotoJsonStuct.Mark>(sent.markData);
-        var text = Assert.Single(mark.textMark);
+        Assert.Equal(2, mark.textMark.Count);
+        var text = mark.textMark[0];
         Assert.Equal("墙面开裂", text.value);
+        Assert.Equal(Color.green, text.textColor);
         Assert.True(Vector3.Distance(new Vector3(20, 30, 0), text.pos) < 0.01f);
+        Assert.Equal("渗水", mark.textMark[1].value);
+        Assert.Equal(Color.red, mark.textMark[1].textColor);
         var ruler = Assert.Single(mark.dimensionMark);
         Assert.True(Vector3.Distance(new Vector3(-10, -120, 0), ruler.leftcontrollerpos) < 0.01f);
         Assert.True(Vector3.Distance(new Vector3(110, -120, 0), ruler.rightcontrollerpos) < 0.01f);
