@@ -27,6 +27,14 @@ public class Camera3DCtrl : MonoBehaviour
         Apply();
     }
 
+    /// <summary>
+    /// 首次进入三维时相机才激活：目标点取平面相机居中的户型中心
+    /// </summary>
+    private void OnEnable()
+    {
+        if (target) target.position = Singleton<HouseDriver>.Instance.CMgr.Camera2D.GetComponent<Camera2DCtrl>().Positon;
+    }
+
     private void LateUpdate()
     {
         if (!target) return;

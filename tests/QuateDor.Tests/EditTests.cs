@@ -103,6 +103,7 @@ public class EditTests
         Camera camera = Driver.CMgr.Camera3D;
         Assert.True(camera.enabled);
         Vector3 target = Global3D.Camera3DTarget.position, before = camera.transform.position;
+        Assert.True(Vector3.Distance(QuateDor.ZHouse.Helper.HouseHelper.CalculateHouseCenter(), target) < 0.01f); // from the first switch
         Vector3 a = new Vector3(Screen.width * 0.2f, Screen.height * 0.3f), b = a + Vector3.right * 100;
         App.Run($"touch down {a.x} {a.y}", $"touch move {a.x + 50} {a.y}", $"touch move {b.x} {b.y}", $"touch up {b.x} {b.y}", "frames 30");
         Assert.True(Vector3.Distance(before, camera.transform.position) > 1);
