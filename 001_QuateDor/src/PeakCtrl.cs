@@ -24,7 +24,13 @@ public class PeakCtrl : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     {
         if (isMoving)
         {
-            (transform as RectTransform).anchoredPosition += eventData.delta;
+            // 屏幕上的位移换算到画布上，图片跟着手指
+            RectTransform parent = transform.parent as RectTransform;
+            Camera cam = UIControl.UIRoot.Instance.uiCamera;
+            Vector2 now, before;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, eventData.position, cam, out now);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(parent, eventData.position - eventData.delta, cam, out before);
+            (transform as RectTransform).anchoredPosition += now - before;
         }
     }
 

@@ -29,6 +29,12 @@ public class PhotoTests
     {
         OpenWith("10100", "{\"localPath\":\"" + Picture() + "\"}");
         Assert.True(App.Shown("TextureEdite"));
+        // The picture dragged by 60, 40 stays under the finger.
+        Transform picture = GameObject.Find("TextureEdite(Clone)/InputPanleBg/TarGetTexture").transform;
+        Vector2 At() => RectTransformUtility.WorldToScreenPoint(UIControl.UIRoot.Instance.uiCamera, picture.position);
+        Vector2 start = At();
+        DrawTests.Drag(start, start + new Vector2(60, 40));
+        Assert.True(Vector2.Distance(start + new Vector2(60, 40), At()) < 0.5f);
         App.Run("click TextureEdite(Clone)/InputPanleBg/InputPanle/SureBut", "frames 30");
         CopyFigure figure = CopyFigure.Instance;
         Assert.True(figure.IsOpenCopyMode);
