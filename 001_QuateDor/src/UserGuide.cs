@@ -494,6 +494,7 @@ public class UserGuide : MonoBehaviour {
         Camera2DCtrl cameracashe = HouseDriver.Instance.CMgr.Camera2D.GetComponent<Camera2DCtrl>();
         cameracashe.SetOrthographicSize(5);
         StepIndex = 0;
+        GuidFinish = false;
         BgObj.gameObject.SetActive(true);
         ZHousePlayfabsDataClass.SetUserGuidStaus(1);
         foreach (Transform child in BgObj)

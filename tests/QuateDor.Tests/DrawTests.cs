@@ -198,12 +198,15 @@ public class DrawTests
     }
 
     [Fact]
-    public void TheGuideGoesOnOrIsSkippedAndANewUserCanDeclineIt()
+    public void TheGuideGoesOnToItsEndAndAgainOrIsSkippedAndANewUserCanDeclineIt()
     {
         const string Guide = Menu + "UserGuid/";
         App.Start(embedded: true);
         App.Run("send MsgManager getUserInfo {\"id\":\"u1\",\"phone\":\"13800000000\"}");
         Open("{\"type\":\"10001\",\"data\":\"\"}");
+        for (int i = 0; i < 20; i++) App.Run("click " + Guide + "Bg/" + i + "/GoonBut");
+        Assert.False(UserGuide.Instance.IsActive());
+        Open("{\"type\":\"10001\",\"data\":\"\"}"); // a second time it goes on past step 0 too
         App.Run("click " + Guide + "Bg/0/GoonBut");
         Assert.True(UserGuide.Instance.BgObj.Find("1").gameObject.activeSelf);
         App.Run("click " + Guide + "Bg/1/SkipBut");
