@@ -212,7 +212,7 @@ namespace ZHouseServer
                     var results = new JsonArray();
                     foreach (JsonObject h in input is JsonArray a ? a.Select(n => n.AsObject()).ToArray() : new[] { input.AsObject() })
                     {
-                        string id = (string)h["id"] ?? "";
+                        string id = ((string)h["id"] ?? "").TrimEnd(' ');
                         JsonObject house = OwnHouse(id, user);
                         if (house == null)
                         {
@@ -251,14 +251,15 @@ namespace ZHouseServer
                 {
                     if (OwnHouse(S("houseId"), user) == null) return NotFound("house");
                     var histories = Arr("histories");
-                    foreach (var old in histories.Where(x => (string)x["houseId"] == S("houseId") && (string)x["deviceId"] == S("deviceId")).ToList()) histories.Remove(old);
+                    string houseId = S("houseId").TrimEnd(' ');
+                    foreach (var old in histories.Where(x => (string)x["houseId"] == houseId && (string)x["deviceId"] == S("deviceId")).ToList()) histories.Remove(old);
                     var ids = new JsonArray();
                     foreach (JsonNode item in input["houseHistoryDTOList"]?.AsArray() ?? new JsonArray())
                     {
                         string id = NewId();
                         histories.Add(new JsonObject
                         {
-                            ["id"] = id, ["houseId"] = S("houseId"), ["deviceId"] = S("deviceId"), ["threeDData"] = (string)item["threeDData"] ?? "",
+                            ["id"] = id, ["houseId"] = houseId, ["deviceId"] = S("deviceId"), ["threeDData"] = (string)item["threeDData"] ?? "",
                             ["createTimestamp"] = (string)item["createTimestamp"] ?? "", ["isValid"] = (int?)item["isValid"] ?? 1
                         });
                         ids.Add(id);
@@ -266,7 +267,7 @@ namespace ZHouseServer
                     return ids;
                 }
                 case "houseHistory/list":
-                    return new JsonArray(Arr("histories").Where(x => (string)x["houseId"] == query["houseId"] && OwnHouse(query["houseId"], user) != null && ((int?)x["isValid"] ?? 1) == 1)
+                    return new JsonArray(Arr("histories").Where(x => (string)x["houseId"] == query["houseId"]?.TrimEnd(' ') && OwnHouse(query["houseId"], user) != null && ((int?)x["isValid"] ?? 1) == 1)
                         .Select(x => x.DeepClone()).ToArray());
                 case "customer-info/save":
                 {
@@ -369,9 +370,10 @@ namespace ZHouseServer
 
         static JsonObject FindUser(string phone) => Obj("users").Select(u => u.Value.AsObject()).FirstOrDefault(u => !string.IsNullOrEmpty(phone) && (string)u["phone"] == phone);
 
+        // House ids are compared as the service's database compares them: trailing spaces don't count.
         static JsonObject OwnHouse(string id, JsonObject user)
         {
-            JsonObject house = Obj("houses")[id ?? ""]?.AsObject();
+            JsonObject house = Obj("houses")[id?.TrimEnd(' ') ?? ""]?.AsObject();
             return house != null && (string)house["userId"] == (string)user["id"] && !((bool?)house["isDel"] ?? false) ? house : null;
         }
 

@@ -78,7 +78,7 @@ public class HouseTests
     }
 
     [Fact]
-    public void UpdataSendsALocalHouseWithItsFilesToTheServer()
+    public void UpdataSendsALocalHouseWithItsFilesToTheServerAndTheSyncedRowIsDeleted()
     {
         string png = Application.persistentDataPath + "/t.png", json = Application.persistentDataPath + "/t.json";
         Start("13800000022", new houselistData { id = "", community = "Upload Court", floor = "2", createDate = "2024-01-03 09:00:00", localthumbnailPath = png, threeDDataPath = json });
@@ -95,5 +95,16 @@ public class HouseTests
         ds.CloseDB();
         Assert.True(row.sync);
         Assert.Equal((string)house["id"], row.id.Trim());
+        // Listed again from the phone's database, the synced house is deleted.
+        App.Run("click HouseList/BackBtn");
+        OpenList(2);
+        int at = System.Array.IndexOf(Rows(), "Upload Court 2");
+        App.Run($"click HouseList/MeuUIPos/Scroll View/Viewport/Content/0{at}/BtnDelete", "click HouseList/MessageBox/Background/Ok");
+        AccountTests.Until(() => Rows().Length == 1);
+        Assert.Equal(new[] { "Server Court 3" }, Rows());
+        Assert.True((bool)AccountTests.Server("houses")[(string)house["id"]]["isDel"]);
+        ds = new DataService("houselistData.db");
+        Assert.DoesNotContain(ds.TableList<houselistData>(SortEnum.desc), h => h.community == "Upload Court");
+        ds.CloseDB();
     }
 }
