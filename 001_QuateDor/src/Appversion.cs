@@ -67,6 +67,15 @@ public class Appversion : ZHouseUIPage
     }
 
     /// <summary>
+    /// The phone's back key closes an optional prompt; a mandatory one has no way to close.
+    /// </summary>
+    public override void Back()
+    {
+        if ((data as appVersionInfoClass).isMandatoryUpgrade != "1")
+            base.Back();
+    }
+
+    /// <summary>
     /// The object is destroyed after base.Hide, so the page is not kept.
     /// </summary>
     public override void Hide()

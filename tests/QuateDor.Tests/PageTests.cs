@@ -146,7 +146,7 @@ public class PageTests
     }
 
     [Fact]
-    public void ANewerVersionOnTheServerIsOfferedAndTheAppsOwnIsNot()
+    public void ANewerVersionOnTheServerIsOfferedAndTheAppsOwnIsNotAndAMandatoryOneStaysOnTheBackKey()
     {
         App.Start();
         AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = HouseDrawingModel.VersionNumber.TrimStart('v'), ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
@@ -164,6 +164,11 @@ public class PageTests
             App.Run("click AppVerison/Bg/Type0/OffBtn");
             Assert.False(App.Shown("AppVerison"));
             Assert.True(App.Shown("MainScene"));
+            AccountTests.Server("versions")["android"]["isMandatoryUpgrade"] = "1";
+            App.Start(fresh: false);
+            AccountTests.Until(() => App.Shown("AppVerison"));
+            App.Run("key Escape");
+            Assert.True(App.Shown("AppVerison"));
         }
         finally
         {
