@@ -146,7 +146,7 @@ public class PageTests
     }
 
     [Fact]
-    public void ANewerVersionOnTheServerIsOfferedAndTheAppsOwnIsNot()
+    public void ANewerVersionOnTheServerIsOfferedAndTheAppsOwnIsNotAndAMandatoryOneStaysOnTheBackKey()
     {
         App.Start();
         AccountTests.Server("versions")["android"] = new JsonObject { ["versionNumber"] = HouseDrawingModel.VersionNumber.TrimStart('v'), ["versionDescription"] = "Faster walls\\nNew rooms", ["downloadUrl"] = "http://127.0.0.1/zhouse.apk", ["isMandatoryUpgrade"] = "0" };
