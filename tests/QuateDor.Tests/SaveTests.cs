@@ -107,7 +107,7 @@ public class SaveTests
     }
 
     [Fact]
-    public void AfterACrashTheCopyFiguresStartOffersTheLastDrawnHouseBack()
+    public void AfterACrashTheHomeScreensCopyFigureOffersTheLastDrawnHouseBack()
     {
         AccountTests.SignUp("13800000044");
         NewStandaloneHouse();
