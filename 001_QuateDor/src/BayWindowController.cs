@@ -63,13 +63,13 @@ public class BayWindowController : DoorAndWindowController, IOffsetDistance2Floo
         WallBase wall = HouseHelper.House.FindCurrentLevelWall(this.AlignId);
         WallBase findOther = HouseHelper.House.GetCurrentWalls().Find((wb) =>
         {
-            return ((wb.V1.P.EqualsWithEpsilonLower(wall.V1.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())) || (wb.V2.P.EqualsWithEpsilonLower(wall.V1.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())));
+            return wb != wall && ((wb.V1.P.EqualsWithEpsilonLower(wall.V1.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())) || (wb.V2.P.EqualsWithEpsilonLower(wall.V1.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())));
         });
         WallBase findOtherTwo = HouseHelper.House.GetCurrentWalls().Find((wb) =>
         {
-            return ((wb.V1.P.EqualsWithEpsilonLower(wall.V2.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())) || (wb.V2.P.EqualsWithEpsilonLower(wall.V2.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())));
+            return wb != wall && ((wb.V1.P.EqualsWithEpsilonLower(wall.V2.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())) || (wb.V2.P.EqualsWithEpsilonLower(wall.V2.P, 0.001f) && wb.GetDirection().IsParallelByDot(wall.GetDirection())));
         });
-        if (findOther != null && findOtherTwo != null && Vector3.Dot(findOther.GetDirection(), findOtherTwo.GetDirection()) == 1 && Vector3.Dot(wall.GetDirection(), findOther.GetDirection()) == -1)
+        if (findOther != null && findOtherTwo != null && Mathf.Abs(Vector3.Dot(findOther.GetDirection(), findOtherTwo.GetDirection()) - 1f) < 0.001f && Mathf.Abs(Vector3.Dot(wall.GetDirection(), findOther.GetDirection()) + 1f) < 0.001f)
         {
             boundComponent.Axis = -boundComponent.Axis;
         }
