@@ -60,6 +60,11 @@ public class BlueAnim : MonoBehaviour
     }
 
 
+    void OnDestroy()
+    {
+        EventDispatcher.RemoveListener<string>(BlueEnterType.personCeterSet, BluetootnResult);
+    }
+
     void BlueToothEnet()
     {
 
