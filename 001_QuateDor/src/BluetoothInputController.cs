@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class BluetoothInputController
@@ -38,7 +39,7 @@ public class BluetoothInputController
     private void BluetoothInput(string value)
     {
         float distance = 0;
-        float.TryParse(value, out distance);
+        float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out distance);
         if (distance > 0)
         {
             UIManager.Instance.DrawUI.SetWallLenth((distance * 1000).ToString(), true);

@@ -786,7 +786,7 @@ public class DrawUI : ZHouseHttpBest
     {
         float distanceValue = 0;
         // Text that fails to parse leaves 0 and is ignored like any non-positive reading.
-        float.TryParse(value, out distanceValue);
+        float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out distanceValue);
         if (distanceValue > 0)
         {
             // Readings arrive in metres and are stored in millimetres; for example, "0.964"

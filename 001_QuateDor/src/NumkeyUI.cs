@@ -972,7 +972,7 @@ public class NumkeyUI : MonoBehaviour
     void BluetoothInput(string value)
     {
         float val = 0;
-        float.TryParse(value, out val);
+        float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val);
         // Zero or unparsable input is ignored; otherwise the value goes through Round2Int and
         // becomes the active tab's value, just like typed digits.
         if (val != 0)
