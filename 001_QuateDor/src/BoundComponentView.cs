@@ -157,8 +157,10 @@ public class BoundComponentView : View, IDraw2D, ICreate3D, ISize3D {
             line.startWidth = line.endWidth = 0.02f;
             Singleton<ResourcesHelper>.Instance.ReturnObjectToPool(line.gameObject);
         }
-        prefab.SetActive(false);
-        Singleton<ResourcesHelper>.Instance.ReturnComponentObject(prefab);
+        if (prefab != null) {
+            prefab.SetActive(false);
+            Singleton<ResourcesHelper>.Instance.ReturnComponentObject(prefab);
+        }
         prefab = null;
         if (componentIcon != null) {
             GameObject.Destroy(componentIcon);
