@@ -34,6 +34,8 @@ public class BoundsSize
 
     private string oneTimeMsg = string.Empty;
 
+    private Material obliqueMat;
+
     /// <summary>
     /// 扩展之后的边界
     /// </summary>
@@ -44,6 +46,12 @@ public class BoundsSize
     public void Release()
     {
         DestroySizes();
+
+        if (obliqueMat != null)
+        {
+            UnityEngine.Object.Destroy(obliqueMat);
+            obliqueMat = null;
+        }
 
         if (sizePointsLines != null && sizePointsLines.Count > 0)
         {
@@ -458,8 +466,12 @@ public class BoundsSize
                 line.enabled = true;
                 line.startWidth = line.endWidth = 0.015f;
                 line.gameObject.layer = layer;
-                line.material = Singleton<ResourcesHelper>.Instance.HouseSizeMat();
-                line.material.color = Color.black;
+                if (obliqueMat == null)
+                {
+                    obliqueMat = new Material(Singleton<ResourcesHelper>.Instance.HouseSizeMat());
+                    obliqueMat.color = Color.black;
+                }
+                line.sharedMaterial = obliqueMat;
                 line.loop = false;
                 line.positionCount = 2;
                 line.SetPosition(0, item[i] + dir * 0.05f);
