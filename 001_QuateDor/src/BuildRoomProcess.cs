@@ -83,7 +83,7 @@ public class BuildRoomProcess : BaseProcess
 
                         if (res)
                         {
-                            if (!tempRoom.Vertex.Length.Equals(preRooms[j]))
+                            if (!tempRoom.Vertex.Length.Equals(preRooms[j].Vertex.Length))
                             {
                                 modifyRoom = preRooms[j];
                             }
