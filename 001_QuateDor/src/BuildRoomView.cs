@@ -31,6 +31,7 @@ public class BuildRoomView : IDisposable, IClear, IUpdate
     private GameObject outWall;
     private List<GameObject> singleWallMesh;
     private List<GameObject> roomOutWallMesh;
+    private List<UnityEngine.Object> roomOutWallAssets = new List<UnityEngine.Object>();
     private const int NUMBERONE = 1;
 
     //bool  重绘外墙线是否检测一次
@@ -66,6 +67,11 @@ public class BuildRoomView : IDisposable, IClear, IUpdate
             }
         }
         roomOutWallMesh.Clear();
+        foreach (var asset in roomOutWallAssets)
+        {
+            MonoBehaviour.Destroy(asset);
+        }
+        roomOutWallAssets.Clear();
 
         boolrecheckoutwall = true;//每次清理下true;
 
@@ -248,10 +254,15 @@ public class BuildRoomView : IDisposable, IClear, IUpdate
                 polygon.Build(out newMeshV, out newTriangles);
                 Vector3 minP, maxP;
                 _bound.BoundsPoint(out minP, out maxP);
-                outWallMeshMat.SetFloat("_TiledX", maxP.x - minP.x);
-                outWallMeshMat.SetFloat("_TiledY", maxP.z - minP.z);
                 string objName = "OutWall" + i.ToString();
-                roomOutWallMesh.Add(NewGameObject(objName, newMeshV, newTriangles));
+                GameObject outWallObj = NewGameObject(objName, newMeshV, newTriangles);
+                if (!CopyFigure.Instance.OnShowFigure)
+                {
+                    Material outWallObjMat = outWallObj.GetComponent<MeshRenderer>().sharedMaterial;
+                    outWallObjMat.SetFloat("_TiledX", maxP.x - minP.x);
+                    outWallObjMat.SetFloat("_TiledY", maxP.z - minP.z);
+                }
+                roomOutWallMesh.Add(outWallObj);
 
                 if (CopyFigure.Instance.IsOpenCopyMode)
                 {
@@ -267,13 +278,19 @@ public class BuildRoomView : IDisposable, IClear, IUpdate
         GameObject roomOutWallMesh = new GameObject(name);
         roomOutWallMesh.tag = "outwall";
 
-        roomOutWallMesh.AddComponent<MeshRenderer>().material = CopyFigure.Instance.OnShowFigure ? ResourcesHelper.Instance.WallMashOnCopymode() : new Material(ResourcesHelper.Instance.OutWallMeshMat());
+        bool onShowFigure = CopyFigure.Instance.OnShowFigure;
+        roomOutWallMesh.AddComponent<MeshRenderer>().material = onShowFigure ? ResourcesHelper.Instance.WallMashOnCopymode() : new Material(ResourcesHelper.Instance.OutWallMeshMat());
+        if (!onShowFigure)
+        {
+            roomOutWallAssets.Add(roomOutWallMesh.GetComponent<MeshRenderer>().sharedMaterial);
+        }
         var objMeshFilter = roomOutWallMesh.AddComponent<MeshFilter>();
 
         var mesh = new Mesh();
 
         objMeshFilter.mesh = mesh;
         meshObj = mesh;
+        roomOutWallAssets.Add(mesh);
 
         meshObj.Clear(false);
         meshObj.vertices = meshV.ToVector3(Config3D.VerticalRoomY);
