@@ -90,6 +90,7 @@ public class CameraHandPaintedPerspectiveCtrl : MonoBehaviour
         EventDispatcher.RemoveListener<Vector3>("SetPerspectiveCameraPosition", SetPosition);
         EventDispatcher.RemoveListener("SetFirstRoomCenter", SetFirstRoomPosition);
         EventDispatcher.RemoveListener("SetRoomCenter", SetRoomPosition);
+        EventDispatcher.RemoveListener("MoveCameraHanderUIOver", MoveCameraOver);
     }
 
    
@@ -106,8 +107,8 @@ public class CameraHandPaintedPerspectiveCtrl : MonoBehaviour
     /// </summary>
     /// <param name="rotate"></param>
     public void SetRotate(Vector3 rotate) {
-        rotationX = transform.eulerAngles.y;
         transform.eulerAngles = rotate;
+        rotationX = transform.eulerAngles.y;
     }
     /// <summary>
     /// 设置具体的其实位置 房间中心
@@ -123,6 +124,7 @@ public class CameraHandPaintedPerspectiveCtrl : MonoBehaviour
         Vector3 targetPoint = center.ToVector3(heigth);
         transform.position = targetPoint - Vector3.right * 10f;//设置一个相对位置
         transform.localEulerAngles = new Vector3(0, -60f, 0);
+        rotationX = 0;
         HandPaintedPanel.Instance.PerspectiveHandPaintedUI.FollowCameraEluerAngle(transform.localEulerAngles.y);
         transform.DORotate(Vector3.zero, 1, RotateMode.Fast).OnUpdate(() => {
             HandPaintedPanel.Instance.PerspectiveHandPaintedUI.FollowCameraEluerAngle(transform.localEulerAngles.y);
@@ -135,6 +137,7 @@ public class CameraHandPaintedPerspectiveCtrl : MonoBehaviour
         Vector3 targetPoint = center.ToVector3(heigth);
         transform.position = targetPoint - Vector3.right * 10f;//设置一个相对位置
         transform.localEulerAngles = new Vector3(0, -60f, 0);
+        rotationX = 0;
         HandPaintedPanel.Instance.PerspectiveHandPaintedUI.FollowCameraEluerAngle(transform.localEulerAngles.y);
         transform.DORotate(Vector3.zero, 1, RotateMode.Fast).OnUpdate(() =>
         {
