@@ -253,7 +253,7 @@ public class CameraManager : IManager
         bool __inScreen = false;
         Vector3 _ViewPos = cam.WorldToViewportPoint(wordPos);
         //**z  距离鱼眼镜头的距离
-        __inScreen = cam.rect.Contains(_ViewPos);
+        __inScreen = new Rect(0f, 0f, 1f, 1f).Contains(_ViewPos);
         bool __inClip = _ViewPos.z >= cam.nearClipPlane
                         && _ViewPos.z <= cam.farClipPlane;
         bool __pointInCameraRange = __inScreen && __inClip;
@@ -331,8 +331,8 @@ public class CameraManager : IManager
 
     public Texture2D CaptureCamera(Camera camera)
     {
-        var rect = camera.rect.size;
-        var screen = new RenderTexture((int)rect.x, (int)rect.y, 32, RenderTextureFormat.ARGB32);
+        var rect = camera.pixelRect.size;
+        var screen = new RenderTexture(Screen.width, Screen.height, 32, RenderTextureFormat.ARGB32);
         screen.antiAliasing = 8;
 
         camera.targetTexture = screen;
@@ -340,7 +340,7 @@ public class CameraManager : IManager
         RenderTexture.active = screen;
 
         var pic = new Texture2D((int)rect.x, (int)rect.y, TextureFormat.RGB24, false);
-        pic.ReadPixels(camera.rect, 0, 0);
+        pic.ReadPixels(camera.pixelRect, 0, 0);
         pic.Apply();
 
         camera.targetTexture = null;

@@ -25,7 +25,7 @@ namespace UnityEngine
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
 
         // The viewport rect clamped to [0,1], in pixels of the target texture or the screen.
-        private Rect PixelRect
+        public Rect pixelRect
         {
             get
             {
@@ -40,7 +40,7 @@ namespace UnityEngine
 
         private float Aspect
         {
-            get { Rect p = PixelRect; return p.width / p.height; }
+            get { Rect p = pixelRect; return p.width / p.height; }
         }
 
         private float TanHalfFov
@@ -116,13 +116,13 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            Rect r = PixelRect;
+            Rect r = pixelRect;
             return ViewportToWorldPoint(new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z));
         }
 
         public Vector3 WorldToScreenPoint(Vector3 w)
         {
-            Rect r = PixelRect;
+            Rect r = pixelRect;
             Vector3 v = WorldToViewportPoint(w);
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
@@ -135,7 +135,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 p)
         {
-            Rect r = PixelRect;
+            Rect r = pixelRect;
             return ViewportPointToRay(new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, 0f));
         }
     }
