@@ -1,5 +1,5 @@
 /*
- * Opens CodeUI.url on a long press, meaning more than half a second between the clickTime seen at
+ * Opens CodeUI.url on a long press, meaning more than half a second between the time seen at
  * press and at release.
  */
 using UnityEngine;
@@ -11,13 +11,13 @@ public class CodeBtnUI : MonoBehaviour, IPointerDownHandler,IPointerUpHandler
 
 	public void OnPointerDown (PointerEventData eventData)
 	{
-		timeNumber = eventData.clickTime;
+		timeNumber = Time.unscaledTime;
 	}
 
 	public void OnPointerUp (PointerEventData eventData)
 	{
 		//触发长按事件
-		if(eventData.clickTime-timeNumber>0.5f)
+		if(Time.unscaledTime-timeNumber>0.5f)
 		{
 			Application.OpenURL(CodeUI.url);
 		}
