@@ -26,7 +26,7 @@ public class CombineMesh : MonoBehaviour
 				continue;
 			}
 			array[i].mesh = meshFilter.sharedMesh;
-			array[i].transform = meshFilter.transform.localToWorldMatrix * worldToLocalMatrix;
+			array[i].transform = worldToLocalMatrix * meshFilter.transform.localToWorldMatrix;
 			MeshRenderer component = componentsInChildren[i].GetComponent<MeshRenderer>();
 			if ((bool)component)
 			{
