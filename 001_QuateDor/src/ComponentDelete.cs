@@ -20,6 +20,11 @@ public class ComponentDelete:MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        EventDispatcher.RemoveListener<bool>("DELETE_COMPONENT", ShowUI);
+    }
+
     private void Delete(GameObject go)
     {
         MessageBoxUI.Instance.Display(string.Empty, "确定删除该吊顶?", () =>
