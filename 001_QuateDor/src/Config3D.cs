@@ -245,5 +245,6 @@ public class DebugHelper : Singleton<DebugHelper> {
         System.Runtime.InteropServices.GCHandle gch = System.Runtime.InteropServices.GCHandle.Alloc(o, System.Runtime.InteropServices.GCHandleType.WeakTrackResurrection);
         System.IntPtr q = System.Runtime.InteropServices.GCHandle.ToIntPtr(gch);
         Debug.Log("0x" + q.ToString("X"));
+        gch.Free();
     }
 }
