@@ -540,7 +540,7 @@ public class CopyFigure : MonoBehaviour
 
         yield return www;
 
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             FigureTexture = www.texture;
             OpenCopyModeWithData(FigureTexture);
@@ -559,9 +559,16 @@ public class CopyFigure : MonoBehaviour
             HideFigureModeNotOnDraw(mMode);
 
             if (!isLocal)
+            {
                 UIControl.UIPage.ClosePage<Loading>();
-            else
                 PutObjectClass.PutLocalObject(FigureTexture.EncodeToPNG(), _figurePath);
+            }
+        }
+        else
+        {
+            if (!isLocal)
+                UIControl.UIPage.ClosePage<Loading>();
+            Debug.LogError(www.error);
         }
     }
 
