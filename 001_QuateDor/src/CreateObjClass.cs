@@ -93,7 +93,7 @@ public class CreateObjClass : Singleton<CreateObjClass>
 		{
 			Vector3 vector = mf.transform.TransformPoint(point) * 1000f;
 			vector = identity.MultiplyPoint(vector);
-			_sbForV.Append(string.Format("v {0} {1} {2}\n", vector.x, vector.y, vector.z));
+			_sbForV.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, "v {0} {1} {2}\n", vector.x, vector.y, vector.z));
 		}
 	}
 
