@@ -670,8 +670,8 @@ public class CreateTopPolygonByPoly2T : Singleton<CreateTopPolygonByPoly2T>
                 {
                     var tempdis = Vector3.Distance(p1.Point, p2.Point).ToString("F6");
                     var dis1 = Vector3.Distance(HouseHelper.House.FindCurrentLevelVertex(p1.P0).P, HouseHelper.House.FindCurrentLevelVertex(p2.P0).P).ToString("F6");
-                    //大于墙壁
-                    if (tempdis.EndsWith(dis1)&& p1.VertexEnum == VertexEnum.ComponentPoint && p2.VertexEnum == VertexEnum.ComponentPoint)
+                    //与墙壁等长
+                    if (tempdis.Equals(dis1)&& p1.VertexEnum == VertexEnum.ComponentPoint && p2.VertexEnum == VertexEnum.ComponentPoint)
                     {
                         BoundComponent findBoundComponent = null;
                         if (!string.IsNullOrEmpty(p1.ComponenetId))
@@ -1607,6 +1607,11 @@ public class CreateTopPolygonByPoly2T : Singleton<CreateTopPolygonByPoly2T>
                 }
                 catch (Exception ex)
                 {
+                    if (p2T.Holes == null)
+                    {
+                        Debug.Log("顶部绘制出错:" + ex);
+                        continue;
+                    }
                     var vr = new List<Polygon>();
                     for (int j = 0; j < p2T.Holes.Count; j++)
                     {
@@ -1742,9 +1747,9 @@ public class CreateTopPolygonByPoly2T : Singleton<CreateTopPolygonByPoly2T>
                                     var findBoundComponent = HouseHelper.House.FindCurrentLevelComponent(douStr) as BoundComponent;
                                     if (findBoundComponent != null)
                                     {
-                                        if (!findBoundComponent.bounds.ToListVector2XZ().Contains(vs[0])
-                                            || !findBoundComponent.bounds.ToListVector2XZ().Contains(vs[1])
-                                            || !findBoundComponent.bounds.ToListVector2XZ().Contains(vs[2])
+                                        if (!findBoundComponent.bounds.ToListVector2XZ().Contains(new Vector2(vs[0].x, vs[0].z))
+                                            || !findBoundComponent.bounds.ToListVector2XZ().Contains(new Vector2(vs[1].x, vs[1].z))
+                                            || !findBoundComponent.bounds.ToListVector2XZ().Contains(new Vector2(vs[2].x, vs[2].z))
                                             )
                                         {
                                             CreateTopMesh(visible, name, vs).SetParent(objValue.transform, false);
@@ -1850,7 +1855,7 @@ public class CreateTopPolygonByPoly2T : Singleton<CreateTopPolygonByPoly2T>
             case ComponentEnum.BayWindow:
             case ComponentEnum.Railing:
                 //构件才需要排序，方向垂直
-                if (Vector3.Dot((v[point1] - v[point2]).normalized, bc.Axis) == 0)
+                if (Mathf.Abs(Vector3.Dot((v[point1] - v[point2]).normalized, bc.Axis)) < 0.0001f)
                 {
                     var center = (v[point1] + v[point2]) * 0.5f;
                     center.y = 0;
