@@ -183,7 +183,7 @@ public class CurveWallController : IController, IDraw2D, ICreate3D, ISelect, IEd
                 UIControl.UIPage.ShowPage<DebugShow>("无法超出当前墙体长度");
                 return;
             }
-            if (lengthOffset * 0.5f + curveWall.GetLength() < 0.4f)
+            if (lengthOffset + curveWall.GetLength() < 0.4f)
             {
                 UIControl.UIPage.ShowPage<DebugShow>("修改长度不允许太小");
                 return;
