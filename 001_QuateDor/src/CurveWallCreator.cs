@@ -90,6 +90,7 @@ public class CurveWallCreator : MonoBehaviour
             var exitTf = Singleton<CreateTopPolygonByPoly2T>.Instance.TopPlaneLightUseRoot.transform.Find("other" + curveWall.Id);
             if (exitTf != null)
             {
+                Destroy(exitTf.GetComponent<MeshFilter>().sharedMesh);
                 DestroyImmediate(exitTf.gameObject);
             }
             exitTf = null;
@@ -243,6 +244,9 @@ public class CurveWallCreator : MonoBehaviour
         }
         Mesh curMesh;
         Mesh mesh = new Mesh();
+        var oldMesh = tf.GetComponent<MeshFilter>().sharedMesh;
+        if (oldMesh != null)
+            Destroy(oldMesh);
         tf.GetComponent<MeshFilter>().mesh = mesh;
         curMesh = mesh;
 
@@ -684,6 +688,9 @@ public class CurveWallCreator : MonoBehaviour
 
         Mesh curMesh;
         Mesh mesh = new Mesh();
+        var oldMesh = tf.GetComponent<MeshFilter>().sharedMesh;
+        if (oldMesh != null)
+            Destroy(oldMesh);
         tf.GetComponent<MeshFilter>().mesh = mesh;
         curMesh = mesh;
 
@@ -696,6 +703,8 @@ public class CurveWallCreator : MonoBehaviour
         }
         catch (Exception)
         {
+            tf.GetComponent<MeshFilter>().sharedMesh = null;
+            Destroy(mesh);
             return null;
         }
 
