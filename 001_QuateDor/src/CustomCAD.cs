@@ -112,6 +112,10 @@ public class CustomCAD : ZHouseUIPage
                     UIControl.UIPage.ShowPage<DebugShow>("保存失败，请重试");
                 }
             }
+            else
+            {
+                UIControl.UIPage.ShowPage<DebugShow>("保存失败，请重试");
+            }
         });
         ZHousePlayfabsDataClass.SetCAD(_cadInfo);
     }
@@ -173,6 +177,7 @@ public class CustomCAD : ZHouseUIPage
                     else
                     {
                         _cadInfo = new CustomCADClass();
+                        SaveId = string.Empty;
                     }
                 }
             }
