@@ -556,6 +556,7 @@ public class CustomerInfo : ZHouseUIPage
         if (_TextureData.error != null)
         {
             UIPage.ShowPage<DebugShow>("无法连接网络");
+            yield break;
         }
         else
         {
@@ -566,6 +567,11 @@ public class CustomerInfo : ZHouseUIPage
         {
             _TextureData = new WWW("file://" + m_houselistItem.threeDDataPath);
             yield return _TextureData;
+            if (_TextureData.error != null)
+            {
+                UIPage.ShowPage<DebugShow>("无法连接网络");
+                yield break;
+            }
             m_houselistItem.threeDDataPath = http_PutObject(_TextureData.bytes, FileEnum.ThreeDData, ZHousePlayfabsDataClass.userInfoReturn().id);
         }
         else

@@ -201,12 +201,18 @@ public class HouseList : ZHouseUIPage
         else
         {
             UIControl.UIPage.ShowPage<DebugShow>("无法连接网络");
+            yield break;
         }
 
         if (_currentHouseInfo.thumbnailPath != null)
         {
             _TextureData = new WWW("file://" + _currentHouseInfo.threeDDataPath);
             yield return _TextureData;
+            if (_TextureData.error != null)
+            {
+                UIControl.UIPage.ShowPage<DebugShow>("无法连接网络");
+                yield break;
+            }
             _currentHouseInfo.threeDDataPath = http_PutObject(_TextureData.bytes, FileEnum.ThreeDData, ZHousePlayfabsDataClass.userInfoReturn().id);
         }
         else
