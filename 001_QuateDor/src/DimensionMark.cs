@@ -40,6 +40,7 @@ public class DimensionMark : MonoBehaviour
     RectTransform LineRect;
     private bool isDrag;
     private List<RectTransform> rectsUi = new List<RectTransform>();
+    private Texture2D magnifierTexture;
 
     void Awake()
     {
@@ -56,6 +57,11 @@ public class DimensionMark : MonoBehaviour
 
         EventDispatcher.RemoveListener("ChangePhotoTransform", ChangePhotoTransform);
         EventDispatcher.AddListener("ChangePhotoTransform", ChangePhotoTransform);
+    }
+
+    void OnDestroy()
+    {
+        EventDispatcher.RemoveListener("ChangePhotoTransform", ChangePhotoTransform);
     }
 
     void Update()
@@ -139,6 +145,10 @@ public class DimensionMark : MonoBehaviour
     void OnMakeSureDelete(Hashtable table)
     {
         EventDispatcher.Trigger("RESETCREATEMARKSTATE");
+        if (leftControllerMark != null)
+            Destroy(leftControllerMark.gameObject);
+        if (rightControllerMark != null)
+            Destroy(rightControllerMark.gameObject);
         Destroy(gameObject);
     }
 
@@ -435,6 +445,9 @@ public class DimensionMark : MonoBehaviour
             texture.Apply();
             byte[] tex = texture.EncodeToJPG();
             texture.LoadImage(tex);
+            if (magnifierTexture != null)
+                Destroy(magnifierTexture);
+            magnifierTexture = texture;
             m_MagnifierGlass.Find("RawImage").GetComponent<RawImage>().texture = texture;
         }
     }
@@ -452,11 +465,11 @@ public class DimensionMark : MonoBehaviour
         if (startx == endx && starty == endy)
             return 0;
         double temp = Mathf.Atan(Mathf.Abs((endy - starty) / (endx - startx))) * 180 / Mathf.PI;
-        if (endx > startx && endy > starty)
+        if (endx > startx && endy >= starty)
             return -temp;
         if (endx > startx && endy < starty)
             return temp;
-        if (endx < startx && endy > starty)
+        if (endx <= startx && endy > starty)
             return (temp - 180);
         return (180 - temp);
     }
