@@ -107,7 +107,7 @@ public class DoorAndWindowController : BoundComponentController,
 
         if (marginCtrl.margins[0].distance + marginCtrl.margins[1].distance - HouseDrawingModel.Component2WallOffset * 2f <= lengthOffset)
         {
-            boundComponent.Size.x = Vector3.Distance(alignV1, alignV2)*tempScale;
+            boundComponent.Size.x = (Vector3.Distance(alignV1, alignV2) - HouseDrawingModel.Component2WallOffset * 2f)*tempScale;
         }
         
         OffsetToWallMove(lengthOffset);
