@@ -42,7 +42,7 @@ public class DoorPointUI : MonoBehaviour
         Show(true);
         // Zero means the scale is left untouched. For example, a thickness twice the default gives
         // 2, which is applied only if the images are not already at scale 2.
-        float ratio = 0;
+        float ratio = 1;
         if (!Singleton<HouseDrawingModel>.Instance.IsDefaultWallThickness)
         {
             ratio = Singleton<HouseDrawingModel>.Instance.WallThickness / HouseDrawingModel.DefaultWallThickness;
