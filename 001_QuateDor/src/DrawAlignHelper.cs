@@ -220,16 +220,17 @@ public class DrawAlignHelper
             if (!CheckParallelLine(v1, v2, halfWallThickness, true))
             {
                 alignXLine.enabled = false;
-                return;
             }
-
-            if (!alignXLine.enabled)
+            else
             {
-                alignXLine.enabled = true;
-            }
+                if (!alignXLine.enabled)
+                {
+                    alignXLine.enabled = true;
+                }
 
-            alignXLine.SetPosition(0, new Vector3(align.x, 0.5f, -100));
-            alignXLine.SetPosition(1, new Vector3(align.x, 0.5f, 100));
+                alignXLine.SetPosition(0, new Vector3(align.x, 0.5f, -100));
+                alignXLine.SetPosition(1, new Vector3(align.x, 0.5f, 100));
+            }
         }
         else
         {
@@ -268,7 +269,7 @@ public class DrawAlignHelper
         }
         else
         {
-            if (Math.Abs(v1.z - v2.z) <= 3 * halfWallThickness && Math.Abs(v1.z - align.z) <= 1.5 * halfWallThickness)
+            if (Math.Abs(v1.z - v2.z) <= 3 * halfWallThickness && Math.Abs(v2.z - align.z) <= 1.5 * halfWallThickness)
             {
                 return false;
             }
