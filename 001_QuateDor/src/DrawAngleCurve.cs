@@ -67,7 +67,7 @@ public class DrawAngleCurve
         for (int i = 1; i < pointLength - 1; i++)
         {
             float offset = part * i;
-            Vector3 v = Vector3.Slerp(v1, v2, offset);
+            Vector3 v = Vector3.Slerp(v1 - center, v2 - center, offset) + center;
             points[i] = v;
         }
         return points;
