@@ -908,6 +908,7 @@ public class DrawMode : IMode
             }
             if (error == 0 && !Singleton<HouseDriver>.Instance.WMgr.CurrentWallController.IsAvailable())
             {
+                error++;
                 Debug.Log("limit wall lenth < wall tickness");
             }
             if (error == 0)
