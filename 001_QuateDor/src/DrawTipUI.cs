@@ -29,6 +29,11 @@ public class DrawTipUI : MonoBehaviour {
         }
     }
 
+    private void OnDestroy()
+    {
+        EventDispatcher.RemoveListener(NewWall, Destroy);
+    }
+
     public void Destroy()
     {
         EventDispatcher.RemoveListener(NewWall, Destroy);
