@@ -469,6 +469,10 @@ public class DrawUI : ZHouseHttpBest
                     // Label and icon sprite are copied from the catalogue button with the same
                     // code.
                     GameObject outObj = compoentObjs.Find(x => x.name.Equals(componentList.data[i].houseComponentCode));
+                    if (outObj == null)
+                    {
+                        continue;
+                    }
                     collectListView.GetChild(i).gameObject.SetActive(true);
                     collectListView.GetChild(i).GetChild(0).GetComponent<Text>().text = outObj.transform.GetChild(0).GetComponent<Text>().text;
                     collectListView.GetChild(i).GetChild(1).GetComponent<Image>().sprite = outObj.transform.GetChild(1).GetComponent<Image>().sprite;
@@ -1102,7 +1106,7 @@ public class DrawUI : ZHouseHttpBest
     {
         // Shows the spinner image and hides the static icon while searching.
         anim.gameObject.GetComponent<Image>().enabled = isPlay;
-        anim.SetBool("playing", true);
+        anim.SetBool("playing", isPlay);
         btnConnBluetooth.transform.Find("Icon").gameObject.SetActive(!isPlay);
     }
 
