@@ -52,6 +52,11 @@ public class DrawingEndProcess : BaseProcess
         if (_model.IsNeedAdjust && Singleton<HouseDriver>.Instance.WMgr.FictitiousWallBC == null)
         {
             AdjustNearWallVertex(walls, segs);
+            segs.Clear();
+            foreach (WallBase info in walls)
+            {
+                segs.Add(info.Id, new Dest.Math.Segment3(info.V1.P, info.V2.P));
+            }
         }
         Singleton<HouseDriver>.Instance.HMgr.GetDrawPointController().GetTempEyeNewPoint(_model.StartPos, _model.EndPos);
 
@@ -684,7 +689,8 @@ public class DrawingEndProcess : BaseProcess
                 }
                 else if (Vector3.Distance(drawingWall.V2.P, adjustPoint) <= drawingWall.Tickness)//图8
                 {
-                    if (pointInWallsCount <= 1)
+                    List<Dest.Math.Segment3> v2InWalls = new List<Dest.Math.Segment3>();
+                    if (PointInWallCount(segs, drawingWall.V2.P, ref v2InWalls) <= 1)
                     {
                         drawingWall.V2.P = adjustPoint.RoundVector3();
                         _model.EndPos = adjustPoint.RoundVector3();
@@ -784,7 +790,7 @@ public class DrawingEndProcess : BaseProcess
                 adjustPoint = interPoint;
                 hasAdjustComplete = true;
                 List<Dest.Math.Segment3> pointInWalls = new List<Dest.Math.Segment3>();
-                pointInWallsCount = PointInWallCount(segs, item.V1.P, ref pointInWalls);
+                pointInWallsCount = PointInWallCount(segs, item.V2.P, ref pointInWalls);
 
             }
         }
