@@ -112,7 +112,9 @@ public class EditHeadportraitPhoto : TakePhotoComponent
         {
             // For example, a width of 1080 gives a ratio of 5.4 and a 200x200 result.
             float scaleRatio = image.width / 200f;//缩放比例
-            image = ScaleTexture(image, scaleRatio);
+            Texture2D scaledImage = ScaleTexture(image, scaleRatio);
+            Destroy(image);
+            image = scaledImage;
         }
         for (int w = 0; w <= m_mask.width - 1; w++)
         {
@@ -127,6 +129,7 @@ public class EditHeadportraitPhoto : TakePhotoComponent
             }
         }
         m_thumb.Apply();
+        Destroy(image);
     }
     /// <summary>
     /// 图片变形-图片压小
