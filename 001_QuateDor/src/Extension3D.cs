@@ -151,8 +151,12 @@ public static class Extension3D
         {
             if (wall != null && !wall.Equals(boundComponent))
             {
+                var dir = wall.V2.P - wall.V1.P;
+                dir.y = 0;
+                dir = dir.normalized;
                 var bounds = new Bounds((wall.V1.P + wall.V2.P) * 0.5f,
-                    new Vector3(wall.GetLength(), 0, wall.Tickness));
+                    new Vector3(Mathf.Abs(dir.x) * wall.GetLength() + Mathf.Abs(dir.z) * wall.Tickness, 0,
+                        Mathf.Abs(dir.z) * wall.GetLength() + Mathf.Abs(dir.x) * wall.Tickness));
                 if (boundTest.Intersects(bounds))
                 {
                     wallBase = wall;
