@@ -230,6 +230,7 @@ public class FictitiousWallBaseController : IController, ISelect, IEdit
         SelectShow(false);
         DisableSetWallLength();
         //更新墙体长度数值改变处理
+        EventDispatcher.RemoveListener<int>("PropertyChange", OnPropertyChange);
         EventDispatcher.AddListener<int>("PropertyChange", OnPropertyChange);
     }
 
