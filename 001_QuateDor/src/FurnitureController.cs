@@ -530,8 +530,8 @@ public class FurnitureController : PillarBaseController, IDrawIcon, IDrag3D, ISe
             var p = offsetMove;
             p.y = 0;
             WallBase wall = HouseHelper.House.FindCurrentLevelWall(alignSegments[i].id);
-            float zDis = alignSegments[i].seg.DistanceTo(p) - boundComponent.Size.z / 2 - wall.Tickness / 2;
-            float xDis = alignSegments[i].seg.DistanceTo(p) - boundComponent.Size.x / 2 - wall.Tickness / 2;
+            float zDis = alignSegments[i].seg.DistanceTo(p) - Extension.Abs(boundComponent.Size.z) / 2 - wall.Tickness / 2;
+            float xDis = alignSegments[i].seg.DistanceTo(p) - Extension.Abs(boundComponent.Size.x) / 2 - wall.Tickness / 2;
 
             if (zDis<=axisdistance)
             {
