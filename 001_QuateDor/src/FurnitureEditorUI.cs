@@ -195,6 +195,7 @@ public class FurnitureEditorUI : MonoBehaviour
         anchorTransform.up = anchorDistanceScreenCenter.normalized;
 
         currentFurniture = windowAc;
+        mirrorBtn.gameObject.SetActive(true);
         deleteBtn.DOScale(Vector3.one, 0.3f).SetDelay(delay);
         mirrorBtn.DOScale(Vector3.one, 0.3f).SetDelay(delay);
 
