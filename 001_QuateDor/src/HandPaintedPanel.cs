@@ -265,7 +265,7 @@ public class HandPaintedPanel : MonoBehaviour
         }
         byte[] pngData = texture.EncodeToPNG();
         string housename = HouseDrawingModel.housedetail == null ? "新建户型" : HouseDrawingModel.housedetail.community;
-        filePath = folderPath + "/" + housename + fileName + ".jpg";
+        filePath = folderPath + "/" + housename + fileName + ".png";
         File.WriteAllBytes(filePath, pngData);
         if(NativeInterface.IsHavePermission("writePermission") == false)
         {
