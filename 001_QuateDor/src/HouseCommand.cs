@@ -88,7 +88,7 @@ public class HouseCommand : ICommand
                 //直线垂直向量
                 Vector3 crossV = new Vector3(-wall.GetDirection().z, 0, wall.GetDirection().x);
                 Vector3 dVector = (wall.eye - pVector).normalized;
-                if (Vector3.Dot(dVector, crossV) == 1)
+                if (Vector3.Dot(dVector, crossV) > 0)
                 {
                     HouseDrawingModel.IsDrawWallRight = false;
                 }
