@@ -562,7 +562,10 @@ public class ComponentAlignHelper
             {
                 continue;
             }
-            return (ctrl.Room.OffsetPolygon(-bCom.Size.z.Abs()*0.5f).ToArray()).PointInPolygon(MathHelper.IgnoreYVector3(bCom.Center), false);
+            if ((ctrl.Room.OffsetPolygon(-bCom.Size.z.Abs()*0.5f).ToArray()).PointInPolygon(MathHelper.IgnoreYVector3(bCom.Center), false))
+            {
+                return true;
+            }
         }
         return false;
     }
@@ -652,6 +655,10 @@ public class ComponentAlignHelper
         }
         Segment2 maxLine;
         bool ret = MathHelper.GetLine2PolygonIntersectionPoint(bound.Center, room.Center, room.Room.InPolygon, out maxLine);
+        if (!ret)
+        {
+            return maxPoint;
+        }
         for (int i = 0; i < outPoints.Count; i++)
         {
             Vector3 bVec = new Vector3((maxLine.Center - maxLine.Direction * 0.5f).x, 0, (maxLine.Center - maxLine.Direction * 0.5f).y);
