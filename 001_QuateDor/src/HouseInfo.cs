@@ -151,6 +151,10 @@ public class HouseInfo : ZHouseUIPage
             {
                 InitHouseinfo();
             }
+            else
+            {
+                SetData(m_houseInfo);
+            }
         }
         else
         {
@@ -352,6 +356,11 @@ public class HouseInfo : ZHouseUIPage
     void OnSyncHouseSuccess(string json)
     {
         housesSyncClass syncClass = JsonUtility.FromJson<housesSyncClass>(json);
+        if (syncClass.data.Count == 0)
+        {
+            OnSyncHouseFail();
+            return;
+        }
         if (syncClass.data.Count > 0)
         {
             UIControl.UIPage.ShowPage<DebugShow>("保存成功");
