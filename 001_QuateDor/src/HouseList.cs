@@ -204,6 +204,7 @@ public class HouseList : ZHouseUIPage
             yield break;
         }
 
+        _TextureData.Dispose();
         if (_currentHouseInfo.thumbnailPath != null)
         {
             _TextureData = new WWW("file://" + _currentHouseInfo.threeDDataPath);
@@ -214,6 +215,7 @@ public class HouseList : ZHouseUIPage
                 yield break;
             }
             _currentHouseInfo.threeDDataPath = http_PutObject(_TextureData.bytes, FileEnum.ThreeDData, ZHousePlayfabsDataClass.userInfoReturn().id);
+            _TextureData.Dispose();
         }
         else
         {
@@ -250,10 +252,14 @@ public class HouseList : ZHouseUIPage
                 {
                     UIControl.UIPage.ShowPage<DebugShow>("保存成功");
                 }
+                else
+                {
+                    return;
+                }
      
                 _currentHouseInfo.id = m_housesSyncClass.data[0].id;
                 DataService DataService = new DataService("houselistData.db");
-                string dataStr = "id='" + EscapeSql(_currentHouseInfo.id) + " ',thumbnailPath='" + EscapeSql(_currentHouseInfo.thumbnailPath) + "',fbxPath='" + EscapeSql(_currentHouseInfo.fbxPath) + "',threeDDataPath='" + EscapeSql(_currentHouseInfo.threeDDataPath) + "',sync=1";
+                string dataStr = "id='" + EscapeSql(_currentHouseInfo.id) + "',thumbnailPath='" + EscapeSql(_currentHouseInfo.thumbnailPath) + "',fbxPath='" + EscapeSql(_currentHouseInfo.fbxPath) + "',threeDDataPath='" + EscapeSql(_currentHouseInfo.threeDDataPath) + "',sync=1";
                 string condition = "localthumbnailPath = '" + EscapeSql(_currentHouseInfo.localthumbnailPath) + "'";
                 DataService.UpdateObject<houselistData>(dataStr, condition);
                 DataService.CloseDB();

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient Http = new HttpClient();
         private static readonly System.Collections.Generic.List<Task> inFlight = new System.Collections.Generic.List<Task>();
@@ -53,6 +53,11 @@ namespace UnityEngine
         public string text
         {
             get { return System.Text.Encoding.UTF8.GetString(bytes); }
+        }
+
+        // Holds no native memory: the response is plain managed bytes.
+        public void Dispose()
+        {
         }
 
         public bool isDone
