@@ -100,7 +100,7 @@ public class HouseSnapshoot
     {
         if (HouseHelper.House == null)
         {
-            return new Color[0];
+            return new Color[width * height];
         }
         roomV = new List<Vector3[]>();
         roomOutV = new List<Vector3[]>();
