@@ -179,6 +179,7 @@ public class BeamBaseController : BoundComponentController, IMargin, IOffsetLeng
 
         RoomController room = Singleton<HouseDriver>.Instance.RMgr.Controllers[roomId] as RoomController;
         int index = room.Room.Polygon.Count - 1;
+        float nearestDistance = float.MaxValue;
         for (int i = 0; i < room.Room.Polygon.Count; i++)
         {
             WallBase roomSegment = HouseHelper.FindWall(room.Room.Polygon[index], room.Room.Polygon[i]);
@@ -195,6 +196,8 @@ public class BeamBaseController : BoundComponentController, IMargin, IOffsetLeng
                 {
                     Vector3 temp = new Vector3(result.Point0.x, 0, result.Point0.y);
                     float distance = Vector3.Distance(temp, nearestPoint) - roomSegment.Tickness * 0.5f;
+                    if (distance >= nearestDistance) continue;
+                    nearestDistance = distance;
                     temp = (temp - nearestPoint).normalized * distance + nearestPoint;
                     maxLength = boundComponent.Size.z = distance;
 
@@ -204,7 +207,6 @@ public class BeamBaseController : BoundComponentController, IMargin, IOffsetLeng
                     boundComponentView.Refresh();
                     marginCtrl.CalculateMargin(boundComponent);
                     marginCtrl.SetMarginsRender(boundComponentView.prefab);
-                    break;
                 }
             }
         }

@@ -124,6 +124,7 @@ public class InnerWallController : PillarBaseController, IBoundAlign
         var ray31 = new Segment2(new Vector2(p.x, p.z), new Vector2(p2.x, p2.z));
 
         int lastIdx = ctrl.Room.Polygon.Count - 1;
+        float nearest = 0;
 
         for (int i = 0; i < ctrl.Room.Polygon.Count; i++)
         {
@@ -144,10 +145,14 @@ public class InnerWallController : PillarBaseController, IBoundAlign
             if (Intersection.FindSegment2Segment2(ref ray31, ref lineSegment, out result))
             {
                 var IP = new Vector3(result.Point0.x, 0, result.Point0.y);
-                return Vector3.Distance(IP, p);
+                var dist = Vector3.Distance(IP, p);
+                if (nearest == 0 || dist < nearest)
+                {
+                    nearest = dist;
+                }
             }
         }
-        return 0;
+        return nearest;
     }
 
     public override void SetScaleOffset(Vector3 scaleOffset)
