@@ -15,7 +15,7 @@ public class JoystickControl : MonoBehaviour
     MouseLook playerModelMouseLook;
     public GameObject playerCamera;
     MouseLook playerCameraMouseLook;
-    private float walkSpeedAdd = 0.05f;
+    private float walkSpeedAdd = 0f;
     public bool Smoothing = true;
     private float walkSpeedMax = 0.045f;
     public float walkSpeedMin = 0.001f;
