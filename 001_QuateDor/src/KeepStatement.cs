@@ -570,6 +570,11 @@ public class Draw3D : ZHouseUIPage
     void OnSyncHouseSuccess(string json)
     {
         housesSyncClass hsc = JsonUtility.FromJson<housesSyncClass>(json);
+        if (hsc.data.Count == 0)
+        {
+            OnSyncHouseFail();
+            return;
+        }
         if (hsc.data.Count > 0)
         {
             ShowPage<DebugShow>("保存成功");
