@@ -27,7 +27,7 @@ public class LabelController : IController, IAlign, ISelect, ICreate3D, IEdit, I
         line = Singleton<ResourcesHelper>.Instance.GetLineRenderer();
         line.startWidth = line.endWidth = 0.02f;
         line.loop = false;
-        line.gameObject.layer = 1 << LayerMask.NameToLayer("Default");
+        line.gameObject.layer = LayerMask.NameToLayer("Default");
         line.transform.SetParent(HouseComponentManager.houseComponent2D,false);
         line.material = Singleton<ResourcesHelper>.Instance.ComponentMat();
         line.enabled = true;
