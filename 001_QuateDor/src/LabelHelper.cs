@@ -20,6 +20,10 @@ public class LabelHelper
         roomTextPrefab.text = label;
         if (labels.ContainsKey(id))
         {
+            if (labels[id] && labels[id].gameObject)
+            {
+                MarchingBytes.EasyObjectPool.instance.ReturnObjectToPool(labels[id].gameObject);
+            }
             labels[id] = roomTextPrefab;
         }
         else
