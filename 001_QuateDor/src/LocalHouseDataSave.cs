@@ -190,22 +190,22 @@ public class LocalHouseDataSave : Singleton<LocalHouseDataSave>
         switch (m_fileEnum)
         {
             case FileEnum.Thumbnail:
-                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "thumbnail/" + m_userId + "/" + DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "thumbnail/" + m_userId + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
             case FileEnum.ThreeDData:
-                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "threeDData/" + m_userId + "/" + DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
+                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "threeDData/" + m_userId + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".json");
                 break;
             case FileEnum.CAD:
-                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "cad/" + m_userId + "/" + DateTime.Now.ToString("yyyyMdHHmmss") + ".dxf");
+                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "cad/" + m_userId + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".dxf");
                 break;
             case FileEnum.photo:
-                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "photo/" + m_userId + "/" + DateTime.Now.ToString("yyyyMdHHmmss") + ".jpg");
+                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "photo/" + m_userId + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
                 break;
             case FileEnum.Obj:
-                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "Obj/" + m_userId + "/" + DateTime.Now.ToString("yyyyMdHHmmss") + ".Obj");
+                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "Obj/" + m_userId + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".Obj");
                 break;
             case FileEnum.CopyFigure:
-                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "copyFigure/" + m_userId + "/" + DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+                str = PutObjectClass.PutObject(BytesToStream(m_bytes), "copyFigure/" + m_userId + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
             default:
                 break;
@@ -237,22 +237,22 @@ public class LocalHouseDataSave : Singleton<LocalHouseDataSave>
         switch (m_fileEnum)
         {
             case FileEnum.Thumbnail:
-                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/thumbnail", DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/thumbnail", DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
             case FileEnum.ThreeDData:
-                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/threeDData", DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
+                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/threeDData", DateTime.Now.ToString("yyyyMMddHHmmss") + ".json");
                 break;
             case FileEnum.CAD:
-                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/cad", DateTime.Now.ToString("yyyyMdHHmmss") + ".dxf");
+                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/cad", DateTime.Now.ToString("yyyyMMddHHmmss") + ".dxf");
                 break;
             case FileEnum.photo:
-                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/photo", DateTime.Now.ToString("yyyyMdHHmmss") + ".jpg");
+                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/photo", DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
                 break;
             case FileEnum.Obj:
-                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/obj", DateTime.Now.ToString("yyyyMdHHmmss") + ".obj");
+                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/obj", DateTime.Now.ToString("yyyyMMddHHmmss") + ".obj");
                 break;
             case FileEnum.CopyFigure:
-                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/copyFigure", DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+                str = PutObjectClass.PutLocalObject(m_bytes, saveRootPath + "/ZhouseData/" + m_userId + "/copyFigure", DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
             default:
                 break;
