@@ -81,7 +81,7 @@ public class Login : ZHouseUIPage
         // 判断登录逻辑
 
         // 判断手机号码是否合法
-        if (!IsLegalPhone)
+        if (!IsLegalPhone || gameObject.transform.Find("InputFieldNumber").GetComponent<InputField>().text == string.Empty)
         {
             UIControl.UIPage.ShowPage<DebugShow>(DebugMsg.ReturnDebugMsg(DebugType.Phone));
             return;
@@ -189,6 +189,14 @@ public class Login : ZHouseUIPage
                 UIControl.UIPage.ClosePage<ResetPassWord>();
                 UIControl.UIPage.ShowPage<MainScene>();
             }
+            else if (response.Code == QuateDor.ZHouse.Unity.Http.HttpRequestStates.FAIL)
+            {
+                UIControl.UIPage.ShowPage<DebugShow>("无法连接到网络!");
+            }
+            else
+            {
+                UIControl.UIPage.ShowPage<DebugShow>("请求失败!");
+            }
         });
     }
 
@@ -229,15 +237,30 @@ public class Login : ZHouseUIPage
     //下载用户头像
     void LoadDownHeadportraitPhotoFromOSS(string url, string localPath)
     {
-        WebClient mywebcent = new WebClient();
-        mywebcent.Credentials = CredentialCache.DefaultCredentials;
-        byte[] bt = mywebcent.DownloadData(url);
-        Debug.Log(bt.Length);
-        //写入硬盘
-        FileStream fs = File.Create(localPath);
-        fs.Write(bt, 0, bt.Length);
-        fs.Flush();
-        fs.Close(); //关闭流
+        try
+        {
+            using (WebClient mywebcent = new WebClient())
+            {
+                mywebcent.Credentials = CredentialCache.DefaultCredentials;
+                byte[] bt = mywebcent.DownloadData(url);
+                Debug.Log(bt.Length);
+                //写入硬盘
+                using (FileStream fs = File.Create(localPath))
+                {
+                    fs.Write(bt, 0, bt.Length);
+                    fs.Flush();
+                    fs.Close(); //关闭流
+                }
+            }
+        }
+        catch (WebException e)
+        {
+            Debug.LogWarning(e.Message);
+        }
+        catch (IOException e)
+        {
+            Debug.LogWarning(e.Message);
+        }
 
     }
 

@@ -140,6 +140,7 @@ public class MainScene : ZHouseUIPage
                     Directory.CreateDirectory(Application.persistentDataPath + "/ZhouseData/" + ZHousePlayfabsDataClass.userInfoReturn().id);
                 }
                 LoadDownHeadportraitPhotoFromOSS(userInfo.headPortrait,path);
+                if (File.Exists(path))
                 LoadUserHeadportraitPhoto(path);
             }
         };
@@ -261,6 +262,7 @@ public class MainScene : ZHouseUIPage
     }
     Text DebugText;
     private void LoadDownHeadportraitPhotoFromOSS(string url,string localPath){
+        try{
         WebClient webClient = new WebClient();
         webClient.Credentials = CredentialCache.DefaultCredentials;//获取或设置用于对向 Internet 资源的请求进行身份验证的网络凭据。
         byte[] pageData = webClient.DownloadData(url);
@@ -269,6 +271,9 @@ public class MainScene : ZHouseUIPage
         fs.Write(pageData, 0, pageData.Length);
         fs.Flush();
         fs.Close();
+        }catch(WebException e){
+            Debug.LogWarning(e.Message);
+        }
     }
 
     private void LoadUserHeadportraitPhoto(string Path){
