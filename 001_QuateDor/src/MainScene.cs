@@ -276,13 +276,18 @@ public class MainScene : ZHouseUIPage
         }
     }
 
+    Texture2D _headTexture;
+    Sprite _headSprite;
     private void LoadUserHeadportraitPhoto(string Path){
         byte[] bytes = System.IO.File.ReadAllBytes(Path);
+        if (_headSprite != null) UnityEngine.Object.Destroy(_headSprite);
+        if (_headTexture != null) UnityEngine.Object.Destroy(_headTexture);
         Texture2D texture = new Texture2D(200, 200);
+        _headTexture = texture;
         ImageConversion.LoadImage(texture, bytes);
         texture.Apply();
         gameObject.transform.Find("Personal/Bg/photoBg/HeadPortrait").GetComponent<Image>().sprite =
-        Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+        _headSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 
     }
 
