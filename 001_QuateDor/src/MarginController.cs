@@ -87,6 +87,7 @@ public class MarginController {
                 }
             }
             for (int i = 0; i < vaildIndex.Count; i++) {
+                if (lineRenderers[i] == null) continue;
                 lineRenderers[i].SetPosition(0, margins[vaildIndex[i]].from + new Vector3(0, boundComponent.Center.y, 0));
                 lineRenderers[i].SetPosition(1, margins[vaildIndex[i]].to + new Vector3(0, boundComponent.Center.y, 0));
                 float tX = !prefab.transform.localScale.x.Abs().EqualsWithEpsilonLower(0f) ? 1 /prefab.transform.localScale.x.Abs() :0f;
