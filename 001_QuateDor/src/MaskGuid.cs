@@ -18,7 +18,11 @@ public class MaskGuid : Image, ICanvasRaycastFilter
         {
             return true;
         }
-        return !RectTransformUtility.RectangleContainsScreenPoint(target1, screenPos, eventCamera);
+        if (RectTransformUtility.RectangleContainsScreenPoint(target1, screenPos, eventCamera))
+        {
+            return false;
+        }
+        return null == target2 || !RectTransformUtility.RectangleContainsScreenPoint(target2, screenPos, eventCamera);
 
     }
 
@@ -53,9 +57,10 @@ public class MaskGuid : Image, ICanvasRaycastFilter
     public void SetMask(RectTransform t_target1)
     {
         target1 = t_target1;
+        target2 = null;
 
         Material material = GetComponent<Image>().material;
-        Vector2 pos = t_target1.anchoredPosition;
+        Vector2 pos = GetPos(t_target1.transform);
         Vector4 vector = new Vector4(pos.x, pos.y, t_target1.sizeDelta.x, t_target1.sizeDelta.y);
         material.SetVector("_Mask1", vector);
 
