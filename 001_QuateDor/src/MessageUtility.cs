@@ -307,7 +307,7 @@ public static class MessageUtility
         switch (m_fileEnum)
         {
             case FileEnum.Thumbnail:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/thumbnail", DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/thumbnail", DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
             case FileEnum.ThreeDData:
                 fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/threeDData", DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
