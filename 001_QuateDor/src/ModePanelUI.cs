@@ -91,7 +91,7 @@ public class ModePanelUI : MonoBehaviour
         if (isShow)
         {
             bool isInGroup = false;
-            for (int i = 0; i < group.childCount - 1; i++)
+            for (int i = 0; i < group.childCount; i++)
             {
                 if (RectTransformUtility.RectangleContainsScreenPoint
                 (group.GetChild(i) as RectTransform, Input.mousePosition, UIManager.Instance.UICamera))
