@@ -193,7 +193,7 @@ public class MouseLook : MonoBehaviour
 
             if (once)
             {
-                if (Mathf.Abs(x1 - x) < 0.01f || Mathf.Abs(y1 - y) < 0.01f)
+                if (Mathf.Abs(x1 - x) < 0.01f && Mathf.Abs(y1 - y) < 0.01f)
                 {
                     once = false;
                 }
