@@ -21,6 +21,7 @@ public class MsgManager : MonoBehaviour
     [TextArea(0,10)]
     public string  HouseData=string.Empty;
     bool unityIsStart;
+    bool enterDraw3DFailed;
     void Awake()
     {
         msgFilePath = Application.persistentDataPath + "/msg.txt";
@@ -367,6 +368,12 @@ public class MsgManager : MonoBehaviour
         {   
             MessageUtility.HouseParam = JsonUtility.FromJson<NativeHouseInfo>(message.data);
             yield return StartCoroutine(OpenDraw3D(viewMode));
+            if (enterDraw3DFailed)
+            {
+                SetExitMsg(true);
+                OnBack();
+                yield break;
+            }
             yield return new WaitForFixedUpdate();
             //待办
             if (UIManager.Instance.DrawUI != null)
@@ -380,6 +387,7 @@ public class MsgManager : MonoBehaviour
     /// <param name="type">3d类型</param>
     public IEnumerator OpenDraw3D(ViewMode type)
     {
+        enterDraw3DFailed = false;
         NativeHouseInfo house = MessageUtility.HouseParam;
         houseInfoClass houseDetail = house.houseData;
         MessageUtility.SaveCacheData(house.houseId, house.cacheData);
@@ -392,6 +400,8 @@ public class MsgManager : MonoBehaviour
         catch (Exception e)
         {
             Debug.LogError(e.Message);
+            enterDraw3DFailed = true;
+            yield break;
         }
         yield return new WaitForFixedUpdate();
         EventDispatcher.Trigger("FreshFigureWithData", houseDetail, type);
