@@ -19,6 +19,14 @@ public class MyCompass : MonoBehaviour
 		Input.location.Start();
 		Input.compass.enabled = true;
 	}
+	void OnEnable()
+	{
+		Input.compass.enabled = true;
+	}
+	void OnDisable()
+	{
+		Input.compass.enabled = false;
+	}
 	[HideInInspector]
 	public Quaternion jiantouQuaternion;
 	public Transform jiantou;
