@@ -201,12 +201,12 @@ public class MyHouse : ZHouseUIPage
             UIPage.ShowPage<DebugShow>("无法连接网络");
             return;
         }
-        UIPage.ShowPage<Draw3D>(m_houselistItem);
         if (m_houselistItem.threeDData == null)
         {
             UIPage.ShowPage<DebugShow>("数据损坏");
             return;
         }
+        UIPage.ShowPage<Draw3D>(m_houselistItem);
         if (HouseCacheTool.ExistCache(m_houselistItem.id))
         {
             Control3D.EnterDraw3D(m_houselistItem.threeDData, m_houselistItem.id, m_viewMode);
@@ -257,6 +257,10 @@ public class MyHouse : ZHouseUIPage
                     File.WriteAllText(path + m_houselistItem.id + ".json",strJson);
                 }
                 Control3D.EnterDraw3D(m_houselistItem.threeDData, m_houselistItem.id, mode);
+            }
+            else
+            {
+                UIPage.ShowPage<DebugShow>("无法连接网络");
             }
         }, data);
     }
@@ -328,6 +332,11 @@ public class MyHouse : ZHouseUIPage
                 {
                     UIPage.ShowPage<DebugShow>("保存成功");
                 }
+                else
+                {
+                    UIPage.ShowPage<DebugShow>("无法连接网络");
+                    return;
+                }
                 m_houselistItem.id = housedata.data[0].id;
                 gameObject.transform.Find("ScrollView/Viewport/Content/houseBarBg/UpDate").GetComponent<RawImage>().texture = new ResourceManager("UI/Myhouse").Load<Texture>("N");
                  DataService ds = new DataService("houselistData.db");
@@ -341,6 +350,10 @@ public class MyHouse : ZHouseUIPage
                 string where1 = "localthumbnailPath = '" + EscapeSql(m_houselistItem.localthumbnailPath) + "'";               
                 ds.UpdateObject<houselistData>(fields, where1);
                 ds.CloseDB();
+            }
+            else
+            {
+                UIPage.ShowPage<DebugShow>("无法连接网络");
             }
         });
     }
@@ -388,7 +401,7 @@ public class MyHouse : ZHouseUIPage
         }else
         {
             UIPage.ShowPage<DebugShow>("无法连接网络");
-            yield return null;
+            yield break;
         }
         if (m_houselistItem.fbxPath!=null)
         {
