@@ -14,6 +14,7 @@ public class NewWallView : IDisposable, IClear, IUpdate
 {
     private readonly List<LineRenderer> _singleWallLines;
     private readonly List<GameObject> _singleWallMesh;
+    private readonly List<Material> _wallMats;
 
     private readonly Material _lineMat;
     private readonly Material _outWallMeshMat;
@@ -23,6 +24,7 @@ public class NewWallView : IDisposable, IClear, IUpdate
     {
         _singleWallLines = new List<LineRenderer>();
         _singleWallMesh = new List<GameObject>();
+        _wallMats = new List<Material>();
 
         _lineMat = ResourcesHelper.Instance.OutWall2DMat();
         _outWallMeshMat = new Material(ResourcesHelper.Instance.OutWallMeshMat());
@@ -41,6 +43,12 @@ public class NewWallView : IDisposable, IClear, IUpdate
             ResourcesHelper.Instance.ReturnObjectToPool(item);
         }
         _singleWallMesh.Clear();
+
+        foreach (var mat in _wallMats)
+        {
+            UnityEngine.Object.Destroy(mat);
+        }
+        _wallMats.Clear();
 
         foreach (var item in _singleWallLines)
         {
@@ -104,7 +112,16 @@ public class NewWallView : IDisposable, IClear, IUpdate
             //新墙
             var cube = ResourcesHelper.Instance.GetSingleWallBg();
             Mesh meshObj = cube.GetComponent<MeshFilter>().mesh;
-            Material material = CopyFigure.Instance.OnShowFigure ? ResourcesHelper.Instance.WallMashOnCopymode() : new Material(_outWallMeshMat);
+            Material material;
+            if (CopyFigure.Instance.OnShowFigure)
+            {
+                material = ResourcesHelper.Instance.WallMashOnCopymode();
+            }
+            else
+            {
+                material = new Material(_outWallMeshMat);
+                _wallMats.Add(material);
+            }
             cube.GetComponent<Renderer>().material = material;
             
 
