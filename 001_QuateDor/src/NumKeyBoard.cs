@@ -7,6 +7,7 @@
  * enclosing mark, because every keystroke has already updated the mark.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -47,12 +48,12 @@ public class NumKeyBoard : MonoBehaviour
         float num = 0f;
         // Unparsable text leaves num at zero, and zero readings are ignored. A reading of "1.25"
         // is shown as 1250.
-        float.TryParse(value, out num);
+        float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out num);
         if (num != 0)
         {
-            m_Text.text = (num * 1000).ToString();
-            // m_CurrentValue is not changed here, so later key presses and deletes continue from
-            // the value held before the reading.
+            m_CurrentValue = m_Text.text = (num * 1000).ToString();
+            // m_CurrentValue takes the reading too, so later key presses and deletes continue from
+            // the measured value.
             SetReLoadNumStr();
         }
     }
@@ -208,8 +209,8 @@ public class NumKeyBoard : MonoBehaviour
         {
             if (_DimensionMark[i].GetID == m_id)
             {
-                // Copies the keypad text rather than m_CurrentValue, because the Bluetooth path
-                // sets only the text.
+                // Copies the keypad text, which the Bluetooth path sets along with
+                // m_CurrentValue.
                 _DimensionMark[i].transform.Find("InputField_Button/Text").GetComponent<Text>().text = m_Text.text;
                 break;
             }
