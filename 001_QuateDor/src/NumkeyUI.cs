@@ -266,7 +266,10 @@ public class NumkeyUI : MonoBehaviour
         // margin and label exist only after a suspended-ceiling Display; the checks cover every
         // other case, including the Close call at the end of Start.
         if (margin != null)
+        {
+            Destroy(margin.GetComponent<LineRenderer>().material);
             Destroy(margin);
+        }
         if (label != null)
             Destroy(label.gameObject);
         gameObject.SetActive(false);
@@ -533,7 +536,7 @@ public class NumkeyUI : MonoBehaviour
                     margin.GetComponent<LineRenderer>().SetPosition(0, currentEditSuspend.Prefab().Find("SquareCeiling-right").position);
                     margin.GetComponent<LineRenderer>().SetPosition(1, currentEditSuspend.Prefab().Find("SquareCeiling-right").rotation * new Vector3(0, ((currentEditSuspend.BoundComponent) as Furniture).ChildSizeRight, 0) + currentEditSuspend.Prefab().Find("SquareCeiling-right").position);
                     margin.SetActive(true);
-                    LabelHelper.Update("suspendedlabel", currentEditSuspend.Prefab().Find("SquareCeiling-right").rotation * new Vector3(((currentEditSuspend.BoundComponent) as Furniture).ChildSizeRight / 2, ((currentEditSuspend.BoundComponent) as Furniture).ChildSizeUP / 2, 0) + currentEditSuspend.Prefab().Find("SquareCeiling-right").position - new Vector3(0, Config3D.RoomY));
+                    LabelHelper.Update("suspendedlabel", currentEditSuspend.Prefab().Find("SquareCeiling-right").rotation * new Vector3(((currentEditSuspend.BoundComponent) as Furniture).ChildSizeRight / 2, ((currentEditSuspend.BoundComponent) as Furniture).ChildSizeRight / 2, 0) + currentEditSuspend.Prefab().Find("SquareCeiling-right").position - new Vector3(0, Config3D.RoomY));
                     label.text = inputValue;
                     label.gameObject.SetActive(true);
                     break;
@@ -635,7 +638,8 @@ public class NumkeyUI : MonoBehaviour
         // The offset is typed minus loaded millimetres times 0.001, so changing 2400 to 2700
         // passes 0.3 as offset and 2700 as inputVal.
         float oldValue = float.Parse(oldTapLabel2Value[lastTapIndex]);
-        float inputVal = float.Parse(tapLabel2Value[lastTapIndex]);
+        float inputVal;
+        float.TryParse(tapLabel2Value[lastTapIndex], out inputVal);
         float value = (inputVal - oldValue) * 0.001f;
         Execute(value, inputVal);
         // Reloads both maps from the edit, so the next Ok measures from the values just applied.
@@ -653,9 +657,8 @@ public class NumkeyUI : MonoBehaviour
                 if(tapcount>2)
                 {
                     float temp = scrollRect.horizontalNormalizedPosition;
-                    if (temp > 0.95f)
-                        return;
                     float valueoffset = 3f / tapLabel2Value.Count;
+                    if (temp <= 0.95f)
                     DOTween.To(v =>
                     {
                         scrollRect.horizontalNormalizedPosition = v;
