@@ -40,8 +40,17 @@ public class OpenWindowsPropertices : MonoBehaviour
         this.max = max;
         if (value >= max)
         {
+            int old = value;
             value = Mathf.Clamp(value, min, max);
             add.interactable = false;
+            if (value != old)
+            {
+                valueText.text = value.ToString();
+                if (ValueCallback != null)
+                {
+                    ValueCallback(value);
+                }
+            }
         }
         else
         {
