@@ -135,6 +135,7 @@ public class PavingController : FurnitureController, IPavingLength, IPavingWidth
             {
                 line.SetPositions(new Vector3[] { });
                 MarchingBytes.EasyObjectPool.instance.ReturnObjectToPool(line.gameObject);
+                line = null;
             }
         }
     }
