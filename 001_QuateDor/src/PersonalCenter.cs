@@ -96,7 +96,19 @@ public class PersonalCenter : ZHouseUIPage
     public override void Hide()
     {
         base.Hide();
+        ReleaseHeadportraitPhoto();
         GameObject.Destroy(gameObject);
+    }
+
+    private Texture2D headTexture;
+    private Sprite headSprite;
+
+    private void ReleaseHeadportraitPhoto()
+    {
+        if (headSprite != null) GameObject.Destroy(headSprite);
+        if (headTexture != null) GameObject.Destroy(headTexture);
+        headSprite = null;
+        headTexture = null;
     }
 
     private void LoadUserHeadportraitPhoto(string Path) {
@@ -105,6 +117,10 @@ public class PersonalCenter : ZHouseUIPage
         Texture2D texture = new Texture2D(200, 200);
         texture.LoadImage(pix);
         texture.Apply();
-        gameObject.transform.Find("GetPhotoTypeBtn/HeadPortrait_Image").GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+        gameObject.transform.Find("GetPhotoTypeBtn/HeadPortrait_Image").GetComponent<Image>().sprite = sprite;
+        ReleaseHeadportraitPhoto();
+        headTexture = texture;
+        headSprite = sprite;
     }
 }
