@@ -21,6 +21,7 @@ public class PerspectiveHandPaintedUI : MonoBehaviour
     private Image RotateCameraUI;
     private Button PreviewBtn;
     private RawImage PreviewTexture;
+    private RenderTexture previewRenderTexture;
     private Text PreviewText;
 
     private CanvasGroup GesturesDiagramUI;
@@ -287,7 +288,7 @@ public class PerspectiveHandPaintedUI : MonoBehaviour
     private void RotateCamera (GameObject go)
     {
         Vector2 from = CameraHandleUI.anchoredPosition;
-        from = new Vector2(from.x * (Screen.width / HouseDrawingModel.FitResolution.x), from.y * (Screen.height / HouseDrawingModel.FitResolution.y));
+        from = new Vector2(from.x * (Screen.width / HouseDrawingModel.DevelopingResolution.x), from.y * (Screen.height / HouseDrawingModel.FitResolution.y));
         Vector3 normalized = ((Vector2)Input.mousePosition - from).normalized;
         float ex = MathHelper.Angle_360(Vector3.up, normalized);
         SetCameraHandleUIAngles(new Vector3(0, 0, ex));
@@ -408,6 +409,12 @@ public class PerspectiveHandPaintedUI : MonoBehaviour
 
     private void SetPreviewTexture(Texture texture)
     {
+        if (previewRenderTexture != null && previewRenderTexture != texture)
+        {
+            previewRenderTexture.Release();
+            Destroy(previewRenderTexture);
+        }
+        previewRenderTexture = texture as RenderTexture;
         PreviewTexture.texture = texture;
     }
 

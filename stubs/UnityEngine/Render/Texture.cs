@@ -39,6 +39,11 @@ namespace UnityEngine
 
         public static RenderTexture active { get; set; }
         public int antiAliasing { get; set; } = 1;
+
+        // Nothing is rendered, so there is no surface to free.
+        public void Release()
+        {
+        }
     }
 
     public sealed class Texture2D : Texture
