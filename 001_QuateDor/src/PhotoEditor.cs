@@ -208,7 +208,7 @@ public class PhotoEditor : MonoBehaviour
 		RenderTexture.active = null;
 		Destroy(renderTexture);
 		Resources.UnloadUnusedAssets();
-		string filename = System.DateTime.Now.ToString("yyyyMdHHmmss") + "PhotoThumbnail.png";
+		string filename = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "PhotoThumbnail.png";
 		string path = Application.persistentDataPath + "/" + filename;
 
 		if (System.IO.File.Exists(path))
@@ -341,6 +341,7 @@ public class PhotoEditor : MonoBehaviour
 				trigger.triggers.Add(entryEnd);
 			}
 			//绑定退出纹理标记面板
+			m_TextureMarkPanel.transform.Find("Close_Button").GetComponent<Button>().onClick.RemoveListener(OnCloseTextureMarkPanelClick);
 			m_TextureMarkPanel.transform.Find("Close_Button").GetComponent<Button>().onClick.AddListener(OnCloseTextureMarkPanelClick);
 		}
 	}
@@ -387,6 +388,10 @@ public class PhotoEditor : MonoBehaviour
 		{
 			Resources.UnloadUnusedAssets();
 			StartCoroutine(SetMarkTypeFlag(MarkTypeFlag.dimension));
+		}
+		else
+		{
+			StartCoroutine(SetMarkTypeFlag(MarkTypeFlag.none));
 		}
 	}
 	#endregion
