@@ -73,6 +73,12 @@ public class PhotoEditor_Panel : ZHouseUIPage
 		{
 			texture = www.texture;
 		}
+
+		if(gameObject == null)
+		{
+			NativeInterface.ShowNativeLoading(false);
+			yield break;
+		}
 			
 		if(markdata.markData == null)
 		{
