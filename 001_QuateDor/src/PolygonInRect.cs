@@ -92,9 +92,9 @@ public class PolygonInRect
 
     private static void Pre()
     {
-        for (int i = 0; i < hCeil; i++)
+        for (int i = 1; i < hCeil; i++)
         {
-            for (int j = 1; j < wCeil; j++)
+            for (int j = 0; j < wCeil; j++)
             {
                 if (matrix[j, i] == 1 && matrix[j, i - 1] != 0)
                 {
@@ -181,6 +181,7 @@ public class PolygonInRect
     private static void getMax()
     {
         int final_max = 0;
+        indexW = null;
 
         for (int itr_y = 0; itr_y < hCeil; itr_y++)
         {
