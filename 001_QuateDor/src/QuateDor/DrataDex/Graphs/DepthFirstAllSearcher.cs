@@ -304,7 +304,7 @@ namespace QuateDor.DrataDex.Graphs
             
             passTestPaths.Add(allPathsOfVecs[0]);
             passTestPathsInPoint.Add(allPathsOfInPoints[0]);
-            for (int i = 1; i < allPathsOfVecs.Count; i++)
+            for (int i = 1; i < allPathsOfVecs.Count && passTestPaths.Count < pathCount; i++)
             {
                 bool canUse = true;
                 Vector3[] curPath = allPathsOfVecs[i];
