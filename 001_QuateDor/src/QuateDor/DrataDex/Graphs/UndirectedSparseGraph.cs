@@ -177,6 +177,10 @@ namespace QuateDor.DrataDex.Graphs
             // Drops the vertex's own list, then strips the vertex from every other list, taking
             // one off edgesCount for each list it appears in, so each incident edge is counted off
             // once.
+            if (adjacencyList.Get(vertex).Contains(vertex))
+            {
+                --edgesCount;
+            }
             adjacencyList.Remove(vertex);
             foreach (var adjList in adjacencyList)
             {
@@ -184,6 +188,14 @@ namespace QuateDor.DrataDex.Graphs
                 {
                     adjList.Value.Remove(vertex);
                     --edgesCount;
+                }
+            }
+            if (firstInsertedNode == vertex)
+            {
+                foreach (var key in adjacencyList.Keys)
+                {
+                    firstInsertedNode = key;
+                    break;
                 }
             }
             return true;
