@@ -52,7 +52,33 @@ namespace QuateDor.DrataDex.Graphs
             {
                 return 0;
             }
-            return -1;
+            if (other == null)
+            {
+                return 1;
+            }
+            bool swap = CompareVector(Source, Destination) > 0;
+            bool otherSwap = CompareVector(other.Source, other.Destination) > 0;
+            int c = CompareVector(swap ? Destination : Source, otherSwap ? other.Destination : other.Source);
+            if (c != 0)
+            {
+                return c;
+            }
+            return CompareVector(swap ? Source : Destination, otherSwap ? other.Source : other.Destination);
+        }
+
+        private static int CompareVector(Vector3 a, Vector3 b)
+        {
+            int c = a.x.CompareTo(b.x);
+            if (c != 0)
+            {
+                return c;
+            }
+            c = a.y.CompareTo(b.y);
+            if (c != 0)
+            {
+                return c;
+            }
+            return a.z.CompareTo(b.z);
         }
     }
 }
