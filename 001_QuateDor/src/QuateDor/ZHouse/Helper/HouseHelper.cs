@@ -825,7 +825,7 @@ namespace QuateDor.ZHouse.Helper
                     roomId.Add(room.Id);
                 }
             }
-            return false;
+            return roomId.Count > 0;
         }
 
         /// <summary>
