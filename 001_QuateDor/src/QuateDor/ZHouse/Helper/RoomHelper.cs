@@ -222,6 +222,7 @@ namespace QuateDor.ZHouse.Helper
                            {
                                 verticalVector = (v.P - lessPointWall[lessPointWall.Count - 1].vertex.P).GetF3Vector3().normalized;
                                 lessPointWall[lessPointWall.Count - 1] = curDPoint;
+                                preDPoint = curDPoint;
                                 skiped = true;
                            }
                         }
