@@ -34,6 +34,7 @@ namespace QuateDor.ZHouse.Models
                 bBase.AlignId = string.Copy(AlignId);
             }
             bBase.Axis = Axis;
+            bBase.Distance2Floor = Distance2Floor;
             return bBase;
         }
     }
