@@ -130,7 +130,7 @@ namespace QuateDor.ZHouse.Models
         {
             get
             {
-                if (BoundsCenterSideForEnterDoor.Equals(Vector3.zero))
+                if (!BoundsCenterSideForEnterDoor.Equals(Vector3.zero))
                 {
                     return BoundsCenterSideForEnterDoor;
                 }
@@ -273,6 +273,7 @@ namespace QuateDor.ZHouse.Models
                 case ComponentEnum.WeakElectricBox:
                 case ComponentEnum.AirConditioner:
                 case ComponentEnum.EntranceGuard:
+                case ComponentEnum.Switch:
                 case ComponentEnum.Socket:
                 case ComponentEnum.GasMeter:
                 case ComponentEnum.UpperWaterInlet:
@@ -306,6 +307,9 @@ namespace QuateDor.ZHouse.Models
                     centerOnWall = _center - _tempResult;
                 }
                     break;
+                case ComponentEnum.Cylinder:
+                case ComponentEnum.GroundHole:
+                case ComponentEnum.Floor:
                 case ComponentEnum.PillarBase:
                 {
                     if (string.IsNullOrEmpty(AlignId)) _tempResult = Vector3.zero;
@@ -567,6 +571,7 @@ namespace QuateDor.ZHouse.Models
             }
 
             component.Axis = Axis;
+            component.CalculateBounds();
             return component;
         }
 
