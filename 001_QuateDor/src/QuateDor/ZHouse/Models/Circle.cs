@@ -74,7 +74,7 @@ public class Circle
     {
         for (int i = 0; i < 360; i += 2)
         {
-            float t = i / (2 * Mathf.PI);
+            float t = i * Mathf.Deg2Rad;
             DebugHelper.Instance.CreatePoint(Eval(t));
         }
     }
