@@ -113,9 +113,12 @@ namespace QuateDor.ZHouse.Models
             {
                 var alignWall = HouseHelper.House.FindCurrentLevelWall(AlignId);
                 var tmpV3 = (alignWall.V1.P + alignWall.V2.P) * 0.5f;
+                var deep = Vector3.Dot(V3 - GetOrigin(), GetCrossDirection());
                 V1 = tmpV3 + (V1 - tmpV3).normalized * length * 0.5f;
    
                 V2 = tmpV3 + (V2 - tmpV3).normalized * length * 0.5f;
+                CalculateDefaultP3(deep);
+                CalculatePoints();
             }
         }
         /// <summary>
@@ -131,6 +134,7 @@ namespace QuateDor.ZHouse.Models
             {
                 points[i] += offset;
             }
+            CalculateCenter();
         }
         /// <summary>
         /// 计算V3变换过来的初始距离
@@ -203,6 +207,10 @@ namespace QuateDor.ZHouse.Models
             var tempId = string.Copy(Id);
             var clone = new CurveWall(tempId, V1, V2);
             clone.V3 = V3;
+            clone.Tickness = Tickness;
+            clone.Height = Height;
+            clone.currentDeepV3 = currentDeepV3;
+            clone.CalculatePoints();
             if (!string.IsNullOrEmpty(AlignId))
             {
                 clone.AlignId = string.Copy(AlignId);
