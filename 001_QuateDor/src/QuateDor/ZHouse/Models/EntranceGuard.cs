@@ -24,6 +24,7 @@ namespace QuateDor.ZHouse.Models
                 clone.AlignId = string.Copy(AlignId);
             }
             clone.Axis = Axis;
+            clone.Distance2Floor = Distance2Floor;
             return clone;
         }
     }
