@@ -235,8 +235,8 @@ namespace QuateDor.ZHouse.Models
         public Template2<Vector3> GetCanSeeWallByEye(Vector3 eye)
         {
             var arr = GetBoundPoints();
-            var w1 = new Template2<Vector3>(arr[0], arr[1]);
-            var w2 = new Template2<Vector3>(arr[2], arr[3]);
+            var w1 = new Template2<Vector3>(arr[0], arr[3]);
+            var w2 = new Template2<Vector3>(arr[1], arr[2]);
 
             var w1dis = MathHelper.DisPoint2Line(eye, w1.v1, w1.v2);
             var w2dis = MathHelper.DisPoint2Line(eye, w2.v1, w2.v2);
