@@ -20,6 +20,7 @@ namespace QuateDor.ZHouse.Models
             var tmp = string.Copy(Id);
             spFloor.Id = tmp;
             spFloor.Type = Type;
+            spFloor.Distance2Floor = Distance2Floor;
             spFloor.Center = Center;
             spFloor.Size = Size;
             if (!string.IsNullOrEmpty(AlignId)) spFloor.AlignId = string.Copy(AlignId);
