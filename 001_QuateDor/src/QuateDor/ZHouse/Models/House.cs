@@ -377,6 +377,7 @@ namespace QuateDor.ZHouse.Models
             house.RotationCompass = RotationCompass;
 
             foreach (var level in Levels) house.Levels.Add((Level) level.Clone());
+            house.index = index;
 
             return house;
         }
