@@ -188,7 +188,7 @@ namespace QuateDor.ZHouse.Models
                         // cure
                         if (i == 0)
                         {
-                            tempPoints.Add(points[i] + nextVOffsetVector * offsets[prev]);
+                            tempPoints.Add(points[i] + nextVOffsetVector * offsets[i]);
                         }
                         else if (i == points.Length - 1)
                         {
@@ -242,7 +242,7 @@ namespace QuateDor.ZHouse.Models
                 else
                 {
                     float cross = prevVector.x * nextVector.y - prevVector.y * nextVector.x;
-                    if (cross == 0)
+                    if (cross.EqualsWithEpsilonLower(0))
                     {
                         if (offsets[prev] == offsets[i])
                         {
@@ -313,7 +313,7 @@ namespace QuateDor.ZHouse.Models
                 else
                 {
                     float cross = prevVector.x * nextVector.y - prevVector.y * nextVector.x;
-                    if (cross == 0)
+                    if (cross.EqualsWithEpsilonLower(0))
                     {
                         if (offsets[prev] == offsets[i])
                         {
