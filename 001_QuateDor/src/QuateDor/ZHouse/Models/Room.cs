@@ -294,6 +294,9 @@ namespace QuateDor.ZHouse.Models
                                     inOffset[l] = -curveWall.Tickness * 0.5f - 0.001f; //为解决，在绘制两段圆弧墙的中间与水平的交界处出现第三种颜色的错误
                                 }
                             }
+                            else {
+                                continue;
+                            }
                         }
 
                         //修BUG
@@ -386,7 +389,7 @@ namespace QuateDor.ZHouse.Models
                     }
                     else {
                         for (var index = curveWall.points.Length - 1; index >= 0; index--) {
-                            curveWallPoints[index] = curveWall.points[index];
+                            curveWallPoints[curveWall.points.Length - 1 - index] = curveWall.points[index];
                             _outOffset[index] = curveWall.Tickness * 0.5f; //为什么这里不用-1，而墙的偏移只有一边要用-1
                             _inOffset[index] = -curveWall.Tickness * 0.5f - 0.001f; //为解决，在绘制两段圆弧墙的中间与水平的交界处出现第三种颜色的错误
                         }
@@ -468,6 +471,9 @@ namespace QuateDor.ZHouse.Models
             List<float> inner = new List<float>();
             List<LessPointWall> lessPointWalls = Helper.RoomHelper.FindIWallNoCrossSpiltPointWall(Vertex);
             if (lessPointWalls.Count < 1) return;
+            CurveWallPolygon.Clear();
+            inCurveOffset.Clear();
+            outCurveOffset.Clear();
             SetCureWallPoints(lessPointWalls);
             var cureWallWithOutCurveDataList = FillCurveWallPointsWithLPWall(lessPointWalls, ref outer, ref inner);
             if (cureWallWithOutCurveDataList.Count >= 3) {
