@@ -36,6 +36,7 @@ namespace QuateDor.ZHouse.Models
             }
 
             component.Axis = Axis;
+            component.Distance2Floor = Distance2Floor;
             return component;
         }
     }

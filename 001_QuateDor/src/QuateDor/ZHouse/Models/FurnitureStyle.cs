@@ -38,9 +38,8 @@ namespace QuateDor.ZHouse.Models
 
         public override object Clone()
         {
-            // The copy is built through the parameterless constructor, so its Distance2Floor comes
-            // from the current componentid's template, not from this object. The fields set below
-            // overwrite the rest.
+            // The copy is built through the parameterless constructor, which reads the current
+            // componentid's template; the fields set below overwrite those defaults.
             var fur = new FurnitureStyle();
             var id = string.Copy(Id);
             fur.Id = id;
@@ -52,6 +51,7 @@ namespace QuateDor.ZHouse.Models
                 fur.AlignId = string.Copy(AlignId);
             }
             fur.Axis = Axis;
+            fur.Distance2Floor = Distance2Floor;
             return fur;
         }
 

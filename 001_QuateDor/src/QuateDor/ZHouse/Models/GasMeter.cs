@@ -23,6 +23,7 @@ namespace QuateDor.ZHouse.Models
             spGasMeter.Size = Size;
             if (!string.IsNullOrEmpty(AlignId)) spGasMeter.AlignId = string.Copy(AlignId);
             spGasMeter.Axis = Axis;
+            spGasMeter.Distance2Floor = Distance2Floor;
             return spGasMeter;
         }
     }

@@ -23,6 +23,7 @@ namespace QuateDor.ZHouse.Models
                 newRadiator.AlignId = string.Copy(AlignId);
             }
             newRadiator.Axis = this.Axis;
+            newRadiator.Distance2Floor = this.Distance2Floor;
             return newRadiator;
         }
     }

@@ -28,6 +28,7 @@ namespace QuateDor.ZHouse.Models
                 socket.AlignId = string.Copy(AlignId);
             }
             socket.Axis = Axis;
+            socket.Distance2Floor = Distance2Floor;
             return socket;
         }
     }

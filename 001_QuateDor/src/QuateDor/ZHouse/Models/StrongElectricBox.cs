@@ -28,6 +28,7 @@ namespace QuateDor.ZHouse.Models
                 eBox.AlignId = string.Copy(AlignId);
             }
             eBox.Axis = Axis;
+            eBox.Distance2Floor = Distance2Floor;
             return eBox;
         }
     }

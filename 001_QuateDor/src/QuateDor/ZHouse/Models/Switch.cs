@@ -28,6 +28,7 @@ namespace QuateDor.ZHouse.Models
                 sw.AlignId = string.Copy(AlignId);
             }
             sw.Axis = Axis;
+            sw.Distance2Floor = Distance2Floor;
             return sw;
         }
     }

@@ -24,6 +24,7 @@ namespace QuateDor.ZHouse.Models
             }
 
             result.Axis = Axis;
+            result.Distance2Floor = Distance2Floor;
             return result;
         }
 

@@ -26,6 +26,7 @@ namespace QuateDor.ZHouse.Models
                 result.AlignId = string.Copy(AlignId);
             }
             result.Axis = Axis;
+            result.Distance2Floor = Distance2Floor;
             return result;
         }
     }
