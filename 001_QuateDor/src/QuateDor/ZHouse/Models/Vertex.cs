@@ -109,7 +109,7 @@ namespace QuateDor.ZHouse.Models
             {
                 id = string.Copy(Id);
             }
-            return new Vertex(id, P);
+            return new Vertex(id, P, vertexEnum);
         }
     }
 }
