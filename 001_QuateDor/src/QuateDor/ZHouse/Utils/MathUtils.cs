@@ -35,6 +35,8 @@ namespace QuateDor.ZHouse.Utils
             var result = (int)Math.Round(value * 1000f);
             if (round)
             {
+                var sign = result < 0 ? -1 : 1;
+                result *= sign;
                 var modu = result % 10;
                 //考虑到正负问题，反向计算
                 var changeValue = 10 - modu;
@@ -51,6 +53,7 @@ namespace QuateDor.ZHouse.Utils
                 {
                     result += changeValue - 5;
                 }
+                result *= sign;
             }
             return result;
         }
