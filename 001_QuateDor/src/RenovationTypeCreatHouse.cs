@@ -18,11 +18,11 @@ public class RenovationTypeCreatHouse : ZHouseUIPage
 
     public override void Awake(GameObject go)
     {
-        gameObject.transform.Find("OffBtn").GetComponent<Button>().onClick.AddListener(delegate {
+        gameObject.transform.Find("Bg/OffBtn").GetComponent<Button>().onClick.AddListener(delegate {
             UIControl.UIPage.ClosePage();
         });
 
-        gameObject.transform.Find("SureBtn").GetComponent<Button>().onClick.AddListener(delegate {
+        gameObject.transform.Find("Bg/SureBtn").GetComponent<Button>().onClick.AddListener(delegate {
             Sure();
         });
     }
@@ -49,9 +49,9 @@ public class RenovationTypeCreatHouse : ZHouseUIPage
 
     private void Sure()
     {
-        int bedIndex = (int)((transform.Find("BedScroll/Content").localPosition.y - 350) / 70);
-        int liveIndex = (int)((transform.Find("LiveScroll/Content").localPosition.y - 350) / 70);
-        int tolletIndex = (int)((transform.Find("tolletScroll/Content").localPosition.y - 350) / 70);
+        int bedIndex = (int)((transform.Find("Bg/BedScroll/Content").localPosition.y - 350) / 70);
+        int liveIndex = (int)((transform.Find("Bg/LiveScroll/Content").localPosition.y - 350) / 70);
+        int tolletIndex = (int)((transform.Find("Bg/tolletScroll/Content").localPosition.y - 350) / 70);
 
         HouseRenvotion.houseType = customerSub.ReturnBenRoom(bedIndex,CustomerReturnType.BedRoom) + customerSub.ReturnBenRoom(liveIndex,CustomerReturnType.liveRoom) + customerSub.ReturnBenRoom(tolletIndex,CustomerReturnType.Tollet);
         Debug.Log(HouseRenvotion.houseType);
