@@ -71,6 +71,7 @@ public class RoomController : IController, IDraw2D, ISize2D, ISelect, IEdit, ILa
         DestroyLabel();
         Destroy2DSize();
         GameObject.Destroy(plane.gameObject);
+        GameObject.Destroy(mesh);
 
         EventDispatcher.RemoveListener<Vector3, Vector3, Vector3, Vector3>("SpiltWall", SpiltWall); // 墙体分割
         EventDispatcher.RemoveListener<Vector3, Vector3>("CombineWall", CombineWall);
@@ -252,6 +253,7 @@ public class RoomController : IController, IDraw2D, ISize2D, ISelect, IEdit, ILa
             {
                 if ((CopyFigure.Instance.OnShowFigure) && (CopyFigure.Instance.GetFigureState() == true))
                 {
+                    label.color = Config3D.RoomLabelColor;
                     plane.material = Singleton<ResourcesHelper>.Instance.RoomMashOnCopyMode();
                 }
                 else
