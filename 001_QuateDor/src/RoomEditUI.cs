@@ -247,7 +247,7 @@ public class RoomEditUI : MonoBehaviour
         List<string> roomName = new List<string>();
         foreach (var room in rooms)
         {
-            if (room.Name.Contains(name))
+            if (IsSameNameGroup(room.Name, name))
             {
                 roomName.Add(room.Name);
             }
@@ -276,6 +276,18 @@ public class RoomEditUI : MonoBehaviour
 
 
         return m_name;
+    }
+
+    // 房间名字是否为name本身或name加数字后缀
+    private static bool IsSameNameGroup(string roomName, string name)
+    {
+        if (roomName == name) { return true; }
+        if (roomName.Length <= name.Length || !roomName.StartsWith(name, System.StringComparison.Ordinal)) { return false; }
+        for (int i = name.Length; i < roomName.Length; i++)
+        {
+            if (!char.IsDigit(roomName[i])) { return false; }
+        }
+        return true;
     }
 
     public void SetRoomController(RoomController controller)
