@@ -11,6 +11,7 @@ public class RotateGesture
 {
     private List<Vector3> touch1Position = new List<Vector3>(200);
     private List<Vector3> touch2Position = new List<Vector3>(200);
+    private int iUpperFingerId = -1;
 
     public Action<bool> RotateAct;
 
@@ -23,14 +24,18 @@ public class RotateGesture
 
             Vector2 v2TouchPositionA = iTouchA.position;
             Vector2 v2TouchPositionB = iTouchB.position;
-            // Swaps the touches so iTouchA is always the higher finger on screen, which keeps each
-            // list tied to one finger whatever the touch order.
-            if (v2TouchPositionA.y < v2TouchPositionB.y)
+            // Swaps the touches so iTouchA is always the finger that was higher when sampling began,
+            // tracked by fingerId, which keeps each list tied to one finger whatever the touch order.
+            bool bSwap = touch1Position.Count == 0
+                ? v2TouchPositionA.y < v2TouchPositionB.y
+                : iTouchA.fingerId != iUpperFingerId;
+            if (bSwap)
             {
                 var iTmp = iTouchA;
                 iTouchA = iTouchB;
                 iTouchB = iTmp;
             }
+            iUpperFingerId = iTouchA.fingerId;
             if(iTouchA.phase == TouchPhase.Moved && iTouchB.phase == TouchPhase.Moved)
             {
                 AddTouchPosition(ref touch1Position, iTouchA.position);
