@@ -451,6 +451,7 @@ public class SelectHelper
                 {
                     break;
                 }
+                temp = null;
             }
             if (temp != null)
             {
@@ -462,9 +463,9 @@ public class SelectHelper
                 {
                     if (!temp.Equals(currentFurniture))
                     {
-                        if (temp is ISelect3D)
+                        if (currentFurniture is ISelect3D)
                         {
-                            (temp as ISelect3D).DeSelect3D();
+                            (currentFurniture as ISelect3D).DeSelect3D();
                         }
                         currentFurniture = temp;
                     }
