@@ -44,6 +44,10 @@ public class SelectLineHelper : Singleton<SelectLineHelper>
             }
             boundSelectLines = null;
         }
+        if (goMesh)
+        {
+            Object.Destroy(goMesh);
+        }
         if (go)
         {
             Object.Destroy(go);
