@@ -289,6 +289,7 @@ public class SelectLockManager : MonoBehaviour
         }
         else
         {
+            SetButtonEnable(false);
             _lockBut.GetComponent<Image>().sprite = closesprite;
             _unLockImage.GetComponent<Image>().sprite = closesprite;
         }
