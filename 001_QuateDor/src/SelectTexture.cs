@@ -160,8 +160,8 @@ public class SelectTexture : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the editor and then the Loading page; Loading is closed only on the branch that
-    /// broadcasts the texture.
+    /// Shows the editor and then the Loading page; Loading is closed when the load ends, and the
+    /// texture is broadcast only when it loaded without error.
     /// </summary>
     IEnumerator LoadImage(string imagePath)
     {
@@ -172,7 +172,7 @@ public class SelectTexture : MonoBehaviour
 
         yield return loadImage;
 
-        if (loadImage.isDone)
+        if (loadImage.isDone && string.IsNullOrEmpty(loadImage.error))
         {
             m_Texture = loadImage.texture;
             UIControl.UIPage.ClosePage<Loading>();
@@ -182,6 +182,7 @@ public class SelectTexture : MonoBehaviour
         }
         else
         {
+            UIControl.UIPage.ClosePage<Loading>();
             Debug.LogError("LoadImage>>>www.error:" + loadImage.error);
         }
     }
