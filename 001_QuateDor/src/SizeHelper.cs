@@ -49,9 +49,16 @@ public class SizeHelper
             midPoint = new Ray(midPoint, direction).GetPoint(offset);
         }
         text.transform.parent.position = midPoint;
-        text.transform.parent.rotation = Quaternion.Euler(0, 0, GetAngle(v1, v2));
+        text.transform.parent.rotation = Quaternion.Euler(0, 0, GetFacadeAngle(v1, v2));
         facadeSizes[id] = gameObject;
         return text;
+    }
+    private static float GetFacadeAngle(Vector3 v1, Vector3 v2)
+    {
+        float angle = Mathf.Atan2(v2.y - v1.y, v2.x - v1.x) * Mathf.Rad2Deg;
+        if (angle > 90f) angle -= 180f;
+        else if (angle <= -90f) angle += 180f;
+        return angle;
     }
     /// <summary>
     /// 销毁立面文本
