@@ -159,7 +159,8 @@ public class SuspendedCeilingView : BoundComponentView, IDrawIcon
 
         float _x = boundComponent.Size.x - (boundComponent as Furniture).ChildSizeRight;
         float _3largex = _x - (boundComponent as Furniture).ChildSizeLeft;
-        Vector3 _3largepos = SuspendedCeilingChildIcon.transform.localRotation * new Vector3((boundComponent as Furniture).ChildSizeLeft - ((boundComponent as Furniture).ChildSizeLeft + (boundComponent as Furniture).ChildSizeRight) / 2, 0.1f, ((boundComponent as Furniture).ChildSizeUP + (boundComponent as Furniture).ChildSizeDown) / 2 - (boundComponent as Furniture).ChildSizeUP)
+        SuspendedCeilingChildIcon.transform.rotation = SuspendedCeilingIcon.transform.rotation;
+        Vector3 _3largepos = SuspendedCeilingChildIcon.transform.rotation * new Vector3((boundComponent as Furniture).ChildSizeLeft - ((boundComponent as Furniture).ChildSizeLeft + (boundComponent as Furniture).ChildSizeRight) / 2, 0.1f, ((boundComponent as Furniture).ChildSizeUP + (boundComponent as Furniture).ChildSizeDown) / 2 - (boundComponent as Furniture).ChildSizeUP)
             + SuspendedCeilingIcon.transform.position;
         SuspendedCeilingChildIcon.transform.localPosition = _3largepos;
         SuspendedCeilingChildIcon.transform.localScale = new Vector3(_3largex, SuspendedCeilingChildIcon.transform.localScale.y, _3largez);
