@@ -18,6 +18,10 @@ public class SuspendedHandleUI : MonoBehaviour
         EventDispatcher.AddListener<bool>("SuspendedHandle", ShowUI);
         gameObject.SetActive(false);
     }
+    void OnDestroy()
+    {
+        EventDispatcher.RemoveListener<bool>("SuspendedHandle", ShowUI);
+    }
     public void ButConfirm(GameObject go)
     {
         SuspendedCeilingController myController;
