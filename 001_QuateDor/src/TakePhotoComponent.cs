@@ -146,7 +146,7 @@ public class TakePhotoComponent : MonoBehaviour
 		UIPage.ShowPage<Loading>();
 		WWW www = new WWW(imagePath);
 		yield return www;
-		if (www.isDone)
+		if (string.IsNullOrEmpty(www.error))
 		{
 			m_Texture = www.texture;
 			yield return ScaleTexture();
@@ -157,6 +157,7 @@ public class TakePhotoComponent : MonoBehaviour
 		}
 		else
 		{
+			UIPage.ClosePage<Loading>();
 			Debug.LogError("LoadImage>>>www.error:" + www.error);
         }
 	}
@@ -193,7 +194,9 @@ public class TakePhotoComponent : MonoBehaviour
 			}
 		}
 		heightTexture2D.Apply();
+		Texture2D sourceTexture = m_Texture;
 		m_Texture = heightTexture2D;
+		Destroy(sourceTexture);
 		yield break;
 	}
 
