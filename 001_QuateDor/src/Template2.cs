@@ -28,7 +28,7 @@ public class Template2<T> : IEquatable<Template2<T>>
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (v1 == null ? 0 : v1.GetHashCode()) ^ (v2 == null ? 0 : v2.GetHashCode());
     }
 
     public override string ToString()
