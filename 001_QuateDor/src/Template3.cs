@@ -22,6 +22,13 @@ public class Template3<T> : IEquatable<Template3<T>>
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        unchecked
+        {
+            int h = 17;
+            h = h * 31 + (v1 == null ? 0 : v1.GetHashCode());
+            h = h * 31 + (v2 == null ? 0 : v2.GetHashCode());
+            h = h * 31 + (v3 == null ? 0 : v3.GetHashCode());
+            return h;
+        }
     }
 }
