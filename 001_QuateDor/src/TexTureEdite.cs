@@ -161,6 +161,7 @@ public class TexTureEdite : ZHouseUIPage
             var tex = data as Texture2D;
             ResetTarGetState(true);
             FitScreen(tex);
+            sizeToRevise = targetTexture.sizeDelta;
         }
         // Draws the scale guide for the current door length, which is 900 mm on a fresh page.
         FreshMaskSize(inputNumstr);
@@ -252,11 +253,11 @@ public class TexTureEdite : ZHouseUIPage
         scaleOnMirro = isclick ? -1 : 1;
         if (isTextureRotat)
         {
-            targetTexture.localScale = new Vector3(targetTexture.localScale.x, scaleOnMirro, targetTexture.localScale.z);
+            targetTexture.localScale = new Vector3(1, scaleOnMirro, targetTexture.localScale.z);
         }
         else
         {
-            targetTexture.localScale = new Vector3(scaleOnMirro, targetTexture.localScale.y, targetTexture.localScale.z);
+            targetTexture.localScale = new Vector3(scaleOnMirro, 1, targetTexture.localScale.z);
         }
     }
     private RectTransform stateBut, inputPanle, reviseRow, reviseRowBg;
@@ -295,6 +296,7 @@ public class TexTureEdite : ZHouseUIPage
         scaleOnMirro = 1;
         isclick = false;
         isTextureRotat = false;
+        targetTexture.localScale = new Vector3(1, 1, targetTexture.localScale.z);
         targetTexture.sizeDelta = sizeToRevise;
         targetTexture.rotation = Quaternion.Euler(targetTexture.rotation.x, targetTexture.rotation.y, ang);
         targetTexture.anchoredPosition = posToRevise;
@@ -361,12 +363,18 @@ public class TexTureEdite : ZHouseUIPage
             return;
         }
 
-        if (int.Parse(num) < 80)
+        int value;
+        if (!int.TryParse(num, out value))
+        {
+            return;
+        }
+
+        if (value < 80)
         {
             UIControl.UIPage.ShowPage<DebugShow>("数值已超过最小限制");
             return;
         }
-        else if (int.Parse(num) > 4500)
+        else if (value > 4500)
         {
             UIControl.UIPage.ShowPage<DebugShow>("数值已超过最大限制");
             return;
