@@ -75,6 +75,10 @@ public class TextMark : MonoBehaviour
 		EventDispatcher.RemoveListener("ChangePhotoTransform", ChangePhotoTransform);
         EventDispatcher.AddListener("ChangePhotoTransform", ChangePhotoTransform);
 	}
+	private void OnDestroy()
+	{
+		EventDispatcher.RemoveListener("ChangePhotoTransform", ChangePhotoTransform);
+	}
 	private void Update()
 	{
 		
@@ -119,7 +123,7 @@ public class TextMark : MonoBehaviour
 			return;
 		}
 		Vector2 screenPoint = UIRoot.Instance.uiCamera.WorldToScreenPoint(textMarkTransform.position);
-		textMarkPanelRectTransform.anchoredPosition = CanvasSetting.GetUILocalPoint(screenPoint);
+		SetTextPos(CanvasSetting.GetUILocalPoint(screenPoint));
 		float posx = textMarkPanelRectTransform.anchoredPosition.x;
 		if (posx <= 0f)
 		{
@@ -178,6 +182,10 @@ public class TextMark : MonoBehaviour
 	{
 		// Destroy takes effect at the end of the frame, so the event below still fires from this
 		// component.
+		if (textMarkTransform != null)
+		{
+			Destroy(textMarkTransform.gameObject);
+		}
 		Destroy(gameObject);
 		EventDispatcher.Trigger("RESETCREATEMARKSTATE");
 	}
