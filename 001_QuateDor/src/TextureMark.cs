@@ -45,6 +45,10 @@ public class TextureMark : MonoBehaviour
 		EventDispatcher.RemoveListener("ChangePhotoTransform", ChangePhotoTransform);
         EventDispatcher.AddListener("ChangePhotoTransform", ChangePhotoTransform);
 	}
+	void OnDestroy()
+	{
+		EventDispatcher.RemoveListener("ChangePhotoTransform", ChangePhotoTransform);
+	}
 	
 	public void Init(string id,Vector3 pos, PhotoJsonStuct.TextureMarkType type, Vector2 size)
 	{
@@ -132,6 +136,10 @@ public class TextureMark : MonoBehaviour
 	{
 		// The event fires before Destroy, which only takes effect at the end of the frame.
 		EventDispatcher.Trigger("RESETCREATEMARKSTATE");
+		if (textureMarkTransform != null)
+		{
+			Destroy(textureMarkTransform.gameObject);
+		}
 		Destroy(gameObject);
 	}
 	public string GetID
