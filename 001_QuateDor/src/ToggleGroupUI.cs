@@ -147,7 +147,7 @@ public class ToggleGroupUI : MonoBehaviour {
 				position.y = 0.9f;
 				Singleton<HouseDriver>.Instance.CMgr.CameraPlayerModel.transform.position=position;
 			}
-			else if(!currentHouseID.EndsWith(HouseHelper.House.Id))
+			else if(currentHouseID != HouseHelper.House.Id)
 			{
 				currentHouseID=HouseHelper.House.Id;
 				Vector3 position=RoomHelper.CalculateRoomCenter(HouseHelper.House.GetCurrentRooms()[0]);
