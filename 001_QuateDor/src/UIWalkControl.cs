@@ -109,11 +109,12 @@ public class UIWalkControl : MonoBehaviour
                 }
             }
             //鼠标左键弹起
-            else if (Input.touches[0].phase == TouchPhase.Ended)
+            else if (Input.touches[0].phase == TouchPhase.Ended || Input.touches[0].phase == TouchPhase.Canceled)
             {
                 mousestate = false;
                 waitingactive = false;
                 delaytime = 0f;
+                walkSpeedAdd = 0f;
                 if (transform.Find("FirstPersonCharacter").GetComponent<MouseLook>())
                 {
                     transform.Find("FirstPersonCharacter").GetComponent<MouseLook>().enabled = true;
