@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 using QuateDor.ZHouse.Models;
 using QuateDor.ZHouse.Helper;
@@ -114,8 +115,8 @@ public class UserGuide : MonoBehaviour {
         {
             var str = DrawPointPos[StepIndex];
             var list = str.Split(',');
-            Vector3 oripos = new Vector3(float.Parse(list[0]), float.Parse(list[1]));
-            Vector3 drawpos = new Vector3(float.Parse(list[2]), float.Parse(list[3]));
+            Vector3 oripos = new Vector3(float.Parse(list[0], CultureInfo.InvariantCulture), float.Parse(list[1], CultureInfo.InvariantCulture));
+            Vector3 drawpos = new Vector3(float.Parse(list[2], CultureInfo.InvariantCulture), float.Parse(list[3], CultureInfo.InvariantCulture));
             var dirsee = (vec - oripos).normalized;
             var dirpost = (drawpos - oripos).normalized;
             float angle = Vector3.Angle(dirpost, dirsee);
@@ -148,8 +149,8 @@ public class UserGuide : MonoBehaviour {
         }
         var str = DrawPointPos[StepIndex];
         var list = str.Split(',');
-        Vector2 oripos = new Vector2(float.Parse(list[0]), float.Parse(list[1]));
-        Vector2 drawpos1 = new Vector2(float.Parse(list[2]), float.Parse(list[3]));
+        Vector2 oripos = new Vector2(float.Parse(list[0], CultureInfo.InvariantCulture), float.Parse(list[1], CultureInfo.InvariantCulture));
+        Vector2 drawpos1 = new Vector2(float.Parse(list[2], CultureInfo.InvariantCulture), float.Parse(list[3], CultureInfo.InvariantCulture));
         Vector2 retpos3d;
         retpos3d = new Vector2();
         if (Mathf.Abs(oripos.x - drawpos1.x) < 0.00001f)
@@ -175,7 +176,7 @@ public class UserGuide : MonoBehaviour {
 
         var str = DrawPointPos[StepIndex];
         var list = str.Split(',');
-        Vector2 drawpos = new Vector2(float.Parse(list[2]), float.Parse(list[3]));
+        Vector2 drawpos = new Vector2(float.Parse(list[2], CultureInfo.InvariantCulture), float.Parse(list[3], CultureInfo.InvariantCulture));
 
         return new Vector3(drawpos.x, 0, drawpos.y);
     }
@@ -255,6 +256,17 @@ public class UserGuide : MonoBehaviour {
             {
                 skipbutton.GetComponent<Button>().onClick.RemoveAllListeners();
             }
+
+            var first = BgObj.transform.Find(i + "/NoShowFirst");
+            if (first != null)
+            {
+                first.GetComponent<Button>().onClick.RemoveAllListeners();
+            }
+        }
+        var firstok = transform.Find("FirstStepPage/PageBg/OK");
+        if (firstok != null)
+        {
+            firstok.GetComponent<Button>().onClick.RemoveAllListeners();
         }
     }
     public void NextStep()
@@ -589,8 +601,8 @@ public class UserGuide : MonoBehaviour {
     {
         var str = DrawPointPos[index];
         var list = str.Split(',');
-        Vector2 oripos = new Vector2(float.Parse(list[0]), float.Parse(list[1]));
-        Vector2 drawpos = new Vector2(float.Parse(list[2]), float.Parse(list[3]));
+        Vector2 oripos = new Vector2(float.Parse(list[0], CultureInfo.InvariantCulture), float.Parse(list[1], CultureInfo.InvariantCulture));
+        Vector2 drawpos = new Vector2(float.Parse(list[2], CultureInfo.InvariantCulture), float.Parse(list[3], CultureInfo.InvariantCulture));
         var canvs = screeCanv.transform.Find("Menu/UserGuid/Bg").GetComponent<RectTransform>();
         var postarget = SetDrawPointPos3D(oripos, camera3D, camera2D, canvs);
         var endpostarget = SetDrawPointPos3D(drawpos, camera3D, camera2D, canvs);
