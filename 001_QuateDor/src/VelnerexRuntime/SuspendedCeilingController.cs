@@ -221,7 +221,7 @@ namespace VelnerexRuntime {
                         center.y = 0;
                         Vector3 dir = new Vector3(-boundComponent.Axis.z, 0, boundComponent.Axis.x);
                         Vector3 dirVector = boundComponent.Axis * boundComponent.Size.x.Abs() * 0.5f;
-                        Vector3 dirVectorY = dir * boundComponent.Size.z.Abs() * 3;
+                        Vector3 dirVectorY = dir * boundComponent.Size.z.Abs() * 0.5f;
                         v3[0] = center - dirVector + dirVectorY;
                         v3[1] = center + dirVector + dirVectorY;
                         v3[2] = center + dirVector - dirVectorY;
@@ -477,7 +477,9 @@ namespace VelnerexRuntime {
             ShowBound(true);
             SuspendedCeilingView.Draw2D();
             if (!IsAvailableFurniture()) {
-                Singleton<HouseDriver>.Instance.SuspendedUndoRedo.Undo();
+                if (endDragPosition != beginDragPosition && oldBound != null) {
+                    Singleton<HouseDriver>.Instance.SuspendedUndoRedo.Undo();
+                }
                 ShowBound(true);
                 ShowMargin(true);
             }
@@ -505,14 +507,10 @@ namespace VelnerexRuntime {
                 if (leftmargin <= adsorbdistance) {
                     currentPosition += marginCtrl.margins[1].to - marginCtrl.margins[1].from;
                     base.Move(currentPosition);
-                } else {
-                    currentPosition = movePosition;
                 }
                 if (downmargin <= adsorbdistance) {
                     currentPosition += marginCtrl.margins[2].to - marginCtrl.margins[2].from;
                     base.Move(currentPosition);
-                } else {
-                    currentPosition = movePosition;
                 }
                 if (rightmargin <= adsorbdistance) {
                     currentPosition += marginCtrl.margins[3].to - marginCtrl.margins[3].from;
