@@ -57,6 +57,7 @@ public class VerticalUI : MonoBehaviour
 		// The size of this copy's main texture is the unit that SetWallImage divides by for
 		// tiling.
 		mat = new Material(wall.material);
+		wall.material = mat;
 
 		texWidth = mat.mainTexture.width;
 		texHeight = mat.mainTexture.height;
