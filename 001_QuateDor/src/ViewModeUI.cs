@@ -125,6 +125,7 @@ public class ViewModeUI : MonoBehaviour
 	{
 		EventDispatcher.RemoveListener<bool>("ShowSaveTip",ShowSaveTip);
 		EventDispatcher.RemoveListener<string>(HouseEvents.SetTitleName, SetTitleName);
+		EventDispatcher.RemoveListener<ViewMode>("SwitchViewMode", ChangeTitle);
 	}
 	
 	private void SetTitleName(string name)
