@@ -180,8 +180,8 @@ public class WallManager : BaseManager
             {
                 Segment3 seg = new Segment3(wall.V1.P, wall.V2.P);
                 Segment3 proLine = GetPointToNearWall(p);
-                p = p.GetProjectToLine(proLine.P0, proLine.P1);
-                if (seg.DistanceTo(p) < 0.001f)  //判断两种线是否在一条线上
+                Vector3 proP = p.GetProjectToLine(proLine.P0, proLine.P1);
+                if (seg.DistanceTo(proP) < 0.001f && (proP - p).magnitude < 0.001f)  //判断两种线是否在一条线上
                 {
                     return wall;
                 }
@@ -889,7 +889,7 @@ public class WallManager : BaseManager
                     }
                 }
             }
-            if ((v1Count ^ v2Count) != 1)
+            if ((v1Count == 0) == (v2Count == 0))
             {
                 if (falseAct != null)
                 {
