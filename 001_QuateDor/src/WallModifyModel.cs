@@ -502,6 +502,7 @@ public class WallModifyModel : Singleton<WallModifyModel>
                 }
                 else
                 {
+                    listCanMove.Clear();
                     break;
                 }
 
