@@ -310,19 +310,19 @@ public static class MessageUtility
                 fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/thumbnail", DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
             case FileEnum.ThreeDData:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/threeDData", DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/threeDData", DateTime.Now.ToString("yyyyMMddHHmmss") + ".json");
                 break;
             case FileEnum.CAD:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/cad", DateTime.Now.ToString("yyyyMdHHmmss") + ".dxf");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/cad", DateTime.Now.ToString("yyyyMMddHHmmss") + ".dxf");
                 break;
             case FileEnum.photo:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/photo", DateTime.Now.ToString("yyyyMdHHmmss") + ".jpg");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/photo", DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
                 break;
             case FileEnum.Obj:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/obj", DateTime.Now.ToString("yyyyMdHHmmss") + ".obj");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/obj", DateTime.Now.ToString("yyyyMMddHHmmss") + ".obj");
                 break;
             case FileEnum.CopyFigure:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/copyFigure" + DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/copyFigure" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
         }
         return fileName;

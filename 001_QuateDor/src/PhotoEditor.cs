@@ -436,7 +436,7 @@ public class PhotoEditor : MonoBehaviour
 	/// <param name="mark"></param>
 	private void SaveMarkData(Mark mark)
 	{
-		string markPath = Application.persistentDataPath + "/ZhouseData/" + ZHousePlayfabsDataClass.userInfoReturn().id + "/3DMarkData" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".json";
+		string markPath = Application.persistentDataPath + "/ZhouseData/" + ZHousePlayfabsDataClass.userInfoReturn().id + "/3DMarkData" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".json";
 		var markAndThumep = new ThumbnailAndMark();
 		markAndThumep.markData = JsonUtility.ToJson(mark);
 		markAndThumep.thumbnailUrl = GetCaptureScreenshotPath(UIRoot.Instance.uiCamera);

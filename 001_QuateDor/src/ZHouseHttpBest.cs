@@ -22,22 +22,22 @@ public class ZHouseHttpBest : MonoBehaviour
 		switch (m_fileEnum)
 		{
 			case FileEnum.Thumbnail:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "thumbnail/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "thumbnail/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
 				break;
 			case FileEnum.ThreeDData:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "threeDData/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "threeDData/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".json");
 				break;
 			case FileEnum.CAD:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "cad/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".dxf");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "cad/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".dxf");
 				break;
 			case FileEnum.photo:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "photo/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".jpg");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "photo/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
 				break;
 			case FileEnum.Obj:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "Obj/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".Obj");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "Obj/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".Obj");
 				break;
 			case FileEnum.CopyFigure:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "copyFigure/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "copyFigure/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
 				break;
 			default:
 				break;

@@ -33,22 +33,22 @@ public class ZHouseUIPage : UIPage
 		switch (m_fileEnum)
 		{
 			case FileEnum.Thumbnail:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "thumbnail/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "thumbnail/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
 				break;
 			case FileEnum.ThreeDData:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "threeDData/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "threeDData/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".json");
 				break;
 			case FileEnum.CAD:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "cad/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".dxf");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "cad/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".dxf");
 				break;
 			case FileEnum.photo:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "photo/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".jpg");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "photo/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
 				break;
 			case FileEnum.Obj:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "Obj/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".Obj");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "Obj/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".Obj");
 				break;
 			case FileEnum.CopyFigure:
-				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "copyFigure/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+				getString = PutObjectClass.PutObject(BytesToStream(m_bytes), "copyFigure/" + m_userId + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
 				break;
 			default:
 				break;
@@ -84,19 +84,19 @@ public class ZHouseUIPage : UIPage
 			case FileEnum.Thumbnail:
 				// Offline names here are time stamps, not a house uid as in ZHouseHttpBest's
 				// offline method, so each save gets a name by the second.
-				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/thumbnail"), System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png");
+				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/thumbnail"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
 				break;
 			case FileEnum.ThreeDData:
-				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/threeDData"), System.DateTime.Now.ToString("yyyyMdHHmmss") + ".json");
+				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/threeDData"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".json");
 				break;
 			case FileEnum.CAD:
-				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/cad"), System.DateTime.Now.ToString("yyyyMdHHmmss") + ".dxf");
+				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/cad"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".dxf");
 				break;
 			case FileEnum.photo:
-				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/photo"), System.DateTime.Now.ToString("yyyyMdHHmmss") + ".jpg");
+				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/photo"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
 				break;
 			case FileEnum.Obj:
-				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/obj"), System.DateTime.Now.ToString("yyyyMdHHmmss") + ".obj");
+				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/obj"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".obj");
 				break;
 			case FileEnum.CopyFigure:
 				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/copyFigure" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png"));
