@@ -322,7 +322,7 @@ public static class MessageUtility
                 fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/obj", DateTime.Now.ToString("yyyyMMddHHmmss") + ".obj");
                 break;
             case FileEnum.CopyFigure:
-                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/copyFigure" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
+                fileName = PutObjectClass.PutLocalObject(m_bytes, m_projName + "/ZhouseData/" + m_userId + "/copyFigure", DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
                 break;
         }
         return fileName;

@@ -99,7 +99,7 @@ public class ZHouseUIPage : UIPage
 				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/obj"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".obj");
 				break;
 			case FileEnum.CopyFigure:
-				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/copyFigure" + System.DateTime.Now.ToString("yyyyMdHHmmss") + ".png"));
+				getString = PutObjectClass.PutLocalObject(m_bytes, (getDataPath + "/ZhouseData/" + m_userId + "/copyFigure"), System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
 				break;
 			default:
 				break;
