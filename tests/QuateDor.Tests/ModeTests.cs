@@ -36,6 +36,20 @@ public class ModeTests
     }
 
     [Fact]
+    public void TheVerticalViewTilesTheWallTextureOverTheWallSize()
+    {
+        DrawTests.OpenNewHouse();
+        DrawTests.DrawRoom();
+        SwitchTo("Vertical");
+        DrawTests.Tap(DrawTests.OnScreen(1.8f, -3.4f));
+        VerticalUI ui = UIManager.Instance.VertiaclUI;
+        Vector2 wall = ui.rects[0].sizeDelta;
+        Vector2 tiles = ui.transform.Find("ComParent/Wall").GetComponent<UnityEngine.UI.Image>().material.GetTextureScale("_MainTex");
+        Assert.Equal(wall.x / 128, tiles.x, 3);
+        Assert.Equal(wall.y / 128, tiles.y, 3);
+    }
+
+    [Fact]
     public void SunshineAnalysisOpensOnlyForAUserWhoPaidForIt()
     {
         DrawTests.OpenNewHouse();

@@ -73,6 +73,11 @@ namespace UnityEngine
         {
             props[name + "_ST.scale"] = value;
         }
+
+        public Vector2 GetTextureScale(string name)
+        {
+            return props.TryGetValue(name + "_ST.scale", out object v) ? (Vector2)v : Vector2.one;
+        }
     }
 
     public sealed class Sprite : Object
