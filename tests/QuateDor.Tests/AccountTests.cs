@@ -96,6 +96,16 @@ public class AccountTests
     }
 
     [Fact]
+    public void AHeadPhotoGoneFromStorageStillLetsTheUserLogIn()
+    {
+        SignUp("13800000019");
+        Server("users")[ZHousePlayfabsDataClass.userInfoReturn().id]["headPortrait"] = Environment.GetEnvironmentVariable("ZHOUSE_SERVER") + "/photo/gone.png";
+        LogIn("13800000019", "secret1");
+        Until(() => App.Shown("MainScene"));
+        Assert.Equal("我不相信手掌的纹路，但我相信手指的力量", Program.Resolve("MainScene/BgGroup/ZhouseText").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void AWrongVerificationCodeMakesNoAccount()
     {
         SignUp("13800000015", "1");
