@@ -197,6 +197,25 @@ public class DrawTests
         Assert.All(Level.Walls, w => Assert.InRange(Mathf.Max(w.V1.P.z, w.V2.P.z), -1.15f, -1.05f));
     }
 
+    /// <summary>The meter sends metres with a point whatever the phone's language, so a German phone reads 2.45 as 2450 mm too.</summary>
+    [Fact]
+    public void TheLaserMetersLengthIsReadAlikeOnAPhoneInGerman()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            OpenNewHouse();
+            Draw(0, -0.5f);
+            App.Run("send Init/BlueCall BlueToothDistance 2.45", "frames 30");
+            Assert.Equal(2450, Level.Walls.Single().GetInWallLength());
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void TheGuideGoesOnToItsEndAndAgainOrIsSkippedAndANewUserCanDeclineIt()
     {
