@@ -79,6 +79,28 @@ public class EditTests
         Assert.Equal(4, DrawTests.Level.Walls.Count);
     }
 
+    /// <summary>A beam's floor distance typed on the keypad stays when a later step is undone and redone.</summary>
+    [Fact]
+    public void ABeamsFloorDistanceFromTheKeypadStaysThroughUndoAndRedo()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        Place(ComponentEnum.BeamBase, 1, -3.4f);
+        Tap(OnScreen(1, 2));
+        var beam = DrawTests.Level.HouseComponents.OfType<BeamBase>().Single();
+        Edit(OnScreen(beam.Center.x, beam.Center.z));
+        App.Run("click " + Menu + "Numkey/Tap/ScrollView/Viewport/Content/5");
+        Keypad("2000");
+        Assert.Equal(2f, beam.Distance2Floor, 3);
+        Tap(OnScreen(1, 2));
+        Place(ComponentEnum.PillarBase, 0.5f, -3f);
+        Tap(OnScreen(1, 2));
+        Assert.Single(DrawTests.Level.HouseComponents.OfType<PillarBase>());
+        App.Run("click " + Menu + "DrawUI/Undo", "click " + Menu + "DrawUI/Redo");
+        Assert.Single(DrawTests.Level.HouseComponents.OfType<PillarBase>());
+        Assert.Equal(2f, DrawTests.Level.HouseComponents.OfType<BeamBase>().Single().Distance2Floor, 3);
+    }
+
     [Fact]
     public void AFurnitureFromTheCatalogueStandsInTheRoomWhereItIsDropped()
     {
