@@ -902,8 +902,8 @@ public class NumkeyUI : MonoBehaviour
                         {
                             FurnitureController furnitureController = edit as FurnitureController;
                             float itemHeight1 = furnitureController.BoundComponent.Size.y * 1000;
-                            float temp1 = float.Parse(tapLabel2Value[lastTapIndex]);
-                            if (temp1 > Singleton<HouseDriver>.Instance.WMgr.LastWallBase().Height * 1000 - itemHeight1)
+                            float typedDistance2Floor = float.Parse(tapLabel2Value[lastTapIndex]);
+                            if (typedDistance2Floor > Singleton<HouseDriver>.Instance.WMgr.LastWallBase().Height * 1000 - itemHeight1)
                             {
                                 UIPage.ShowPage<DebugShow>("低于限制高度");
                                 inputField.text = ((int)float.Parse(oldTapLabel2Value[lastTapIndex])).ToString();

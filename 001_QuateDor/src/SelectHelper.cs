@@ -366,13 +366,13 @@ public class SelectHelper
             }
             else
             {
-                IEdit temp2 = currentSelection as IEdit;
-                if (temp2 != null)
+                IEdit edit = currentSelection as IEdit;
+                if (edit != null)
                 {
-                    if (!temp2.IsEditing)
+                    if (!edit.IsEditing)
                     {
-                        temp2.EnterEdit();
-                        currentEdit = temp2;
+                        edit.EnterEdit();
+                        currentEdit = edit;
                         CanSelect = false;
                     }
                 }

@@ -26,9 +26,9 @@ public class WallModifyCommand_New : ICommand
         Vector3 pos = wall.V2.P + wall.GetDirection() * offset;
         if (HouseDriver.Instance.HMgr.GetDrawPointController() != null)
             HouseDriver.Instance.HMgr.GetDrawPointController().DrawPoint.Center = pos;
-        var xxx = new EndCurrentWallCommand();
-        xxx.PassValue(oldpos, pos);
-        xxx.Execute();
+        var endWallCommand = new EndCurrentWallCommand();
+        endWallCommand.PassValue(oldpos, pos);
+        endWallCommand.Execute();
     }
 
     public void ExecuteTickness(WallBase wall, float offset)
