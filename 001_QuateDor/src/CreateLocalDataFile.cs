@@ -13,14 +13,14 @@ public class CreateLocalDataFile : Singleton<CreateLocalDataFile>
     private const int LISTCOUNTZERO=0;
 
     private const int TopNumberThree = 3;
-    private const int TopNumberTen = 20;
+    private const int TopNumberTwenty = 20;
 
 
-    private const float number1 = 100f;
-    private const float number2 = 10000f;
-    private const float number3 = 1000000f;
-    private const float number4 = 100000000f;
-    private const float number5 = 10000000000f;
+    private const float MinuteWeight = 100f;
+    private const float HourWeight = 10000f;
+    private const float DayWeight = 1000000f;
+    private const float MonthWeight = 100000000f;
+    private const float YearWeight = 10000000000f;
 
     string localdataid = string.Empty;
     List<LocalHouseData> currentLocalDataListForUI = new List<LocalHouseData>();
@@ -178,7 +178,7 @@ public class CreateLocalDataFile : Singleton<CreateLocalDataFile>
         List<LocalHouseData> currentdatas = new List<LocalHouseData>();
         if (datas.Count > 0)
         {
-            currentdatas = FindTopNumberTimeJson(datas, TopNumberTen);
+            currentdatas = FindTopNumberTimeJson(datas, TopNumberTwenty);
         }
         currentdatas.Add(localHouseData);
 
@@ -286,8 +286,8 @@ public class CreateLocalDataFile : Singleton<CreateLocalDataFile>
         {
             DateTime time = DateTime.ParseExact(data[i].createTime, "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
 
-            double b = (double)(time.Second) + (double)(time.Minute) * number1 + (double)(time.Hour) * number2 + (double)(time.Day)
-                * number3 + (double)(time.Month) * number4;
+            double b = (double)(time.Second) + (double)(time.Minute) * MinuteWeight + (double)(time.Hour) * HourWeight + (double)(time.Day)
+                * DayWeight + (double)(time.Month) * MonthWeight;
             sortlist.Add(b);
             sortlistcloned.Add(b);
         }
