@@ -80,6 +80,7 @@ public class Register : ZHouseUIPage
         } else {
             if (oldPhone == currentInputString)
             { 
+                IsLegalPhone = true;
             }else
             {
                 CheckPhone(currentInputString);
@@ -114,6 +115,7 @@ public class Register : ZHouseUIPage
                     VailfyNo = 0;
                     transform.Find("CreatVerifyNo").GetComponent<RunTimeText>().CancalRun();
                     gameObject.transform.Find("InputFieldVerificationCode").GetComponent<InputField>().text = string.Empty;
+                    IsLegalVerifiNo = false;
                     HaveTheUser = false;
                     Vailfy_btn.GetComponent<Text>().color = new Color(0.9647059f, 0.6509804f, 0.44313726f);
                 }
@@ -151,7 +153,7 @@ public class Register : ZHouseUIPage
             IsLegalVerifiNo = false;
             UIControl.UIPage.ShowPage<DebugShow>(DebugMsg.ReturnDebugMsg(DebugType.VerifNoNull));
         }
-        else if (currentInputString != VailfyNo.ToString())
+        else if (VailfyNo == 0 || currentInputString != VailfyNo.ToString())
         {
             IsLegalVerifiNo = false;
             UIControl.UIPage.ShowPage<DebugShow>(DebugMsg.ReturnDebugMsg(DebugType.VerifNoError));

@@ -112,6 +112,22 @@ public class AccountTests
         Toast(DebugMsg.ReturnDebugMsg(DebugType.VerifNoError));
         Assert.True(App.Shown("Register"));
         Assert.DoesNotContain(Server("users"), u => (string)u.Value["phone"] == "13800000015");
+        // No code asked for: a typed 0 is wrong too.
+        App.Start();
+        App.Run("click HomePage/RegiterButton", "type Register/InputFieldphone 13800000051");
+        Until(() => Program.Resolve("Register/CreatVerifyNo/getVerNumber").GetComponent<Text>().color != Color.white);
+        App.Run("type Register/InputFieldVerificationCode 0", "type Register/InputFieldPassword secret1", "click Register/RegisterButton");
+        Toast(DebugMsg.ReturnDebugMsg(DebugType.VerifNoError));
+        // A right code is dropped with its phone; a phone typed wrong, then right again, takes a code.
+        App.Run("click Register/CreatVerifyNo/getVerNumber");
+        Until(() => Server("codes")["13800000051"] != null);
+        App.Run("type Register/InputFieldVerificationCode " + Server("codes")["13800000051"], "type Register/InputFieldphone 13800000052");
+        Until(() => !App.Shown("DebugShow"));
+        App.Run("click Register/RegisterButton");
+        Toast(DebugMsg.ReturnDebugMsg(DebugType.VerifNoError));
+        App.Run("type Register/InputFieldphone 123", "type Register/InputFieldphone 13800000052", "click Register/CreatVerifyNo/getVerNumber");
+        Until(() => Server("codes")["13800000052"] != null);
+        Assert.DoesNotContain(Server("users"), u => ((string)u.Value["phone"]).StartsWith("1380000005"));
     }
 
     [Fact]
