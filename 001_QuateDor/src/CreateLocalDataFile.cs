@@ -287,7 +287,7 @@ public class CreateLocalDataFile : Singleton<CreateLocalDataFile>
             DateTime time = DateTime.ParseExact(data[i].createTime, "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
 
             double b = (double)(time.Second) + (double)(time.Minute) * MinuteWeight + (double)(time.Hour) * HourWeight + (double)(time.Day)
-                * DayWeight + (double)(time.Month) * MonthWeight;
+                * DayWeight + (double)(time.Month) * MonthWeight + (double)(time.Year) * YearWeight;
             sortlist.Add(b);
             sortlistcloned.Add(b);
         }

@@ -148,7 +148,7 @@ public class DoorPointUI : MonoBehaviour
             // The offset stays zero when no point matches or when dir is not parallel to the wall.
             if (dir.IsParallel(wallDir))
             {
-                offset = (ShowPoints[index]-p).normalized;
+                offset = wallDir;
             }
         }
     }

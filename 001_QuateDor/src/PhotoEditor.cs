@@ -427,6 +427,8 @@ public class PhotoEditor : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		EventDispatcher.RemoveListener("RESETCREATEMARKSTATE", ResetCreateMarkState);
+		EventDispatcher.RemoveListener("CREATEEND_MARK", EndEditText);
 		Destroy(m_TextureMarkPanel);
 	}
 

@@ -77,7 +77,7 @@ public class RoomDeleteCommand : RoomCommand
             var bCom = item.Value as BoundComponentController;
             if (bCom == null)
             {
-                if(item.Value is CurveWallController ccw)
+                if(item.Value is CurveWallController ccw && removeWalls.Contains(ccw.AlignId))
                 {
                     deleteComs.Add(ccw.Id);
                 }

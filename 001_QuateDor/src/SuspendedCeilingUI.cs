@@ -46,9 +46,9 @@ public class SuspendedCeilingUI : MonoBehaviour
                 }
                 else
                 {
-                    // The tab button template is renamed to the column, labelled with Column_name
-                    // and moved to x = 0.
-                    GameObject obj = transform.Find("SuspendedUI/Tap/button").gameObject;
+                    // A copy of the tab button template is named after the column, labelled with
+                    // Column_name and moved to x = 0.
+                    GameObject obj = Instantiate(transform.Find("SuspendedUI/Tap/button").gameObject, transform.Find("SuspendedUI/Tap"));
                     obj.GetComponent<RectTransform>().localPosition = new Vector3(0, obj.GetComponent<RectTransform>().localPosition.y
                         , obj.GetComponent<RectTransform>().localPosition.z);
                     obj.name = Init.TemplateConfig.Sample[i].Component_column;

@@ -210,7 +210,7 @@ public class TexTureEdite : ZHouseUIPage
     }
     /// <summary>
     /// Only scales the image down, never up, to fit canvasSize; with a 750x1334 canvas, a 1000x500
-    /// image gets 0.75 and becomes 750x375, and when both sides exceed, the height ratio is the one
+    /// image gets 0.75 and becomes 750x375, and when both sides exceed, the smaller ratio is the one
     /// kept.
     /// </summary>
     private void FitScreen(Texture2D tex)
@@ -226,7 +226,7 @@ public class TexTureEdite : ZHouseUIPage
         }
         if (tex.height > canvasSize.y)
         {
-            resultScale = canvasSize.y / tex.height;
+            resultScale = Mathf.Min(resultScale, canvasSize.y / tex.height);
         }
         targetTexture.sizeDelta = new Vector2(tex.width * resultScale, tex.height * resultScale);
     }

@@ -62,6 +62,7 @@ public class UIInit : ZHouseHttpBest
         }
         warpContent = gameObject.transform.GetComponentInChildren<UIWarpContent>();
         warpContent.DelList();
+        StopAllCoroutines();
         if (!BlueToothDataCall.IsRunInIpad)
         {
             warpContent.content.GetComponent<RectTransform>().localPosition = new Vector3(40, 0, 0);

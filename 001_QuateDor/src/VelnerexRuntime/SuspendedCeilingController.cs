@@ -364,7 +364,7 @@ namespace VelnerexRuntime {
                     if (Input.GetAxis("Mouse Y") > 0 && topmargin >= 0) {
                         if (IsAvailableFurniture()) {
                             if (height > topmargin) {
-                                height = topmargin - adsorbdistance;
+                                height = Mathf.Max(0, topmargin - adsorbdistance);
                             }
                             topadsorb = true;
                         }
@@ -388,7 +388,7 @@ namespace VelnerexRuntime {
                     if (Input.GetAxis("Mouse Y") < 0 && downmargin >= 0) {
                         if (IsAvailableFurniture()) {
                             if (height > downmargin) {
-                                height = downmargin - adsorbdistance;
+                                height = Mathf.Max(0, downmargin - adsorbdistance);
                             }
                             downadsorb = true;
                         }
@@ -412,7 +412,7 @@ namespace VelnerexRuntime {
                     if (Input.GetAxis("Mouse X") < 0 && leftmargin >= 0) {
                         if (IsAvailableFurniture()) {
                             if (height > leftmargin) {
-                                height = leftmargin - adsorbdistance;
+                                height = Mathf.Max(0, leftmargin - adsorbdistance);
                             }
                             leftadsorb = true;
                         }
@@ -436,7 +436,7 @@ namespace VelnerexRuntime {
                     if (Input.GetAxis("Mouse X") > 0 && rightmargin >= 0) {
                         if (IsAvailableFurniture()) {
                             if (height > rightmargin) {
-                                height = rightmargin - adsorbdistance;
+                                height = Mathf.Max(0, rightmargin - adsorbdistance);
                             }
                             rightadsorb = true;
                         }

@@ -52,6 +52,12 @@ namespace QuateDor.ZHouse.Models
             }
             fur.Axis = Axis;
             fur.Distance2Floor = Distance2Floor;
+            fur.Name = Name;
+            fur.ChildSizeUP = ChildSizeUP;
+            fur.ChildSizeDown = ChildSizeDown;
+            fur.ChildSizeLeft = ChildSizeLeft;
+            fur.ChildSizeRight = ChildSizeRight;
+            fur.isMirrorRight = isMirrorRight;
             return fur;
         }
 
