@@ -48,6 +48,13 @@ public class SaveTests
         App.Run("click " + Settings + "SaveHouse/saveBtn");
         AccountTests.Toast("已存档");
         Assert.Equal("手动", Assert.Single(Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs()).Createtype.ToString());
+        // That backup made last New Year's Eve is older than the next one.
+        string file = System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.persistentDataPath, "u1"), "localdata.json", System.IO.SearchOption.AllDirectories).Single();
+        string old = (System.DateTime.Now.Year - 1) + "1231235959";
+        System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), "\"createTime\":\"\\d+\"", "\"createTime\":\"" + old + "\""));
+        App.Run("frames 60", "click " + DrawTests.Menu + "ViewModeUI/ViewModeTitle/Settings", "frames 60", "click " + Settings + "SaveHouse/saveBtn");
+        AccountTests.Until(() => Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs().Count == 2);
+        Assert.Equal("12-31 23:59", Singleton<CreateLocalDataFile>.Instance.LocalHouseDataForUIs()[1].CreateTime);
     }
 
     [Fact]
