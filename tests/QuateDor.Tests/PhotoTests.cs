@@ -60,6 +60,11 @@ public class PhotoTests
         Assert.Equal(4, DrawTests.Level.Walls.Count);
         Assert.True(figure.IsOpenCopyMode);
         Assert.Equal(64, figure.GetFigureTexture().width);
+        // A picture wider and taller than the screen fits by its width.
+        string wide = Path.Combine(Application.persistentDataPath, "wide.png");
+        File.WriteAllBytes(wide, new Texture2D(1500, 1400).EncodeToPNG());
+        OpenWith("10100", "{\"localPath\":\"" + wide + "\"}");
+        Assert.Equal(new Vector2(750, 700), ((RectTransform)GameObject.Find("TextureEdite(Clone)/InputPanleBg/TarGetTexture").transform).sizeDelta);
     }
 
     const string Panel = "PhotoEditor_Panel(Clone)/", Tools = "click " + Panel + "EditTools/", TypeText = "type " + Panel + "TextMark_Panel(Clone)/TextMark/Image/InputField ";
