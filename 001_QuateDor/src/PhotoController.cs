@@ -32,6 +32,11 @@ public class PhotoController : MonoBehaviour, IPointerClickHandler, IPointerDown
         photoSize = photoRectTransform.localScale.x;
     }
 
+    private void OnDestroy()
+    {
+        EventDispatcher.RemoveListener("ResetPhotoSize", ResetSize);
+    }
+
     private void LateUpdate()
     {
         if (!isEnter)
