@@ -79,6 +79,23 @@ public class EditTests
         Assert.Equal(4, DrawTests.Level.Walls.Count);
     }
 
+    /// <summary>A room long-pressed and deleted on confirm takes only its own walls' parts: a curve wall on the next room's wall stays.</summary>
+    [Fact]
+    public void ADeletedRoomLeavesTheCurveWallOnTheNextRoomsWall()
+    {
+        OpenNewHouse();
+        DrawRoom();
+        Drag(Driver.CMgr.Camera2D.WorldToScreenPoint(StaticPointUI.Instance.transform.position), OnScreen(0, -2) - Global3D.AlignOffset);
+        Draw(-1.5f, -2, -1.5f, -3.5f, 0, -3.5f);
+        Place(ComponentEnum.CurveWall, -1.5f, -2.75f); // on the second room's outer wall
+        Tap(OnScreen(1, 2));
+        var curve = Assert.Single(DrawTests.Level.HouseComponents.OfType<CurveWall>());
+        Vector3 p = OnScreen(1, -1.5f); // inside the first room
+        App.Run($"touch down {p.x} {p.y}", "frames 90", $"touch up {p.x} {p.y}", "frames 30", "click " + Menu + "MessageBox/Background/Ok", "frames 30");
+        Assert.True(((RoomController)Assert.Single(Driver.RMgr.Controllers.Values)).PointInInRoom(new Vector3(-0.75f, 0, -2.75f), true));
+        Assert.Contains(curve, DrawTests.Level.HouseComponents);
+    }
+
     /// <summary>A beam's floor distance typed on the keypad stays when a later step is undone and redone.</summary>
     [Fact]
     public void ABeamsFloorDistanceFromTheKeypadStaysThroughUndoAndRedo()
