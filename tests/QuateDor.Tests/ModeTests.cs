@@ -99,10 +99,16 @@ public class ModeTests
         BoundComponent Added() => DrawTests.Level.HouseComponents.OfType<BoundComponent>().SingleOrDefault(c => c.Type == ComponentEnum.FURNITURE_SUSPENDED_CEILING);
         Assert.Equal(1.2f, Added().Center.x, 3);
         Assert.Equal(-2f, Added().Center.z, 3);
+        DrawTests.Tap(DrawTests.OnScreen(0.6f, -2.6f)); // the dropped ceiling is selected: a tap on it opens its keypad at the first margin
+        string key = "click 3DUI(Clone)/ScreenUIRoot/Menu/Numkey/Number/";
+        App.Run(key + "Key/3", key + "Key/0", key + "Key/0", key + "OK", "frames 30"); // 300 mm
+        Assert.Equal(0.3f, ((Furniture)Added()).ChildSizeUP, 3);
+        DrawTests.Tap(DrawTests.OnScreen(1.2f, 0.5f)); // a tap off the house closes the keypad
         App.Run(Ceiling + "Undo");
         Assert.Null(Added());
         App.Run(Ceiling + "Redo");
         Assert.NotNull(Added());
+        Assert.Equal(0.3f, ((Furniture)Added()).ChildSizeUP, 3); // the redone ceiling keeps its keypad margin
         DrawTests.Tap(DrawTests.OnScreen(1.2f, -2));
         App.Run("click 3DUI(Clone)/ScreenUIRoot/Menu/ComponentDelete", "click 3DUI(Clone)/ScreenUIRoot/Menu/MessageBox/Background/Ok", "frames 30");
         Assert.Null(Added());
